@@ -1,0 +1,12 @@
+/*
+ * Plane of movement: XY, XZ or YZ.
+ */
+namespace Com.LuisPedroFonseca.ProCamera2D
+{
+    public enum MovementAxis
+    {
+        XY,
+        XZ,
+        YZ
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Names the two kinds of pointer, mouse and touch, as an enum.
+ */
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Rewired.Integration.UnityUI {
+    public enum PointerEventType {
+        Mouse,
+        Touch
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Anything that reports a logic name as a string.
+ */
+using System;
+
+namespace SYDATO.Game.Logic
+{
+	public interface ITriggerSubject
+	{
+		String GetLogicName();
+	}
+}

@@ -1,0 +1,15 @@
+/*
+ * Implicit values run from Light at zero to HighSYDATO2 at five.
+ */
+namespace SYDATO.Game.Logic
+{
+	public enum ShoutCategory
+	{
+		Light,
+		Medium,
+		Standard,
+		ExtraSYDATO1,
+		Heavy,
+		HighSYDATO2
+	}
+}

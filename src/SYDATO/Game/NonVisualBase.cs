@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+namespace SYDATO.Game
+{
+    public abstract class NonVisualBase : MonoBehaviour
+    {
+    }
+}
