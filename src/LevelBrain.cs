@@ -1,4 +1,4 @@
-using System.Collections.Generic;using UnityEngine;using SYDATO.Core;using SYDATO.Game.Core;using SYDATO.Game.GenericNames; namespace SYDATO.Game.Logic {
+using System.Collections.Generic;using UnityEngine;using SYDATO.Core;using SYDATO.Game.GenericNames; namespace SYDATO.Game.Logic {
     public class LevelBrain : BrainBase {
         [SerializeField, ExpandableSO] private BrainScriptBase brainScript = null;
         LevelRoot _level = null;

@@ -1,10 +1,14 @@
 /*
- * Extension methods that send a string to a SmartLocalization key lookup, to the Hindi or Arabic
+ * Extension methods that compare strings ignoring case, send a string to a SmartLocalization key lookup, to the Hindi or Arabic
  * shaping fixers, or reverse its characters.
  */
 using System;
 
 public static class StringExtensions {
+
+    public static bool EqualsIgnoreCase(this string a, string b) {
+        return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+    }
 
     public static string Localize(this string key) {
         return SmartLocalization.LanguageManager.Instance.GetTextValue(key);

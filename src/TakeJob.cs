@@ -1,4 +1,4 @@
-using UnityEngine;using SYDATO.Game.Core;using SYDATO.Game.GenericNames;using SYDATO.Game.MiniGames; namespace SYDATO.Game.Logic {
+using UnityEngine;using SYDATO.Game.GenericNames;using SYDATO.Game.MiniGames; namespace SYDATO.Game.Logic {
     public class TakeJob : JobBase {
         enum TakeJobState { Init, Search, Take, Close, Finish };
         const string NameInternal = "TakeJob";

@@ -1,4 +1,4 @@
-using SYDATO.Game.Core;using SYDATO.Game.GenericNames; namespace SYDATO.Game.Logic {
+using SYDATO.Game.GenericNames; namespace SYDATO.Game.Logic {
     public class WaitJob : JobBase {
         const string NameInternal = "WaitJob";
         public override string Name { get { return NameInternal; } }
@@ -16,8 +16,8 @@ using SYDATO.Game.Core;using SYDATO.Game.GenericNames; namespace SYDATO.Game.Log
             useRealTime = true; ticksOrSecs = seconds;
             startTime = -1.0f;
         }
-        public static WaitJob CreateTicks(int tickDuration, bool allowStop) { return new WaitJob(tickDuration, allowStop); }
-        public static WaitJob CreateSecs(float seconds, bool allowStop) { return new WaitJob(seconds, allowStop); }
+        public static WaitJob CreateTicks(int tickDuration, bool allowStop = true) { return new WaitJob(tickDuration, allowStop); }
+        public static WaitJob CreateSecs(float seconds, bool allowStop = true) { return new WaitJob(seconds, allowStop); }
         /*********************/
         public override bool Run(ActorBrain thisBrain) {
             if (useRealTime) {

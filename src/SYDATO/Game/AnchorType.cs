@@ -1,6 +1,6 @@
 /*
- * Entry modes for placing a character in a room; Default, the first member, is what an unset
- * AnchorType holds, while In, Out and Direct each carry the placement rule noted on them.
+ * Entry modes for placing a character in a room; Default (zero) is what an unset AnchorType holds,
+ * Undefined names no type at all, while In, Out and Direct each carry the placement rule noted on them.
  */
 namespace SYDATO.Game
 {
@@ -9,6 +9,8 @@ namespace SYDATO.Game
     /// </summary>
     public enum AnchorType
     {
+        Undefined = -1,
+
         Default,
 
         /// <summary>

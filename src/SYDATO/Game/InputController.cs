@@ -31,7 +31,7 @@ namespace SYDATO.Game
     /// May have to be extended for other peripherals...
     /// </summary>
     [ExecutionOrder(-150)]
-    public class InputController : MonoBehaviour
+    public partial class InputController : MonoBehaviour
     {
         /// <summary>
         /// Static, so listeners can subscribe without an instance; TriggerInputDeviceChange raises
@@ -684,7 +684,7 @@ namespace SYDATO.Game
                 }
                 else if (SceneController.HasInstance)
                 {
-                    SceneController.Instance.LoadStartupScene(activateCamera: true, playTransition: false); //we don't know where we came from...                    
+                    SceneController.Instance.LoadStartupScene(true, false); //we don't know where we came from...                    
                 }
             }
             else

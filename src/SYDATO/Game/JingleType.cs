@@ -1,5 +1,6 @@
 /*
- * Short music cues for game moments; Start is the zero value.
+ * Short music cues for game moments; Start is the zero value. The Level* names are the end-of-level
+ * cues under the names the level end uses.
  */
 namespace SYDATO.Game
 {
@@ -12,6 +13,10 @@ namespace SYDATO.Game
         GameWonPerfect, // Perfect! ending
         Joke, 
         ActionInterrupt,
-        Alarm
+        Alarm,
+
+        LevelLost = Failed,
+        LevelWon = GameWon,
+        LevelWonBonus = GameWonPerfect
     }
 }

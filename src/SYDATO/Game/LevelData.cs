@@ -34,7 +34,7 @@ namespace SYDATO.Game
         ///
         /// Neighbor Rage Level Maximum and Multiplier per Trick (defaults)
         ///
-        [Header("Neighbor Rage Decrease: bonus reached at " + 100000)]
+        [Header("Neighbor Rage Decrease: bonus reached at 100000")]
         [SerializeField]
         private int _rageLevelMax = 120000;
         [SerializeField]

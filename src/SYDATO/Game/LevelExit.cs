@@ -118,7 +118,7 @@ namespace SYDATO.Game
                     if (hotRegion.transform.parent != transform)
                     {
                         hotRegion.transform.SetParent(transform);
-                        _exitPortal.TargetPortal.SetCurrentRoom(CurrentRoom, playerOccupied: false, updateEntityParent: true);
+                        _exitPortal.TargetPortal.SetCurrentRoom(CurrentRoom, keepRoomRelativePosition: false, refreshHotRegions: true);
                         _exitPortal.TargetPortal.transform.SetParent(_exitPortal.transform.parent);
                     }
                 }
@@ -126,7 +126,7 @@ namespace SYDATO.Game
                 {
                     // hot region now hangs off the target
                     hotRegion.transform.SetParent(_exitPortal.TargetPortal.transform);
-                    _exitPortal.TargetPortal.SetCurrentRoom(_targetRoom, playerOccupied: false, updateEntityParent: true);
+                    _exitPortal.TargetPortal.SetCurrentRoom(_targetRoom, keepRoomRelativePosition: false, refreshHotRegions: true);
                 }
             }
 

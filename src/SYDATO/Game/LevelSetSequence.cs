@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SYDATO.Core;
-using SYDATO.Game.Core;
-using SYDATO.Game.Serialization;
 using UnityEngine;
 
 namespace SYDATO.Game

@@ -1,6 +1,6 @@
 /*
- * Movement styles and carry poses; Idle is 0, so MoveTypeCount after Stair equals 13, the number
- * of real types.
+ * Movement styles and carry poses; Idle is 0, so MoveTypeCount (= Unknown, the first invalid
+ * value) equals 16, the number of real types. The types between Idle and StandUp are moving ones.
  */
 namespace SYDATO.Game
 {
@@ -20,7 +20,11 @@ namespace SYDATO.Game
         Start,
         SneakFast,
         Stair,
+        Swim,
+        StandUp,
+        Nudge_PassiveAggressive,
 
-        MoveTypeCount
+        Unknown,
+        MoveTypeCount = Unknown
     }
 }

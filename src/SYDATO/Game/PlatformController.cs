@@ -11,7 +11,6 @@ using Assets.Platforms.Dalvevio.Platform.Steam;
 using Assets.Platforms.Dalvevio.Platform.Commons;
 using Assets.Platforms.Dalvevio.Achievements;
 using Assets.Platforms.Dalvevio.Promises;
-using SimpleJSON;
 
 namespace SYDATO.Game
 {

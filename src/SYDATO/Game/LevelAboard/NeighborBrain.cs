@@ -159,7 +159,7 @@ namespace SYDATO.Game.LevelAboard
         {
             logic.ClearActorBubble(theBrain);
 
-            Player player = logic.GetPlayer();
+            Actor player = logic.GetPlayer();
             if (didEnableTrickCam && logic.TheGameCam.IsTrickCamActive && player.CurrentRoom == theEntry.CurrentRoom) {
                 ActionScript script = new ActionScript(theBrain);
                 script.AddJob(CreateActivateTrickCamCBJob(false));

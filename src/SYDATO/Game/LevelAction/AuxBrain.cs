@@ -1,6 +1,4 @@
 using System;
-using SYDATO.Game.Events;
-using SYDATO.Game.LevelAction.Minigames;
 using SYDATO.Game.Logic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System;
-using SYDATO.Game.Events;
 using SYDATO.Game.Logic;
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -2,7 +2,6 @@ using SYDATO.Core;
 using SYDATO.Game.Logic;
 using Animancer;
 using SYDATO.Game.LevelArt;
-using static SYDATO.Game.LevelArt.NeighborAnims;
 
 namespace SYDATO.Game.LevelArt
 {

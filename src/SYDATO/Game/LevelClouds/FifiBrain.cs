@@ -1,4 +1,3 @@
-using SYDATO.Game.Characters;
 using SYDATO.Game.Logic;
 using UnityEngine;
 
@@ -22,11 +21,11 @@ namespace SYDATO.Game.LevelClouds
 				Debug.Log("FifiActor: Brainscript.OnEnable()");
 				if (_startInIdleState)
 				{
-					Initialize(enteredByLoading: false, new State(IdleState));
+					Initialize(allowStop: false, new State(IdleState));
 				}
 				else
 				{
-					Initialize(enteredByLoading: false, new State(InitState));
+					Initialize(allowStop: false, new State(InitState));
 				}
 			}
 		}

@@ -1,5 +1,4 @@
 using System;
-using SYDATO.Game.Characters;
 using SYDATO.Game.Logic;
 using UnityEngine;
 
@@ -39,11 +38,11 @@ namespace SYDATO.Game.LevelClouds
 				Debug.Log("MotherActor: Brainscript.OnEnable()");
 				if (_startInIdleState)
 				{
-					Initialize(enteredByLoading: false, new State(IdleState));
+					Initialize(allowStop: false, new State(IdleState));
 				}
 				else
 				{
-					Initialize(enteredByLoading: false, new State(InitState));
+					Initialize(allowStop: false, new State(InitState));
 				}
 			}
 		}

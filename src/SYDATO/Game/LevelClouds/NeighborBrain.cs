@@ -2,7 +2,6 @@ using System;
 using SYDATO.Core;
 using SYDATO.Game;
 using UnityEngine;
-using SYDATO.Game.Characters;
 using SYDATO.Game.Logic;
 
 namespace SYDATO.Game.LevelClouds

@@ -52,7 +52,7 @@ namespace SYDATO.Game.LevelDarling
             {
                 logic.RemoveEntityFromWorld(theBucketBarGuarded);
                 logic.AddEntityToWorld(theBucketBar);
-                theBrain.AddJob(ActionJob.Create(theBrain.Entity, "drink", isPriority: false, isPlayed: false));
+                theBrain.AddJob(ActionJob.Create(theBrain.Entity, "drink", showProgress: false, stop: false));
                 SetState(new State(BeDrunkState));
             }
         }

@@ -32,7 +32,7 @@ namespace SYDATO.Game.LevelDarling
             cmd.Execute(theBrain);
             if (cmd.Name.EqualsIgnoreCase("revenge") || cmd.Name.EqualsIgnoreCase("tongue"))
             {
-                theBrain.AddJob(ActionJob.Create(theBrain.Entity, "tongue", isPriority: false, isPlayed: true));
+                theBrain.AddJob(ActionJob.Create(theBrain.Entity, "tongue", showProgress: false, stop: true));
             }
         }
 

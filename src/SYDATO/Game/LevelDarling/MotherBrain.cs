@@ -101,7 +101,7 @@ namespace SYDATO.Game.LevelDarling
         private void GoToDeckChairState(ActorBrain theBrain)
         {
             logic.SetActorBubble(theBrain, theDeckChair.Icon);
-            EnterObjectForWhile(theBrain, theDeckChair, logic.ConvertSecondsToLogicTicks(sunTimeSeconds), new State(WaitForSwimState), stopEvenIfEntityIsDamaged: true, stopEvenIfEntityIsLocked: true, "sleep");
+            EnterObjectForWhile(theBrain, theDeckChair, logic.ConvertSecondsToLogicTicks(sunTimeSeconds), new State(WaitForSwimState), showProgress: true, allowStop: true, "sleep");
         }
 
         private void WaitForSwimState(ActorBrain theBrain)
@@ -130,7 +130,7 @@ namespace SYDATO.Game.LevelDarling
         private void GoToPoolState(ActorBrain theBrain)
         {
             logic.SetActorBubble(theBrain, thePool.Icon);
-            EnterObjectForWhile(theBrain, thePool, logic.ConvertSecondsToLogicTicks(swimTimeSeconds), new State(GoToDeckChairState), stopEvenIfEntityIsDamaged: true, stopEvenIfEntityIsLocked: true, "inactive");
+            EnterObjectForWhile(theBrain, thePool, logic.ConvertSecondsToLogicTicks(swimTimeSeconds), new State(GoToDeckChairState), showProgress: true, allowStop: true, "inactive");
         }
 
         private void HurtNeighborState(ActorBrain theBrain)

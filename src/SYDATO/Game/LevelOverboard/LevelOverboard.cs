@@ -55,7 +55,7 @@ namespace SYDATO.Game.LevelOverboard
 				this.logic.AddEntityToWorld(this.theHandBag, null, -1, null);
 			}
 
-			if (this.IsEntityPresent(this.theFifi) && this.theWoodyActor.CurrentRoom == this.logic.GetRoomByName("topright"))
+			if (IsEntityPresent(this.theFifi) && this.theWoodyActor.CurrentRoom == this.logic.GetRoomByName("topright"))
 			{
 				this.theFifi.PlayAnimByName("snarl", 0, null);
 			}
@@ -341,7 +341,7 @@ namespace SYDATO.Game.LevelOverboard
 			this.logic.SetActorBubble(theBrain, this.theWCLeftM.Icon);
 
 			theBrain.SetMoveType(MoveType.Run);
-			Item wcItem = this.IsEntityPresent(this.theWCSignManip) ? this.theWCRightF : this.theWCLeftM;
+			Item wcItem = IsEntityPresent(this.theWCSignManip) ? this.theWCRightF : this.theWCLeftM;
 			if (MovingToObject(theBrain, wcItem, null))
 			{
 			}
@@ -566,7 +566,7 @@ namespace SYDATO.Game.LevelOverboard
 
 				ActionScript actionScript = new ActionScript(theBrain);
 
-				if (this.IsEntityPresent(this.theKidManip))
+				if (IsEntityPresent(this.theKidManip))
 				{
 					actionScript.AddAction(this.theCabinPhone, "crash");
 

@@ -1,13 +1,9 @@
 using System;
 using UnityEngine;
 using SYDATO.Core;
-using SYDATO.Game.Animation;
-using SYDATO.Game.Audio;
 using SYDATO.Game.Logic;
 using Logic = SYDATO.Game.Logic;
 using SYDATO.Game.UI;
-using SYDATO.Game.Effects;
-using SYDATO.Game.Components;
 using TMPro;
 
 

@@ -7,10 +7,7 @@ using UnityEngine.UI;
 using SmartLocalization;
 using SYDATO.Game;
 using SYDATO.Game.GenericNames;
-using SYDATO.Game.Huds;
 using SYDATO.Game.Logic;
-using SYDATO.Game.Logic.States;
-using SYDATO.Game.Templates;
 using SYDATO.Game.UI;
 using Animancer;
 

@@ -48,7 +48,7 @@ namespace SYDATO.Game.Logic {
 			state = ActionJobState.Init;
 		}
 
-		public static ActionJob Create(GameEntity targetEntity, string actionName, bool showProgress, bool stop) {
+		public static ActionJob Create(GameEntity targetEntity, string actionName, bool showProgress = false, bool stop = false) {
 			if (targetEntity == null) {
 				Debug.LogErrorFormat("ActionJob.Create(): targetEntity is null...");
 				return null;
@@ -66,14 +66,14 @@ namespace SYDATO.Game.Logic {
 			return job;
 		}
 
-		public static ActionJob CreateFromAction(GameEntity targetEntity, EntityAction action, bool showProgress, bool stop) {
+		public static ActionJob CreateFromAction(GameEntity targetEntity, EntityAction action, bool showProgress, bool stop = false) {
 			ActionJob job = new ActionJob(showProgress, stop);
 			job.AddActionPair(targetEntity, action);
 
 			return job;
 		}
 
-		public static ActionJob Create(GameEntity targetEntity1, string actionName1, GameEntity targetEntity2, string actionName2, bool showProgress, bool stop) {
+		public static ActionJob Create(GameEntity targetEntity1, string actionName1, GameEntity targetEntity2, string actionName2, bool showProgress, bool stop = false) {
 			ActionJob job = new ActionJob(showProgress, stop);
 
 			var action = targetEntity1.GetAction(actionName1);

@@ -143,7 +143,7 @@ namespace SYDATO.Game.Logic
             AddJob(job);
         }
 
-        public void AddShout(ShoutCategory category, bool faceingBackwards = false, bool changeBubble = true)
+        public void AddShout(ShoutCategory category = ShoutCategory.Standard, bool faceingBackwards = false, bool changeBubble = true)
         {
             if (changeBubble == true)
             {

@@ -23,7 +23,7 @@ public class ApproachObjectCommand : Command
     this.shouldSneak = sneak;
   } //ApproachObjectCommand
 
-  public static ApproachObjectCommand Create(GameEntity target, string text)
+  public static ApproachObjectCommand Create(GameEntity target, string text = null)
   {
     return new ApproachObjectCommand("approachobj", target, text, false);
   } //Create

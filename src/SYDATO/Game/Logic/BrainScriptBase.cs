@@ -172,7 +172,7 @@ namespace SYDATO.Game.Logic {
 			return (Get2StateEntity(state1Entity, state2Entity) == state2Entity);
 		}
 
-		public void EnterObjectForWhile(ActorBrain theBrain, GameEntity destEntity, int timeTicks, BrainScriptBase.State nextState, bool showProgress, bool allowStop, string hudElementStyle) {
+		public void EnterObjectForWhile(ActorBrain theBrain, GameEntity destEntity, int timeTicks, BrainScriptBase.State nextState, bool showProgress = true, bool allowStop = true, string hudElementStyle = null) {
 			if (theBrain == null || destEntity == null)
 				return;
 			JobBase job = null;
@@ -342,7 +342,7 @@ namespace SYDATO.Game.Logic {
 			thisBrain.AddJob(waitJob);
 		}
 
-		public static CallbackJob CreateTrickBeginCBJob(bool enableTrickCam, TrickCallbackFlag flags) {
+		public static CallbackJob CreateTrickBeginCBJob(bool enableTrickCam, TrickCallbackFlag flags = TrickCallbackFlag.None) {
 			if (enableTrickCam) {
 				flags |= TrickCallbackFlag.EnableTrickCam;
 			}
@@ -415,7 +415,7 @@ namespace SYDATO.Game.Logic {
 			return CallbackJob.Create(new SetDirectMoveCallback(enableFlag));
 		}
 
-		public static CallbackJob CreateSwitchObjectCBJob(GameEntity oldEntity, GameEntity newEntity, int newDrawLayer, string animNameToPlay) {
+		public static CallbackJob CreateSwitchObjectCBJob(GameEntity oldEntity, GameEntity newEntity, int newDrawLayer, string animNameToPlay = null) {
 			return CallbackJob.Create(new SwitchObjectsCallback(oldEntity, newEntity, newDrawLayer, animNameToPlay));
 		}
 
@@ -463,7 +463,7 @@ namespace SYDATO.Game.Logic {
 			return CallbackJob.Create(new TriggerTutorialCallback(tutId, cameraFocus));
 		}
 
-		public static CallbackJob CreateSetInteractibleCBJob(GameEntity target, bool interactibleFlag) {
+		public static CallbackJob CreateSetInteractibleCBJob(GameEntity target, bool interactibleFlag = true) {
 			return CallbackJob.Create(new SetInteractibleCallback(target, interactibleFlag));
 		}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SYDATO.Game.Utils;
 
 namespace SYDATO.Game.Logic
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SYDATO.Game.Utils;
 using SYDATO.Game.GenericNames;
 
 namespace SYDATO.Game.Logic

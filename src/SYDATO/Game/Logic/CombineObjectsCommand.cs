@@ -28,7 +28,7 @@ public class CombineObjectsCommand : Command
     this.enableSneak = sneaking;
   } //CombineObjectsCommand
 
-  public static CombineObjectsCommand Create(ICombinable itemA, ICombinable itemB, Vector3 position, string actionText, bool sneaking)
+  public static CombineObjectsCommand Create(ICombinable itemA, ICombinable itemB, Vector3 position, string actionText = null, bool sneaking = false)
   {
     return new CombineObjectsCommand("combine", itemA, itemB, position, actionText, sneaking);
   } //Create

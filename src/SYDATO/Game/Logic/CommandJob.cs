@@ -1,6 +1,4 @@
 using UnityEngine;
-using SYDATO.Game.Serialising;
-using SYDATO.Game.Utils;
 
 namespace SYDATO.Game.Logic
 {

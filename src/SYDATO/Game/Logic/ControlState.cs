@@ -872,7 +872,7 @@ namespace SYDATO.Game.Logic
             string animName = "startle1";
             switch (currentDir)
             {
-                case MoveDir.None:
+                case MoveDir.Undefined:
                 case MoveDir.Left: // Startle Left
                 case MoveDir.DownLeft:
                 case MoveDir.UpLeft: // Startle relative Right		

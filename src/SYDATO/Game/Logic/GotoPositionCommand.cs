@@ -34,7 +34,7 @@ namespace SYDATO.Game.Logic
             JobBase gotoJob = null;
             if (stopAtDoor)
             {
-                gotoJob = GotoRoomJob.Create(destRoom, enableSneaking ? MoveType.sneak : MoveType.run);
+                gotoJob = GotoRoomJob.Create(destRoom, enableSneaking ? MoveType.Sneak : MoveType.Run);
             }
             else
             {

@@ -4,8 +4,6 @@
  */
 using System;
 
-using SYDATO.Game.Character;
-using SYDATO.Framework.Console;
 
 namespace SYDATO.Game.Logic
 {

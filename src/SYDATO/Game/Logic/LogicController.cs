@@ -3150,7 +3150,7 @@ namespace SYDATO.Game.Logic
 
             if ( GameAudioPlayer.HasInstance )
             {
-                GameAudioPlayer.Instance.PlayMusic ( music , volume:0.3f, loop: true );
+                GameAudioPlayer.Instance.PlayMusic ( music , fadeDuration:0.3f, loop: true );
             }
         }
 
@@ -3201,7 +3201,7 @@ namespace SYDATO.Game.Logic
 
         //------------------------------
 
-        public void SetHeadAnim ( ActorBrain theBrain , string animName , bool loop )
+        public void SetHeadAnim ( ActorBrain theBrain , string animName , bool loop = true )
         {
             if( theBrain.IsPlayer )
             {
@@ -3375,7 +3375,7 @@ namespace SYDATO.Game.Logic
 
             if ( theBrain.IsPlayer )
             {
-                _theGameUI.SetWoodyBubble( iconSprite , makeVisible: true );
+                _theGameUI.SetWoodyBubble( iconSprite , autoShow: true );
             }
         }
 
@@ -3821,7 +3821,7 @@ namespace SYDATO.Game.Logic
         {
             // Same lookup either way; the first variant may return an invalid combination, the
             // second asks for valid ones only.
-            return _theCombinationHandler.GetFirstCombinationUsingCombinables( ingredientA , ingredientB , forceValid: false );
+            return _theCombinationHandler.GetFirstCombinationUsingCombinables( ingredientA , ingredientB , validOnly: false );
         }
         
 
@@ -3830,7 +3830,7 @@ namespace SYDATO.Game.Logic
 
         public Combination GetFirstValidCombination( ICombinable ingredientA , ICombinable ingredientB )
         {
-            return _theCombinationHandler.GetFirstCombinationUsingCombinables( ingredientA , ingredientB , forceValid: true );
+            return _theCombinationHandler.GetFirstCombinationUsingCombinables( ingredientA , ingredientB , validOnly: true );
         }
         
 
@@ -4873,7 +4873,7 @@ namespace SYDATO.Game.Logic
                     return;
                 }
 
-                if ( newHot.Tutorial != TutorialID.NONE )
+                if ( newHot.Tutorial != TutorialID.None )
                 {
                     TriggerTutorial( newHot.Tutorial );
                 }
@@ -5181,11 +5181,11 @@ namespace SYDATO.Game.Logic
                         // unlocked one with a portal sends the player through that portal.
                         if ( assembler.IsLocked || ( assembler.ExitPortal == null ) )
                         {
-                            cmd = UseObjectCommand.Create( assembler , null , thePlayerMoveCtrl.ShouldSneak , isInvoked: false );
+                            cmd = UseObjectCommand.Create( assembler , null , thePlayerMoveCtrl.ShouldSneak , silent: false );
                         }
                         else // it's unlocked and there's a portal setup to go, so walk it
                         {
-                            cmd = UseObjectCommand.Create( assembler.ExitPortal , null , thePlayerMoveCtrl.ShouldSneak , isInvoked: false );
+                            cmd = UseObjectCommand.Create( assembler.ExitPortal , null , thePlayerMoveCtrl.ShouldSneak , silent: false );
                         }
                     }
                     else if ( _theHoverInfo.HoveredEntity.GetFlag( EntityFlag.SingleUse ) )
@@ -5201,7 +5201,7 @@ namespace SYDATO.Game.Logic
                     }
                     else
                     {
-                        cmd = UseObjectCommand.Create( _theHoverInfo.HoveredEntity , null , thePlayerMoveCtrl.ShouldSneak , isInvoked: true );
+                        cmd = UseObjectCommand.Create( _theHoverInfo.HoveredEntity , null , thePlayerMoveCtrl.ShouldSneak , silent: true );
                     }
                 }
                 else if ( _theHoverInfo.IsFLoorHovered )
@@ -5223,7 +5223,7 @@ namespace SYDATO.Game.Logic
                     }
                     else
                     {
-                        cmd = GotoPositionCommand.Create( roomToApproach , hoveredWorldPos , null , isInvoked: false, shouldSneak: thePlayerMoveCtrl.ShouldSneak );
+                        cmd = GotoPositionCommand.Create( roomToApproach , hoveredWorldPos , null , stopAtDoor: false, sneaking: thePlayerMoveCtrl.ShouldSneak );
                     }
                 }
                 else if ( _theHoverInfo.IsPortalHovered || _theHoverInfo.IsOtherRoomHovered )
@@ -5232,7 +5232,7 @@ namespace SYDATO.Game.Logic
                     hoveredWorldPos.y = 0;
                     roomToApproach = _theHoverInfo.HoveredRoom;
                     // Clicking a portal or another room walks there as an invoked move.
-                    cmd = GotoPositionCommand.Create( roomToApproach , hoveredWorldPos , null , isInvoked: true , shouldSneak: thePlayerMoveCtrl.ShouldSneak );
+                    cmd = GotoPositionCommand.Create( roomToApproach , hoveredWorldPos , null , stopAtDoor: true , sneaking: thePlayerMoveCtrl.ShouldSneak );
                 }
                 else if ( _theHoverInfo.SelectedInvItem != null )
                 {
@@ -5457,7 +5457,7 @@ namespace SYDATO.Game.Logic
                             else
                             {
                                 GameCursor.SetType ( "move" );
-                                _theGameUI.SetWoodyBubble( null , makeVisible: true);
+                                _theGameUI.SetWoodyBubble( null , autoShow: true);
                             }
                         }
                         else if ( _theHoverInfo.IsOtherRoomHovered )

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ATS.Core;
 
 using SYDATO.Game;
 

@@ -457,7 +457,7 @@ public abstract class NeighborSYDATO1 : BrainScriptBase {
                     }
                     if (animByName != null)
                     {
-                        actionScript.AddPlayAnim(theBrain.Entity, animByName.Name, looping: true);
+                        actionScript.AddPlayAnim(theBrain.Entity, animByName.Name, isBlocking: true);
                     }
                 }
                 actionScript.AddSwitchObject(brokenEntity, repairedEntity);
@@ -472,7 +472,7 @@ public abstract class NeighborSYDATO1 : BrainScriptBase {
                 }
                 else
                 {
-                    actionScript.Execute(null, endExecution: true);
+                    actionScript.Execute(null, switchStateAtStart: true);
                 }
             }
         }

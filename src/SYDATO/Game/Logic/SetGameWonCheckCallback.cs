@@ -1,4 +1,3 @@
-using ATS.Core;
 
 
 namespace SYDATO.Game.Logic

@@ -1,4 +1,3 @@
-using ATS.Core;
 using UnityEngine;
 
 using SYDATO.Game;

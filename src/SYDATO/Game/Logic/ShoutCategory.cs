@@ -1,5 +1,5 @@
 /*
- * Implicit values run from Light at zero to HighSYDATO2 at five.
+ * Implicit values run from Light at zero to HighSYDATO2 at five, then None and Angry.
  */
 namespace SYDATO.Game.Logic
 {
@@ -10,6 +10,8 @@ namespace SYDATO.Game.Logic
 		Standard,
 		ExtraSYDATO1,
 		Heavy,
-		HighSYDATO2
+		HighSYDATO2,
+		None,
+		Angry
 	}
 }

@@ -90,7 +90,7 @@ namespace SYDATO.Game.Logic
 		[SerializeField] protected string _behaviorName = "<UnnamedBehavior>";		// json file name, but is search key in behaviour.triggerList
 		[SerializeField] protected string _actionActorName = string.Empty;
 		[SerializeField] protected bool _isRepeating = false;
-		[SerializeField, EnumMask(false)] protected TriggerFlag _flags = TriggerFlag.None;
+		[SerializeField, EnumMask(false)] protected TriggerFlag _flags = TriggerFlag.Never;
 
 		public TriggerBase Initialize(string behavior, string actionActor, TriggerFlag flags, bool repeat)
 		{

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using SYDATO.Game.Json;
 
 
 namespace SYDATO.Game.Logic

@@ -1,5 +1,4 @@
 using SYDATO.Core;
-using SYDATO.Game.Character;
 using SYDATO.Game.Logic;
 using UnityEngine;
 using UnityEngine.AI;

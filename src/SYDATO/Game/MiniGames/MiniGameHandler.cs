@@ -1,7 +1,6 @@
 using SYDATO.Core;
 using SYDATO.Game.Logic;
 using SYDATO.Game.MiniGames;
-using SYDATO.StateManagement;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -164,7 +164,7 @@ namespace SYDATO.Game.MiniGames
             overlayTransform.localPosition = Vector3.ClampMagnitude(overlayTransform.localPosition, offRange);
 
             // keep minigame alive as long as player did not succeed
-            SetState((_successValue > 0.9f) ? State.Finish : State.Run);
+            SetState((_successValue > 0.9f) ? State.Finishing : State.Running);
 
             if (_successValue >= 1)
             {

@@ -479,7 +479,7 @@ namespace SYDATO.Game.UI
 
         protected override void Start()
         {
-            base.OnEnable();
+            base.Start();
 
             // Builds the monospace tag once. The label stays hidden until a level starts the timer
             // coroutine or a score with ticks arrives.

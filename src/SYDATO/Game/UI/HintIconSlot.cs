@@ -1,5 +1,6 @@
 /*
- * Slot kinds; Undefined is zero, then Button1 is one through ButtonPlus at eight.
+ * Slot kinds; Undefined is zero, then Button1 is one through ButtonPlus at eight, then the shoulder
+ * and trigger slots.
  */
 namespace SYDATO.Game.UI
 {
@@ -13,6 +14,9 @@ namespace SYDATO.Game.UI
 		HotWorldObject,
 		TrickCamReady,
 		TrickCamActive,
-		ButtonPlus
+		ButtonPlus,
+		LeftShoulder,
+		LeftTrigger,
+		RightShoulder
 	};
 }

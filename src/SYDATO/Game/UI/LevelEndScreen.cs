@@ -1,5 +1,4 @@
 using SYDATO.Game.Localization;
-using SYDATO.Game.GameScreens;
 using SYDATO.Game.Logic;
 using SmartLocalization;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Animancer;
-using SYDATO.Game.GameScreens;
 using SYDATO.Game.Logic;
 using System;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using SYDATO.Game.Localization;
-using SYDATO.Game.GameScreens;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using SYDATO.Game.Entity;
 using SYDATO.Game.Logic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -123,7 +123,7 @@ namespace SYDATO.Game.UI
                 {
                     logic.TheGameUI.HideLevelPauseScreen();
 
-                    logic.EndGame();
+                    logic.EndGame(true);
                 }
             }
             else if(btn == optionsButton)

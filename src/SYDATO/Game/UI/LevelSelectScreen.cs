@@ -77,7 +77,7 @@ namespace SYDATO.Game.UI
             DOTweenID = scrollRect.GetInstanceID();
 
             if (preventMouseDragging && scrollRect.content.GetComponent<ConsumeDragEvent>() == null)
-                scrollRect.gameObject.AddComponent<ConsumeDragEvent>();
+                scrollRect.content.gameObject.AddComponent<ConsumeDragEvent>();
 
             if (LanguageManager.HasInstance)
                 HandleLanguageChanged(LanguageManager.Instance);

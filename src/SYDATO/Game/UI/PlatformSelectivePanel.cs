@@ -23,7 +23,7 @@ namespace SYDATO.Game.UI
 
         private bool CheckPlatform()
         {
-            SupportedRuntimePlatforms current = Application.platform;
+            SupportedRuntimePlatforms current = (SupportedRuntimePlatforms)Application.platform;
             return (platform == current);
         }
     }

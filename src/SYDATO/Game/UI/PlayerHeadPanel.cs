@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Collections;
 
 using SYDATO.Core;
-using SYDATO.Game.Audio;
 using SYDATO.Game.Logic;
-using SYDATO.Game.Anim;
 
 namespace SYDATO.Game.UI
 {
@@ -219,7 +217,7 @@ namespace SYDATO.Game.UI
         public void SetWoodyBubbleAnchor(Anchor anchor)
         {
             bubbleAnchor = anchor;
-            mainBubble.PinToWorldSpace(anchor);
+            mainBubble.PinToWorldSpace(anchor, Vector3.zero);
         }
 
         /// <summary>

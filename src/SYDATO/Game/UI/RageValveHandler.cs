@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 
-using SYDATO.Game.Audio;
 using SYDATO.Game.Logic;
 
 using Animancer;

@@ -9,12 +9,7 @@
  */
 using System;
 using SYDATO.Core;
-using SYDATO.Game.Audio;
-using SYDATO.Game.Constants;
-using SYDATO.Game.Flow;
 using SYDATO.Game.Logic;
-using SYDATO.Game.Player;
-using SYDATO.Platform.Input;
 using Rewired;
 using SmartLocalization;
 using TMPro;

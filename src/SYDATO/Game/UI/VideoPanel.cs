@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using SmartLocalization;
-using SYDATO.Game.UI.Components;
 
 namespace SYDATO.Game.UI
 {

@@ -8,7 +8,6 @@
  */
 using System;
 using Assets.Platforms.Dalvevio.Logging;
-using Assets.Platforms.Dalvevio.Platform.Achievements;
 using Assets.Platforms.Dalvevio.Platform.Commons;
 using Assets.Platforms.Dalvevio.Promises;
 using Assets.Platforms.Dalvevio.Timing;

@@ -3,7 +3,6 @@
  * incrementing, and call InvokeAchievementUnlocked to notify AchievementUnlocked subscribers.
  */
 using System;
-using Assets.Platforms.Dalvevio.Platform.Achievements;
 using Assets.Platforms.Dalvevio.Promises;
 
 namespace Assets.Platforms.Dalvevio.Platform.Commons

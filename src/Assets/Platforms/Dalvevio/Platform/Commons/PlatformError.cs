@@ -31,7 +31,8 @@ namespace Assets.Platforms.Dalvevio.Platform.Commons {
 		SettingsCorrupted,
 		ControllerDisconnected,
 		LoadgameError,
-		DeleteError
+		DeleteError,
+		StorageDeleteError = DeleteError
 	}
 
 }
