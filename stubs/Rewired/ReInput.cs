@@ -102,6 +102,7 @@ namespace Rewired
 
         public sealed class ControllerHelper
         {
+            Controller mLastActiveController;
             event Action<Controller> mLastActiveControllerChanged;
 
             public IList<Joystick> Joysticks { get; } = new List<Joystick>();
@@ -121,6 +122,14 @@ namespace Rewired
             public void RemoveLastActiveControllerChangedDelegate(Action<Controller> callback)
             {
                 mLastActiveControllerChanged -= callback;
+            }
+
+            internal void SetLastActiveController(Controller controller)
+            {
+                if (mLastActiveController == controller)
+                    return;
+                mLastActiveController = controller;
+                mLastActiveControllerChanged?.Invoke(controller);
             }
         }
 
@@ -160,9 +169,12 @@ namespace Rewired
         }
 
         // Input feed (stand-in only): a value set during frame N is read from frame N + 1 on, and
-        // a button that went down reads as down in that one frame.
+        // a button that went down reads as down in that one frame. The feed is typed, so input
+        // makes the keyboard the last active controller.
         public void SetAxis(int actionId, float value)
         {
+            if (value != 0f)
+                ReInput.controllers.SetLastActiveController(ReInput.controllers.Keyboard);
             if (!mActions.TryGetValue(actionId, out var state))
                 mActions.Add(actionId, state = new ActionState());
             int frame = UnityEngine.Time.frameCount;
