@@ -54,7 +54,7 @@ namespace Game.Tests
 
         public static Assets.Platforms.Dalvevio.Platform.Steam.Platform Instance => sPlatform.Value;
 
-        static void ClearSteamStarted()
+        public static void ClearSteamStarted()
         {
             typeof(Assets.Platforms.Dalvevio.Platform.Steam.SteamManager)
                 .GetField("s_EverInialized", BindingFlags.Static | BindingFlags.NonPublic)

@@ -654,6 +654,7 @@ namespace SYDATO.Game
                 {
                     _currentSaveGameData = CreateDefaultSaveGameData();
                     PlatformController.SaveSaveGame(_currentSaveGameData, null);
+                    RefreshLevelSetLocks();
                     _isSaveGameLoadingFinished = true;
                 }
             }

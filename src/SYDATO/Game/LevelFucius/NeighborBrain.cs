@@ -42,7 +42,7 @@ namespace SYDATO.Game.LevelFucius
     private void GoAskOlgaState(ActorBrain theBrain)
     {
       this.logic.SetActorBubble(theBrain, this.thePingPong.Icon);
-      if (BrainScriptBase.MovingToObject(theBrain, this.theOlgaMat))
+      if (BrainScriptBase.MovingToObject(theBrain, this.theOlgaMat, (BrainScriptBase.EnterObjectCB) null))
         return;
       if (this.doAskOlga)
       {
@@ -60,7 +60,7 @@ namespace SYDATO.Game.LevelFucius
     {
       this.logic.SetActorBubble(theBrain, this.thePingPong.Icon);
       Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.thePingPongGuarded, this.thePingPongEggGuarded, this.thePingPong, this.thePingPongEgg) as Item;
-      if ((UnityEngine.Object) firstExistingEntity != (UnityEngine.Object) null && !BrainScriptBase.MovingToObject(theBrain, firstExistingEntity))
+      if ((UnityEngine.Object) firstExistingEntity != (UnityEngine.Object) null && !BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, (BrainScriptBase.EnterObjectCB) null))
       {
         this.doAskOlga = true;
         ActionScript actionScript = new ActionScript(theBrain);
@@ -97,7 +97,7 @@ namespace SYDATO.Game.LevelFucius
     {
       this.logic.SetActorBubble(theBrain, this.theWaterSki.Icon);
       Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.theWaterSki, this.theWaterSkiNailed) as Item;
-      if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity))
+      if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, (BrainScriptBase.EnterObjectCB) null))
         return;
       this.logic.RemoveEntityFromWorld((GameEntity) firstExistingEntity);
       theBrain.IsInactive = true;
@@ -125,7 +125,7 @@ namespace SYDATO.Game.LevelFucius
         return;
       bool flag = (UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.theWaterSkiNailedGuarded;
       theBrain.SetMoveType(flag ? MoveType.Walk : MoveType.Swim);
-      if (BrainScriptBase.MovingToObject(theBrain, this.theWaterSki))
+      if (BrainScriptBase.MovingToObject(theBrain, this.theWaterSki, (BrainScriptBase.EnterObjectCB) null))
         return;
       theBrain.IsInactive = false;
       theBrain.SetMoveType(MoveType.Walk);
@@ -148,7 +148,7 @@ namespace SYDATO.Game.LevelFucius
     private void GoToEelSushiState(ActorBrain theBrain)
     {
       this.logic.SetActorBubble(theBrain, "eelsushi");
-      if (BrainScriptBase.MovingToObject(theBrain, this.theChef))
+      if (BrainScriptBase.MovingToObject(theBrain, this.theChef, (BrainScriptBase.EnterObjectCB) null))
         return;
       Actor firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.theChef, this.theChefBlind) as Actor;
       bool flag = BrainScriptBase.IsEntityPresent((GameEntity) this.theTube);
@@ -182,7 +182,7 @@ namespace SYDATO.Game.LevelFucius
     private void GoToFireworkState(ActorBrain theBrain)
     {
       this.logic.SetActorBubble(theBrain, this.theFirework.Icon);
-      if (BrainScriptBase.MovingToObject(theBrain, this.theFirework))
+      if (BrainScriptBase.MovingToObject(theBrain, this.theFirework, (BrainScriptBase.EnterObjectCB) null))
         return;
       ActionScript actionScript = new ActionScript(theBrain);
       if ((UnityEngine.Object) (BrainScriptBase.GetFirstExistingEntity(this.theFirework, this.theFireworkRope) as Item) == (UnityEngine.Object) this.theFireworkRope)
@@ -209,7 +209,7 @@ namespace SYDATO.Game.LevelFucius
     private void GoToSandLionState(ActorBrain theBrain)
     {
       this.logic.SetActorBubble(theBrain, this.theSandLion.Icon);
-      if (BrainScriptBase.MovingToObject(theBrain, this.theSandLion))
+      if (BrainScriptBase.MovingToObject(theBrain, this.theSandLion, (BrainScriptBase.EnterObjectCB) null))
         return;
       Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.theSandLion, this.theSandLionIron) as Item;
       ActionScript actionScript = new ActionScript(theBrain);

@@ -75,7 +75,7 @@ namespace SYDATO.Game.LevelFucius
       {
         Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.theOlgaMat, this.theOlgaMatGuarded) as Item;
         theBrain.Entity.SpriteOrderLayer = this.startSpriteLayer;
-        if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity))
+        if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, (BrainScriptBase.EnterObjectCB) null))
           return;
         if ((UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.theOlgaMat)
         {
@@ -105,7 +105,7 @@ namespace SYDATO.Game.LevelFucius
       else
       {
         Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.thePingPong, this.thePingPongEgg, this.thePingPongGuarded, this.thePingPongEggGuarded) as Item;
-        if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity))
+        if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, (BrainScriptBase.EnterObjectCB) null))
           return;
         if ((UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.thePingPong)
         {

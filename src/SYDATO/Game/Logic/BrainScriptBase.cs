@@ -260,7 +260,13 @@ namespace SYDATO.Game.Logic {
 			return Vector3.Distance(entity.Position, position) <= 0.8f;
 		}
 
-		public static bool MovingToObject(ActorBrain theBrain, GameEntity destEntity, Anchor anchor = null) {
+		public delegate void EnterObjectCB(ActorBrain theBrain, GameEntity destEntity);
+
+		public static bool MovingToObject(ActorBrain theBrain, GameEntity destEntity, EnterObjectCB onEntered) {
+			return MovingToObject(theBrain, destEntity, null, onEntered);
+		}
+
+		public static bool MovingToObject(ActorBrain theBrain, GameEntity destEntity, Anchor anchor = null, EnterObjectCB onEntered = null) {
 			if (theBrain == null || destEntity == null)
 				return false;
 			if (anchor == null)
@@ -268,6 +274,8 @@ namespace SYDATO.Game.Logic {
 			Vector3 position = (anchor != null ? anchor.Position : destEntity.GetAnchorOrEntityPositionByTargetName(theBrain.Entity.WorldObjectName));
 			if (!theBrain.Entity.IsAtPosition(position) || destEntity.CurrentRoom != theBrain.CurrentRoom) {
 				GotoObjectJob job = GotoObjectJob.Create(destEntity, anchor);
+				if (onEntered != null)
+					job.OnJobFinished += (aBrain, aJob) => onEntered(aBrain, destEntity);
 				theBrain.AddJob(job);
 				return true;
 			}

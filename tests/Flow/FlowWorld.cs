@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using System.Reflection;
+using SYDATO.Game;
+using UnityEngine;
+
+namespace Game.Tests.Flow
+{
+    // Builds what the flow tests need as a scene would: serialized fields set by reflection, the
+    // level sets as data, and the launch scene's PlatformController + InputController + UserDataController.
+    static class FlowWorld
+    {
+        public static void Set(object o, string field, object value)
+        {
+            FieldInfo f = null;
+            for (var t = o.GetType(); t != null && f == null; t = t.BaseType)
+                f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            f.SetValue(o, value);
+        }
+
+        public static T Get<T>(object o, string field)
+        {
+            FieldInfo f = null;
+            for (var t = o.GetType(); t != null && f == null; t = t.BaseType)
+                f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            return (T)f.GetValue(o);
+        }
+
+        public static GameObject Child(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform);
+            return go;
+        }
+
+        // Level sets chained in order; each set after the first needs (minCoins, minScore) of the set before it.
+        public static LevelSetSequence Sequence(params (string[] levels, int minCoins, int minScore)[] sets)
+        {
+            var levelSets = new LevelSet[sets.Length];
+            for (int i = sets.Length - 1; i >= 0; i--)
+            {
+                var ls = ScriptableObject.CreateInstance<LevelSet>();
+                foreach (string level in sets[i].levels)
+                    ls.Add(new DescriptionRecord(level, level.ToUpperInvariant(), "briefing " + level) { IntegerData = 10 });
+                Set(ls, "minCoinsToUnlock", sets[i].minCoins);
+                Set(ls, "minScoreToUnlock", sets[i].minScore);
+                if (i + 1 < sets.Length) Set(ls, "_nextLevelSet", levelSets[i + 1]);
+                levelSets[i] = ls;
+            }
+            var seq = ScriptableObject.CreateInstance<LevelSetSequence>();
+            Set(seq, "_levelSets", levelSets);
+            return seq;
+        }
+
+        public static LevelSetSequence TwoSeasons() => Sequence((new[] { "level_a", "level_b" }, 0, 0), (new[] { "level_c" }, 15, 100));
+
+        // The launch scene's data controllers, started and stepped until UserDataController has loaded.
+        public static UserDataController Launch(LevelSetSequence sequence)
+        {
+            SteamPlatform.ClearSteamStarted();
+            var go = new GameObject("launch");
+            go.SetActive(false);
+            var input = go.AddComponent<InputController>();
+            Set(input, "eventSystemPrefab", Host.CreatePrefab("events", e => e.AddComponent<UnityEngine.EventSystems.EventSystem>()).GetComponent<UnityEngine.EventSystems.EventSystem>());
+            Set(input, "cursorPrefab", Host.CreatePrefab("cursor", c => Set(c.AddComponent<SYDATO.Game.UI.GameCursor>(), "cursorAnimSet", AnimSet())).GetComponent<SYDATO.Game.UI.GameCursor>());
+            Set(input, "rewiredInitializerPrefab", Host.CreatePrefab("rewired", e => e.AddComponent<Rewired.Initializer>()).GetComponent<Rewired.Initializer>());
+            go.AddComponent<PlatformController>();
+            var udc = go.AddComponent<UserDataController>();
+            Set(udc, "_levelSetSequence", sequence);
+            go.SetActive(true);
+            for (int i = 0; i < 30 && !udc.IsLoadingFinished; i++) Host.Step();
+            return udc;
+        }
+
+        static EntityAnimSet AnimSet()
+        {
+            var set = ScriptableObject.CreateInstance<EntityAnimSet>();
+            Set(set, "_animations", new EntityAnimSet.AnimationArray());
+            return set;
+        }
+
+        // A UI controller with its message box prefab, as the launch and master scenes hold one.
+        public static SYDATO.Game.UI.UIControllerBase MessageBoxUI()
+        {
+            var box = Host.CreatePrefab("box", go =>
+            {
+                var mb = go.AddComponent<SYDATO.Game.UI.MessageBox>();
+                var nav = Child(go, "nav");
+                nav.AddComponent<SYDATO.Game.UI.SubmitCancelPanel>();
+                Child(nav, "ok").AddComponent<TMPro.TextMeshProUGUI>();
+                Child(nav, "cancel").AddComponent<TMPro.TextMeshProUGUI>();
+                Set(mb, "contentLabel", Child(go, "content").AddComponent<TMPro.TextMeshProUGUI>());
+            });
+            var cam = new GameObject("camera");
+            cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            var uiGo = new GameObject("ui");
+            uiGo.SetActive(false);
+            var ui = uiGo.AddComponent<SYDATO.Game.UI.UIControllerBase>();
+            Set(ui, "_messageBoxPrefab", box.GetComponent<SYDATO.Game.UI.MessageBox>());
+            uiGo.SetActive(true);
+            Host.Step();
+            return ui;
+        }
+
+        public static void Submit(Component box)
+        {
+            Host.Step();
+            UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.ISubmitHandler>(box.gameObject,
+                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
+        }
+
+        public static void Cancel(Component box)
+        {
+            Host.Step();
+            UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.ICancelHandler>(box.gameObject,
+                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.cancelHandler);
+        }
+
+        public static string SaveDir => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Application.productName);
+
+        // The game's log (Debug writes to standard output) while the action runs.
+        public static string Log(Action action)
+        {
+            var old = Console.Out;
+            var w = new StringWriter();
+            Console.SetOut(w);
+            try { action(); }
+            finally { Console.SetOut(old); }
+            return w.ToString();
+        }
+    }
+}

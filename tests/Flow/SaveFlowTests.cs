@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using SYDATO.Game;
+using SYDATO.Game.Logic;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Flow.FlowWorld;
+
+namespace Game.Tests.Flow
+{
+    // J2 (options and save loaded or created at start), J22 (level end score saved, locks refreshed),
+    // J23's rule side (UserDataController decides which achievements a finished level earns).
+    public class SaveFlowTests : IDisposable
+    {
+        readonly SaveFolder folder = new SaveFolder();
+
+        public SaveFlowTests()
+        {
+            Host.Reset();
+            folder.Use();
+        }
+
+        public void Dispose()
+        {
+            Host.Reset();
+            folder.Dispose();
+        }
+
+        static LevelRoot Level(string name)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            var root = go.AddComponent<LevelRoot>();
+            root.LevelName = name;
+            return root;
+        }
+
+        // The master scene's LogicController converts the score's logic ticks into seconds.
+        static GameScore Won(int coins, int maxCoins)
+        {
+            new GameObject("logic").AddComponent<LogicController>();
+            var score = new GameScore { MaxCoins = maxCoins, GameTimeTicks = 1000 };
+            score.CoinCount = coins;
+            return score;
+        }
+
+        [Fact]
+        public void StartCreatesOptionsAndSaveFilesAndTheNextStartReadsThemBack()
+        {
+            var seq = TwoSeasons();
+            var udc = Launch(seq);
+            Assert.True(udc.IsLoadingFinished);
+            Assert.True(File.Exists(Path.Combine(SaveDir, "SYDATOSettings.json")));
+            Assert.True(File.Exists(Path.Combine(SaveDir, "savegame.sav")));
+            Assert.Equal(3, udc.CurrentSaveGameData.LevelStatsCount);
+            Assert.True(seq.FirstSeason.IsUnlocked);
+            Assert.False(seq.SecondSeason.IsUnlocked);
+
+            udc.CurrentOptions.MusicVolume = 0.25f;
+            udc.SaveGameOptions();
+            udc.CurrentSaveGameData.HasWatchedIntro = true;
+            udc.SaveSaveGameData();
+            Host.Step();
+
+            Host.Reset();
+            udc = Launch(seq = TwoSeasons());
+            Assert.True(udc.IsLoadingFinished);
+            Assert.Equal(0.25f, udc.CurrentOptions.MusicVolume);
+            Assert.True(udc.CurrentSaveGameData.HasWatchedIntro);
+        }
+
+        [Fact]
+        public void AWonLevelIsSavedAndUnlocksTheNextSeason()
+        {
+            var seq = TwoSeasons();
+            var udc = Launch(seq);
+            string log = Log(() =>
+            {
+                udc.ApplyGameEndScore(Level("level_a"), Won(8, 10), true);
+                udc.ApplyGameEndScore(Level("level_b"), Won(10, 10), true);
+                Host.Step();
+            });
+
+            Assert.True(seq.SecondSeason.IsUnlocked);
+            Assert.True(seq.IsLevelUnlocked("level_c"));
+            Assert.Contains("triggering achievement 'Pilot'", log);
+            Assert.Contains("triggering achievement 'SecondSeason'", log);
+            Assert.Contains("triggering achievement 'FirstStrike'", log);
+            Assert.Contains("triggering achievement 'Finale'", log);
+            Assert.DoesNotContain("AllThatsWell", log);
+
+            // What was written is what the next start reads.
+            Host.Reset();
+            udc = Launch(seq = TwoSeasons());
+            var b = udc.GetPlayedLevelStats("level_b");
+            Assert.Equal(1, b.TimesSolved);
+            Assert.Equal(1, b.TimesPerfect);
+            Assert.Equal(10, b.MaxCoinsAchieved);
+            Assert.Equal(0, udc.GetPlayedLevelStats("level_a").TimesPerfect);
+            Assert.True(seq.SecondSeason.IsUnlocked);
+        }
+
+        [Fact]
+        public void ALostLevelCountsAsPlayedOnlyAndEarnsNothing()
+        {
+            var seq = TwoSeasons();
+            var udc = Launch(seq);
+            string log = Log(() => udc.ApplyGameEndScore(Level("level_a"), new GameScore(), false));
+            var a = udc.GetPlayedLevelStats("level_a");
+            Assert.Equal(1, a.TimesPlayed);
+            Assert.Equal(0, a.TimesSolved);
+            Assert.False(udc.IsFirstLevelCompleted);
+            Assert.DoesNotContain("triggering achievement", log);
+        }
+
+        [Fact]
+        public void WinningTheLastLevelOfAllSeasonsEarnsTheFinalAchievements()
+        {
+            var seq = Sequence((new[] { "level_a" }, 0, 0), (new[] { "level_b" }, 0, 0), (new[] { "level_c" }, 0, 0), (new[] { "level_d" }, 0, 0));
+            var udc = Launch(seq);
+            string log = Log(() =>
+            {
+                foreach (string l in new[] { "level_a", "level_b", "level_c", "level_d" })
+                    udc.ApplyGameEndScore(Level(l), Won(1, 1), true);
+            });
+            Assert.True(udc.IsLastLevelCompleted);
+            foreach (string a in new[] { "ThirdSeason", "FourthSeason", "SecondStrike", "ThirdStrike", "HomeRun", "AllThatsWell", "PrankMaster" })
+                Assert.Contains("triggering achievement '" + a + "'", log);
+        }
+    }
+}
