@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's 2D physics components (engine not available outside Unity; nothing is simulated, values set are kept).
+// Stand-in for UnityEngine's 2D physics components (engine not available outside Unity; a simulated dynamic body moves by its velocity, nothing else is simulated, values set are kept).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,6 +12,16 @@ namespace UnityEngine
 
     public sealed class Rigidbody2D : Component
     {
+        public Rigidbody2D() { Host.FrameUpdate += Simulate; }
+
+        // The frame's physics steps: a simulated, non-kinematic body moves by velocity over the frame's time.
+        void Simulate()
+        {
+            if (m_Destroyed) { Host.FrameUpdate -= Simulate; return; }
+            if (simulated && !isKinematic && gameObject.activeInHierarchy)
+                transform.position += (Vector3)(velocity * Time.deltaTime);
+        }
+
         public Vector2 velocity { get; set; }
         public bool simulated { get; set; } = true;
         public bool isKinematic { get; set; }

@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using SYDATO.Game;
+using UnityEngine;
+using UnityEngine.Audio;
+using Xunit;
+using Game.Tests.Level;
+
+namespace Game.Tests.Game
+{
+    // J30: music, jingles, applause and volumes through GameAudioPlayer and a level's LevelAudioSet.
+    public class AudioJobTests
+    {
+        public AudioJobTests()
+        {
+            Host.Reset();
+        }
+
+        static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+
+        static void Frames(float seconds)
+        {
+            for (float t = 0f; t < seconds; t += Host.FrameTime) Host.Step();
+        }
+
+        [Fact]
+        public void StartJingleHoldsTheMusicThenLevelMusicApplauseAndVolumeFollow()
+        {
+            var mixer = new AudioMixer();
+            var player = new GameObject("GameAudioPlayer").AddComponent<GameAudioPlayer>();
+            LevelBuilder.Set(player, "gameAudioMixer", mixer);
+            Host.Step();
+            AudioSource[] sources = player.GetComponents<AudioSource>();
+            AudioSource music = sources[0], jingles = sources[1];
+            Assert.Same(mixer.FindMatchingGroups("Music")[0], music.outputAudioMixerGroup);
+
+            AudioClip start = Clip("jingle_start", 0.5f), normal = Clip("level_normal", 60f), slow = Clip("level_slow", 60f);
+            var set = ScriptableObject.CreateInstance<LevelAudioSet>();
+            LevelBuilder.Set(set, "jingleStart", start);
+            LevelBuilder.Set(set, "musicNormal", normal);
+            LevelBuilder.Set(set, "musicSlow", slow);
+            LevelBuilder.Set(set, "_gameAudioClips", new List<GameAudioClip> { new GameAudioClip { Clip = Clip("install1", 1f) }, new GameAudioClip { Clip = Clip("install2", 1f) } });
+            player.LoadAudioSet(set);
+
+            player.PlayStartJingle();
+            Assert.Same(start, jingles.lastOneShotClip);
+            player.PlayMusic(MusicType.Slow);
+            Assert.False(music.isPlaying);
+
+            Frames(0.6f);
+            Assert.Same(normal, music.clip);
+            Assert.True(music.isPlaying && music.loop);
+
+            player.PlayMusic(MusicType.Slow);
+            Frames(0.4f);
+            Assert.Same(slow, music.clip);
+            Assert.True(music.isPlaying);
+
+            player.PlayApplause(ApplauseType.Install);
+            Assert.StartsWith("install", jingles.lastOneShotClip.name);
+
+            GameAudioPlayer.MasterVolume = 0.5f;
+            Frames(0.4f);
+            Assert.True(mixer.GetFloat(GameAudioPlayer.MasterVolumeName, out float db));
+            Assert.Equal(-6.02f, db, 2);
+            Assert.Equal(0.5f, GameAudioPlayer.MasterVolume, 3);
+        }
+    }
+}

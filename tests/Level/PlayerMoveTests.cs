@@ -1,0 +1,67 @@
+using Rewired;
+using SYDATO.Game;
+using SYDATO.Game.Logic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Level
+{
+    // J9: the stick moves woody (Rewired axis → InputController → LogicController → WoodyMovement → body).
+    [Collection("Host")]
+    public class PlayerMoveTests
+    {
+        [Fact]
+        public void StickMovesWoodyRight()
+        {
+            var level = new LevelBuilder(InputDevice.GamePad);
+            var hall = level.Room("hall");
+            var woody = level.Woody(hall, 5f);
+            level.Start(30);
+            float x = woody.Entity.Position.x;
+
+            ReInput.players.GetPlayer(0).SetAxis(RewiredConsts.Action.MoveWoodyX, 1f);
+            LevelBuilder.Step(30);
+
+            Assert.True(woody.Entity.Position.x > x + 1f, "woody at " + woody.Entity.Position);
+        }
+
+        // J10: a click on the floor of another room becomes a GotoPositionCommand (as
+        // LogicController.HandleMouseClick makes it) → MoveJob → Dijkstra/ChangeRoomJob → MoveInRoomJob.
+        [Fact]
+        public void ClickInTheNextRoomWalksWoodyThroughTheDoor()
+        {
+            var level = new LevelBuilder(InputDevice.MouseKeyboard);
+            var hall = level.Room("hall");
+            var kitchen = level.Room("kitchen", 30f);
+            level.Door(hall, 18f, kitchen, 2f);
+            var woody = level.Woody(hall, 5f);
+            level.Start(30);
+
+            var target = new Vector3(40f, 0f);
+            Assert.True(woody.HandleTriggerCommand(GotoPositionCommand.Create(kitchen, target, null, false, false)));
+            for (int i = 0; i < 1200 && !woody.Entity.IsAtPosition(target); i++) Host.Step();
+
+            Assert.Same(kitchen, woody.CurrentRoom);
+            Assert.True(woody.Entity.IsAtPosition(target), "woody at " + woody.Entity.Position);
+        }
+
+        // J12 + J13: using a container walks woody there (UseObjectCommand → PlayerActionJob →
+        // CommandJob.UseItem → ShowContainerJob → TakeJob) and moves its item into his inventory.
+        [Fact]
+        public void UsingAContainerPutsItsItemInWoodysInventory()
+        {
+            var level = new LevelBuilder(InputDevice.MouseKeyboard);
+            var hall = level.Room("hall");
+            var beer = level.Thing("beer");
+            var fridge = level.Item(hall, "fridge", 12f, beer);
+            var woody = level.Woody(hall, 5f);
+            level.Start(30);
+
+            Assert.True(woody.HandleTriggerCommand(UseObjectCommand.Create(fridge, null, false)));
+            for (int i = 0; i < 1200 && woody.Entity.Inventory.GetTotalCount() == 0; i++) Host.Step();
+
+            Assert.Equal(1, woody.Entity.Inventory.GetTotalCount());
+            Assert.Equal(0, fridge.Inventory.GetTotalCount());
+        }
+    }
+}
