@@ -58,6 +58,7 @@ namespace SYDATO.Game.MiniGames
             base.Start();
 
             startPos = overlayTransform.localPosition;
+            progressMaterial = progressRenderer.material;
             progressMaterial.SetFloat(progressPropID, 0);
 
             if (progressLabel != null)
