@@ -28,6 +28,11 @@ namespace Game.Tests.Level
         public LevelBuilder(InputDevice device = InputDevice.GamePad, string levelName = "level_test")
         {
             Host.Reset();
+            // The pad keeps its state between tests: let go of what the tests press.
+            var pad = Rewired.ReInput.players.GetPlayer(0);
+            pad.SetAxis(RewiredConsts.Action.MoveWoodyX, 0f);
+            foreach (int action in new[] { RewiredConsts.Action.Sneak, RewiredConsts.Action.GamePause, RewiredConsts.Action.InventoryLeft, RewiredConsts.Action.InventoryRight })
+                pad.SetButton(action, false);
             InputController input = null;
             LogicController logic = null;
             GameUI ui = null;
@@ -50,6 +55,9 @@ namespace Game.Tests.Level
                 var grid = Child(inventory, "grid");
                 grid.AddComponent<HorizontalLayoutGroup>();
                 var panel = inventory.AddComponent<InventoryHUDPanel>();
+                Set(panel, "_hasCaption", true);
+                Set(panel, "standardBackground", Icon("standard"));
+                Set(panel, "mouseModeBackground", Icon("mouse"));
                 Set(panel, "descriptionBubble", Child(inventory, "bubble").AddComponent<TextBubble>());
                 Set(panel, "caption", Child(inventory, "caption").AddComponent<TMPro.TextMeshProUGUI>());
                 Set(panel, "descriptionButton", Child(inventory, "describe").AddComponent<Button>());
@@ -57,7 +65,12 @@ namespace Game.Tests.Level
                 Set(panel, "leftButton", Child(inventory, "left").AddComponent<Button>());
                 Set(panel, "rightButton", Child(inventory, "right").AddComponent<Button>());
                 Set(panel, "inventorySlotGrid", grid.AddComponent<RectTransform>());
-                Set(panel, "itemSlotPrefab", Host.CreatePrefab("slot", p => { p.AddComponent<RectTransform>(); p.AddComponent<Toggle>(); }).AddComponent<InventoryHUDSlotHandler>());
+                Set(panel, "itemSlotPrefab", Host.CreatePrefab("slot", p =>
+                {
+                    p.AddComponent<RectTransform>();
+                    p.AddComponent<Toggle>();
+                    Set(p.AddComponent<InventoryHUDSlotHandler>(), "itemImage", Child(p, "icon").AddComponent<Image>());
+                }).GetComponent<InventoryHUDSlotHandler>());
                 Set(panel, "spacerSlotPrefab", Host.CreatePrefab("spacer", p => p.AddComponent<RectTransform>()).AddComponent<SpacerSlotHandler>());
                 Hud(canvas.gameObject);
                 Child(canvas.gameObject, "hints").AddComponent<PanelHandlerBase>();
@@ -76,8 +89,10 @@ namespace Game.Tests.Level
                 ui = hud.AddComponent<GameUI>();
                 Set(ui, "gameTimeLabel", Child(canvas.gameObject, "time").AddComponent<TMPro.TextMeshProUGUI>());
                 Set(ui, "hintIconsPanel", canvas.GetComponentInChildren<PanelHandlerBase>(true));
-                ui.WoodyWorldProgressBar = Child(hud, "woodybar").AddComponent<ProgressBarHandler>();
-                ui.NeighborWorldProgressBar = Child(hud, "neighborbar").AddComponent<ProgressBarHandler>();
+                ui.WoodyWorldProgressBar = Bar(hud, "woodybar");
+                ui.NeighborWorldProgressBar = Bar(hud, "neighborbar");
+                Set(ui, "levelPauseScreenPrefab", PauseScreen());
+                Set(ui, "levelEndScreenPrefab", EndScreen());
                 var cam = new GameObject("camera");
                 cam.tag = "MainCamera";
                 cam.AddComponent<Camera>();
@@ -94,7 +109,11 @@ namespace Game.Tests.Level
             Input = input;
             Logic = logic;
             UI = ui;
-            Root = new GameObject(levelName).AddComponent<LevelRoot>();
+            // Built inactive and started by Start(), so its fields are in place before Awake as a loaded scene's are.
+            var rootObject = new GameObject(levelName);
+            rootObject.SetActive(false);
+            Root = rootObject.AddComponent<LevelRoot>();
+            Set(rootObject.AddComponent<DescriptionHandler>(), "_description", new DescriptionRecord(levelName, "Test level", "", null, null, null));
             Root.gameObject.AddComponent<CombinationHandler>();
             Root.LevelName = levelName;
             // Unity deserializes a scene's lists empty, never null.
@@ -119,15 +138,61 @@ namespace Game.Tests.Level
             Set(playerHead, "combineBubble", Bubble(player, "combine"));
             Set(playerHead, "descriptionBubble", Child(player, "description").AddComponent<TextBubble>());
             Set(playerHead, "liveAnimNames", new[] { "live1", "live2", "live3" });
-            Set(playerHead, "overlayProgressBar", Child(player, "progress").AddComponent<ProgressBarHandler>());
+            Set(playerHead, "overlayProgressBar", Bar(player, "progress"));
             var enemies = Child(canvas, "enemies");
             var enemyHeads = enemies.AddComponent<EnemyHeadsPanel>();
             Set(enemyHeads, "_neighborHeadPanel", Head(enemies, "neighbor"));
             Set(enemyHeads, "_motherHeadPanel", Head(enemies, "mother"));
-            Set(enemyHeads, "rageMeter", Child(enemies, "rage").AddComponent<ProgressBarHandler>());
+            Set(enemyHeads, "rageMeter", Bar(enemies, "rage"));
             var bonus = Child(canvas, "bonus");
             var bonusPanel = bonus.AddComponent<RageBonusPanel>();
             Set(bonusPanel, "bonusCountLabel", Child(bonus, "count").AddComponent<TMPro.TextMeshProUGUI>());
+        }
+
+        // A progress bar with the filled image it drives.
+        static ProgressBarHandler Bar(GameObject parent, string name)
+        {
+            var go = Child(parent, name);
+            Child(go, "fill").AddComponent<Image>().type = Image.Type.Filled;
+            return go.AddComponent<ProgressBarHandler>();
+        }
+
+        // The pause screen prefab: caption, level name and its five buttons.
+        static LevelPauseScreen PauseScreen()
+        {
+            return Host.CreatePrefab("pause", p =>
+            {
+                p.AddComponent<CanvasGroup>();
+                var screen = p.AddComponent<LevelPauseScreen>();
+                Set(screen, "hideAtStart", false);
+                Set(screen, "caption", Child(p, "caption").AddComponent<TMPro.TextMeshProUGUI>());
+                Set(screen, "levelNameText", Child(p, "level").AddComponent<TMPro.TextMeshProUGUI>());
+                foreach (string button in new[] { "resumeButton", "optionsButton", "restartLevelButton", "finishGameButton", "quitButton" })
+                    Set(screen, button, Child(p, button).AddComponent<Button>());
+            }).GetComponent<LevelPauseScreen>();
+        }
+
+        // The end screen prefab as far as a lost level shows it: the failed and results panels, caption and buttons.
+        static LevelEndScreen EndScreen()
+        {
+            return Host.CreatePrefab("end", p =>
+            {
+                p.AddComponent<CanvasGroup>();
+                var screen = p.AddComponent<LevelEndScreen>();
+                Set(screen, "hideAtStart", false);
+                Set(screen, "caption", Child(p, "caption").AddComponent<TMPro.TextMeshProUGUI>());
+                Set(screen, "resultsPanel", Child(p, "results"));
+                Set(screen, "failedPanel", Child(p, "failed"));
+                Set(screen, "continueButton", Child(p, "continue").AddComponent<Button>());
+                Set(screen, "restartButton", Child(p, "restart").AddComponent<Button>());
+            }).GetComponent<LevelEndScreen>();
+        }
+
+        public static Sprite Icon(string name)
+        {
+            var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+            sprite.name = name;
+            return sprite;
         }
 
         static BubbleHandler Bubble(GameObject parent, string name)
@@ -142,7 +207,7 @@ namespace Game.Tests.Level
             var go = Child(parent, name);
             var head = go.AddComponent<HeadPanel>();
             Set(head, "mainBubble", Bubble(go, "bubble"));
-            Set(head, "overlayProgressBar", Child(go, "progress").AddComponent<ProgressBarHandler>());
+            Set(head, "overlayProgressBar", Bar(go, "progress"));
             return head;
         }
 
@@ -154,8 +219,17 @@ namespace Game.Tests.Level
             start.AddEvent(Evt.GamePadSouth, Cond.True, Act.Use, "THIS");
             start.AddEvent(Evt.TriggerLeft, Cond.InventoryNotEmpty, Act.CycleInventoryLeft, "THIS");
             start.AddEvent(Evt.TriggerRight, Cond.InventoryNotEmpty, Act.CycleInventoryRight, "THIS");
+            // At a door the stick pushed towards it uses the door.
+            start.AddEvent(Evt.AtDoorLeft, Cond.True, Act.None, "ATDOORLEFT");
+            start.AddEvent(Evt.AtDoorRight, Cond.True, Act.None, "ATDOORRIGHT");
+            var left = ControlState.Create("ATDOORLEFT", start);
+            left.AddEvent(Evt.GoLeft, Cond.True, Act.Use, "START");
+            left.AddEvent(Evt.LeaveHotZone, Cond.True, Act.None, "START");
+            var right = ControlState.Create("ATDOORRIGHT", start);
+            right.AddEvent(Evt.GoRight, Cond.True, Act.Use, "START");
+            right.AddEvent(Evt.LeaveHotZone, Cond.True, Act.None, "START");
             var set = ScriptableObject.CreateInstance<ControlStateSet>();
-            set.Initialize(new[] { start, ControlState.CreateThePreviousSpecialState(), ControlState.CreateTheThisSpecialState() });
+            set.Initialize(new[] { start, left, right, ControlState.CreateThePreviousSpecialState(), ControlState.CreateTheThisSpecialState() });
             return set;
         }
 
@@ -183,7 +257,17 @@ namespace Game.Tests.Level
             back.TargetPortalName = there.WorldObjectName;
             Set(there, "_flags", ax < 10f ? EntityFlag.ToLeft : EntityFlag.ToRight);
             Set(back, "_flags", bx < 10f ? EntityFlag.ToLeft : EntityFlag.ToRight);
+            HotRegion(there);
+            HotRegion(back);
             return there;
+        }
+
+        // The region where the player standing makes the entity hot (gamepad mode).
+        public static void HotRegion(GameEntity entity, float width = 2f)
+        {
+            var go = Child(entity.gameObject, "HotRegion");
+            go.AddComponent<BoxCollider2D>().size = new Vector2(width, 4f);
+            Set(go.AddComponent<RegionHandler>(), "_regionType", RegionHandler.RegionTypeTag.HotRegion);
         }
 
         // The player "woody": Actor + SpriteAnimPlayer + WoodyMovement + ActorBrain with a WoodyBrain script.
@@ -192,8 +276,21 @@ namespace Game.Tests.Level
             Player = Actor("woody", room, x, ScriptableObject.CreateInstance<WoodyBrain>());
             Player.gameObject.AddComponent<Rigidbody2D>();
             Player.gameObject.AddComponent<ActorCollisionHandler>();
-            Player.gameObject.AddComponent<WoodyMovement>();
+            // Stick moves run (sneak button: walk); running is loud enough to wake a sleeper within a few ticks, walking is not.
+            Set(Player.gameObject.AddComponent<WoodyMovement>(), "_moveSpeeds", new List<MoveSpeed>
+            {
+                new MoveSpeed(MoveType.Run, new Vector2(2.5f, 1.5f), 0f, 100),
+                new MoveSpeed(MoveType.Walk, new Vector2(1.5f, 1f), 0f, 5),
+            });
             return Player;
+        }
+
+        // The neighbour, an enemy with a neighbour brain script.
+        public ActorBrain Neighbor(LevelRoom room, float x)
+        {
+            var brain = Actor("neighbor", room, x, ScriptableObject.CreateInstance<SYDATO.Game.LevelUnknown.NeighborBrain>(), EntityFlag.Bad);
+            brain.gameObject.AddComponent<NeighborMovement>();
+            return brain;
         }
 
         // An actor with a sprite player, its move anims and a brain (script optional).
@@ -202,7 +299,9 @@ namespace Game.Tests.Level
             var actor = Put<Actor>(room, name, new Vector3(x, 0f));
             Set(actor, "_flags", flags);
             actor.AnimSet = Anims(name, "start", "triumph", "wait", "fight", "die", "leave", "open", "take", "use");
-            Child(actor.gameObject, "sprite").AddComponent<SpriteAnimPlayer>();
+            var sprite = Child(actor.gameObject, "sprite");
+            sprite.AddComponent<SpriteRenderer>().sharedMaterial = new Material((Shader)null);
+            sprite.AddComponent<SpriteAnimPlayer>();
             var brain = actor.gameObject.AddComponent<ActorBrain>();
             if (script != null) Set(brain, "brainScript", script);
             return brain;
@@ -236,8 +335,7 @@ namespace Game.Tests.Level
         // An inventory item asset of the level's data.
         public InventoryItem Thing(string name)
         {
-            var thing = ScriptableObject.CreateInstance<InventoryItem>();
-            Set(thing, "_itemName", name);
+            var thing = ScriptableObject.CreateInstance<InventoryItem>().Initialize(name, name, name, Icon(name), null, null);
             Root.LevelData.AddInventoryItem(thing);
             return thing;
         }

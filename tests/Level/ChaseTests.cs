@@ -1,0 +1,89 @@
+using Rewired;
+using SYDATO.Game;
+using SYDATO.Game.Logic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Level
+{
+    // J17: noise wakes a sleeping neighbour (NoiseManager → "run" trigger → RunToRoomCommand → HunterJob),
+    // a caught woody loses a life (fight trigger → FightJob → "die" → DieJob → DecreaseLifesCounter), hiding.
+    [Collection("Host")]
+    public class ChaseTests
+    {
+        static Player Pad => ReInput.players.GetPlayer(0);
+
+        LevelBuilder level;
+        ActorBrain woody, neighbor;
+
+        void Build(bool sleeping, bool catches = false)
+        {
+            level = new LevelBuilder(InputDevice.GamePad);
+            var hall = level.Room("hall");
+            woody = level.Woody(hall, 3f);
+            neighbor = level.Neighbor(hall, 17f);
+            if (catches) neighbor.AddTrigger(ScriptableObject.CreateInstance<ObjectTrigger>().Initialize("fight", null, TriggerFlag.InSameRoom, true, "woody"));
+            level.Start(0);
+            neighbor.Entity.IsHidden = sleeping;
+        }
+
+        // Walking makes more noise a tick than the manager lets decay, sneaking less: only walking
+        // reaches the threshold and sends the sleeper hunting.
+        [Theory]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        public void WalkingPastASleepingNeighbourWakesHimSneakingDoesNot(bool sneak, bool alarmed)
+        {
+            Build(sleeping: true);
+            LevelBuilder.Step(10);
+            Pad.SetButton(RewiredConsts.Action.Sneak, sneak);
+            Pad.SetAxis(RewiredConsts.Action.MoveWoodyX, 1f);
+            LevelBuilder.Step(60);
+
+            Assert.True(woody.Entity.Position.x > 4f, "woody at " + woody.Entity.Position);
+            Assert.Equal(alarmed, level.Logic.IsHunterModeActive);
+            Assert.True(level.Logic.TheNoiseManager.CurrentNoiseLevel < level.Logic.TheNoiseManager.TriggerThreshold);
+        }
+
+        [Fact]
+        public void CaughtWoodyLosesALifeAndRespawns()
+        {
+            Build(sleeping: false, catches: true);
+            int lives = level.Logic.TheGameScore.LivesCount;
+            LevelBuilder.Step(120);
+
+            Assert.Equal(lives - 1, level.Logic.TheGameScore.LivesCount);
+            Assert.True(woody.IsRespawning);
+            Assert.False(level.UI.IsLevelEndScreenVisible);
+        }
+
+        [Fact]
+        public void CaughtOnTheLastLifeLosesTheLevel()
+        {
+            Build(sleeping: false, catches: true);
+            level.Logic.TheGameScore.LivesCount = 1;
+            LevelBuilder.Step(120);
+
+            Assert.Equal(0, level.Logic.TheGameScore.LivesCount);
+            Assert.True(level.UI.IsLevelEndScreenVisible);
+        }
+
+        // J12's hideout branch: using a hideout walks woody in and hides him (HideJob), so noise stops counting.
+        [Fact]
+        public void UsingAHideoutHidesWoody()
+        {
+            level = new LevelBuilder(InputDevice.MouseKeyboard);
+            var hall = level.Room("hall");
+            var wardrobe = level.Item(hall, "wardrobe", 12f);
+            LevelBuilder.Set(wardrobe, "_flags", EntityFlag.HideOut);
+            woody = level.Woody(hall, 5f);
+            level.Start(30);
+
+            Assert.True(woody.HandleTriggerCommand(UseObjectCommand.Create(wardrobe, null, false)));
+            for (int i = 0; i < 600 && !woody.Entity.IsHidden; i++) Host.Step();
+
+            Assert.True(woody.Entity.IsHidden);
+            Assert.Same(wardrobe, woody.Entity.ParentEntity);
+        }
+    }
+}

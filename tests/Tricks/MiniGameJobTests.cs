@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Linq;
+using Game.Tests.Level;
+using Rewired;
+using SYDATO.Game;
+using SYDATO.Game.Logic;
+using SYDATO.Game.MiniGames;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Level.LevelBuilder;
+
+namespace Game.Tests.Tricks
+{
+    // J18: taking from a container with a search mini game (TakeJob → LogicController.CreateMiniGame →
+    // SearchMiniGame run per tick with the stick → succeeded → item taken → DestroyMiniGame).
+    public class MiniGameJobTests
+    {
+        static Sprite Icon(string name)
+        {
+            var sprite = Sprite.Create(new Texture2D(64, 64), new Rect(0f, 0f, 64f, 64f), new Vector2(0.5f, 0.5f));
+            sprite.name = name;
+            return sprite;
+        }
+
+        // The search mini game prefab: its slot prefab, bubble, highlight frame and icon pool.
+        static SearchMiniGame SearchPrefab() => Host.CreatePrefab("search", go =>
+        {
+            var game = go.AddComponent<SearchMiniGame>();
+            Set(game, "slotPrefab", Host.CreatePrefab("slot", s =>
+            {
+                var slot = s.AddComponent<SearchMiniGameSlot>();
+                foreach (string field in new[] { "topSlot", "midSlot", "bottomSlot", "overlay" })
+                    Set(slot, field, Child(s, field).AddComponent<SpriteRenderer>());
+                Set(slot, "focusRenderer", Child(s, "focus"));
+            }).GetComponent<SearchMiniGameSlot>());
+            var underlay = Child(go, "underlay");
+            Set(game, "underlay", underlay);
+            Set(game, "underlayTailTransform", Child(underlay, "tail").transform);
+            Set(game, "highlightFrame", Child(go, "frame").AddComponent<SpriteRenderer>());
+            Set(game, "iconPool", new List<Sprite> { Icon("a"), Icon("b"), Icon("c"), Icon("d") });
+        }).GetComponent<SearchMiniGame>();
+
+        [Fact]
+        public void SearchingTheContainerWithTheStickFindsTheItem()
+        {
+            var level = new LevelBuilder(InputDevice.GamePad);
+            Random.InitState(3); // the game lays the slots out at random: one fixed layout
+            var hall = level.Room("hall");
+            var keyIcon = Icon("key");
+            var key = ScriptableObject.CreateInstance<InventoryItem>().Initialize("key", "Key", "", keyIcon, null, null);
+            level.Root.LevelData.AddInventoryItem(key);
+            var chest = level.Item(hall, "chest", 12f, key);
+            chest.gameObject.AddComponent<MiniGameHandler>().Initialize("search", SearchPrefab());
+            var woody = level.Woody(hall, 5f);
+            level.Start(30);
+
+            Assert.True(woody.HandleTriggerCommand(UseObjectCommand.Create(chest, null, false)));
+            for (int i = 0; i < 1200 && level.Logic.CurrentMiniGame == null; i++) Host.Step();
+            var game = Assert.IsType<SearchMiniGame>(level.Logic.CurrentMiniGame);
+            int target = Get<List<Sprite>>(game, "iconPool").IndexOf(keyIcon);
+
+            // As a player would: turn the focused slot up until it shows the key, then move right.
+            var player = ReInput.players.GetPlayer(0);
+            for (int push = 0; push < 40 && woody.Entity.Inventory.GetTotalCount() == 0; push++)
+            {
+                var slots = game.GetComponentsInChildren<SearchMiniGameSlot>().ToList();
+                var focused = slots.FindIndex(s => Get<GameObject>(s, "focusRenderer").activeSelf);
+                bool shown = focused >= 0 && slots[focused].IconIndices[slots[focused].CurrentIndex] == target;
+                int index = focused >= 0 ? slots[focused].CurrentIndex : -1;
+                player.SetAxis(shown ? RewiredConsts.Action.MoveWoodyX : RewiredConsts.Action.MoveWoodyY, 1f);
+                for (int i = 0; i < 60 && focused >= 0 && slots[focused].CurrentIndex == index
+                    && Get<GameObject>(slots[focused], "focusRenderer").activeSelf; i++) Host.Step();
+                player.SetAxis(RewiredConsts.Action.MoveWoodyX, 0f);
+                player.SetAxis(RewiredConsts.Action.MoveWoodyY, 0f);
+                Step(5);
+            }
+            for (int i = 0; i < 300 && woody.Entity.Inventory.GetTotalCount() == 0; i++) Host.Step();
+
+            Assert.Equal(1, woody.Entity.Inventory.GetCount(key));
+            Assert.Null(level.Logic.CurrentMiniGame);
+            Assert.True(game == null, "the mini game is destroyed");
+        }
+    }
+}
