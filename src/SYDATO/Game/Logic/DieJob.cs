@@ -1,6 +1,6 @@
 namespace SYDATO.Game.Logic
 {
-    // The victim's side of a fight: holds still while the attacker fights, then the player loses a life.
+    // The victim's side of a fight: holds still until the attacker lets go, then the player loses a life.
     public class DieJob : JobBase
     {
         private const string NameInternal = "DieJob";
@@ -41,7 +41,7 @@ namespace SYDATO.Game.Logic
                 }
             }
 
-            if (this.attacker != null && this.attacker.IsFighting && --this.ticksLeft > 0)
+            if (this.attacker != null && this.attacker.LockingEntity == theBrain.Entity && --this.ticksLeft > 0)
             {
                 return false;
             }

@@ -58,7 +58,7 @@ namespace SYDATO.Game.Logic
                 bool noLockingEntity = thisBrain.LockingEntity == null;
                 bool otherNoLockingEntity = target.Brain.LockingEntity == null;
 
-                if (thisBrain.IsFighting || target.Brain.IsFighting || thisBrain.IsPaused || target.Brain.IsPaused || playerIsRespawning || otherPlayerIsRespawning || thisBrain.IsInactive || target.Brain.IsInactive)
+                if (thisBrain.IsFighting || thisBrain.IsPaused || target.Brain.IsPaused || playerIsRespawning || otherPlayerIsRespawning || thisBrain.IsInactive || target.Brain.IsInactive)
                 {
                     return false;
                 }

@@ -66,8 +66,13 @@ namespace SYDATO.Game.Logic
                     break;
             }
 
-            theBrain.IsFighting = false;
+            // letting go ends the opponent's DieJob; stay fighting until it has ended
             theBrain.LockingEntity = null;
+            if (this.opponent != null && this.opponent.IsFighting)
+            {
+                return false;
+            }
+            theBrain.IsFighting = false;
             this.SignalOnJobFinished(theBrain);
             return true;
         }
