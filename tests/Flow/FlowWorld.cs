@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.Reflection;
 using SYDATO.Game;
 using UnityEngine;
+using static Game.Tests.Level.LevelBuilder;
 
 namespace Game.Tests.Flow
 {
@@ -10,29 +10,6 @@ namespace Game.Tests.Flow
     // level sets as data, and the launch scene's PlatformController + InputController + UserDataController.
     static class FlowWorld
     {
-        public static void Set(object o, string field, object value)
-        {
-            FieldInfo f = null;
-            for (var t = o.GetType(); t != null && f == null; t = t.BaseType)
-                f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            f.SetValue(o, value);
-        }
-
-        public static T Get<T>(object o, string field)
-        {
-            FieldInfo f = null;
-            for (var t = o.GetType(); t != null && f == null; t = t.BaseType)
-                f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            return (T)f.GetValue(o);
-        }
-
-        public static GameObject Child(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform);
-            return go;
-        }
-
         // Level sets chained in order; each set after the first needs (minCoins, minScore) of the set before it.
         public static LevelSetSequence Sequence(params (string[] levels, int minCoins, int minScore)[] sets)
         {

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.Flow.FlowWorld;
+using static Game.Tests.Level.LevelBuilder;
 
 namespace Game.Tests.Flow
 {

@@ -5,6 +5,7 @@ using SYDATO.Game.Logic;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.Flow.FlowWorld;
+using static Game.Tests.Level.LevelBuilder;
 
 namespace Game.Tests.Flow
 {
