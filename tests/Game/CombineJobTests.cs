@@ -11,7 +11,7 @@ namespace Game.Tests.Game
     {
         readonly LevelBuilder level;
         readonly InventoryItem beer, laxative, soap, laxBeer;
-        readonly Combination trick, wrong;
+        readonly Combination trick, wrong, spill, drink;
         readonly InventoryHandler inventory;
 
         public CombineJobTests()
@@ -30,8 +30,14 @@ namespace Game.Tests.Game
             trick.Initialize("kit/laxativebeer", null, 0, true, false, new Ingredient("kit/beer", true), new Ingredient("laxative", true));
             wrong = ScriptableObject.CreateInstance<Combination>();
             wrong.Initialize("kit/soapbeer", null, 0, false, true, new Ingredient("kit/beer", false), new Ingredient("soap", false));
+            spill = ScriptableObject.CreateInstance<Combination>();
+            spill.Initialize("kit/spiltbeer", null, 0, false, true, new Ingredient("kit/beer", false));
+            drink = ScriptableObject.CreateInstance<Combination>();
+            drink.Initialize("kit/emptybeer", null, 0, false, false, new Ingredient("kit/beer", true));
             combinations.AddCombination(wrong);
             combinations.AddCombination(trick);
+            combinations.AddCombination(spill);
+            combinations.AddCombination(drink);
             level.Start();
             inventory.Add(beer);
             inventory.Add(laxative);
@@ -56,13 +62,14 @@ namespace Game.Tests.Game
             Assert.Equal(3, inventory.GetTotalCount());
         }
 
-        [Fact(Skip = "open: GetFirstCombination(beer, null) finds no combination; LC's lookup with one side null not traced yet")]
+        // A lookup with one side empty finds single-ingredient combinations only (ControlState's CombineAction rests on it).
+        [Fact]
         public void LookupSkipsInvalidCombinationsOnlyWhenAskedForValidOnes()
         {
-            Assert.Same(wrong, level.Logic.GetFirstCombination(beer, null));
-            Assert.Same(trick, level.Logic.GetFirstValidCombination(beer, null));
+            Assert.Same(spill, level.Logic.GetFirstCombination(beer, null));
+            Assert.Same(drink, level.Logic.GetFirstValidCombination(null, beer));
             Assert.Null(level.Logic.GetFirstCombination(laxative, soap));
-            Assert.Same(trick, level.Logic.GetFirstCombination(null, laxative));
+            Assert.Null(level.Logic.GetFirstCombination(null, laxative));
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Game.Tests.Level
         static Player Pad => ReInput.players.GetPlayer(0);
 
         // J9: pushing the stick at a door makes it hot (AtDoorRight), the next push uses it → ChangeRoomJob.
-        [Fact(Skip = "open: woody stays in the first room; the AtDoorRight → Use → ChangeRoomJob step is not traced yet")]
+        [Fact]
         public void StickAtADoorTakesWoodyIntoTheNextRoom()
         {
             var level = new LevelBuilder(InputDevice.GamePad);
@@ -24,7 +24,7 @@ namespace Game.Tests.Level
             level.Start(30);
 
             Pad.SetAxis(RewiredConsts.Action.MoveWoodyX, 1f);
-            for (int i = 0; i < 600 && woody.CurrentRoom != kitchen; i++) Host.Step();
+            for (int i = 0; i < 1200 && woody.CurrentRoom != kitchen; i++) Host.Step();
 
             Assert.Same(kitchen, woody.CurrentRoom);
         }

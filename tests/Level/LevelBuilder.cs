@@ -219,17 +219,21 @@ namespace Game.Tests.Level
             start.AddEvent(Evt.GamePadSouth, Cond.True, Act.Use, "THIS");
             start.AddEvent(Evt.TriggerLeft, Cond.InventoryNotEmpty, Act.CycleInventoryLeft, "THIS");
             start.AddEvent(Evt.TriggerRight, Cond.InventoryNotEmpty, Act.CycleInventoryRight, "THIS");
-            // At a door the stick pushed towards it uses the door.
+            // At a door the stick pushed towards it uses the door once; the stick does nothing more
+            // until ChangeRoomJob reports InRoom (or the use ends without a job).
             start.AddEvent(Evt.AtDoorLeft, Cond.True, Act.None, "ATDOORLEFT");
             start.AddEvent(Evt.AtDoorRight, Cond.True, Act.None, "ATDOORRIGHT");
             var left = ControlState.Create("ATDOORLEFT", start);
-            left.AddEvent(Evt.GoLeft, Cond.True, Act.Use, "START");
+            left.AddEvent(Evt.GoLeft, Cond.True, Act.Use, "CHANGEROOMS");
             left.AddEvent(Evt.LeaveHotZone, Cond.True, Act.None, "START");
             var right = ControlState.Create("ATDOORRIGHT", start);
-            right.AddEvent(Evt.GoRight, Cond.True, Act.Use, "START");
+            right.AddEvent(Evt.GoRight, Cond.True, Act.Use, "CHANGEROOMS");
             right.AddEvent(Evt.LeaveHotZone, Cond.True, Act.None, "START");
+            var changing = ControlState.Create("CHANGEROOMS", null);
+            changing.AddEvent(Evt.InRoom, Cond.True, Act.None, "START");
+            changing.AddEvent(Evt.NoJob, Cond.True, Act.None, "START");
             var set = ScriptableObject.CreateInstance<ControlStateSet>();
-            set.Initialize(new[] { start, left, right, ControlState.CreateThePreviousSpecialState(), ControlState.CreateTheThisSpecialState() });
+            set.Initialize(new[] { start, left, right, changing, ControlState.CreateThePreviousSpecialState(), ControlState.CreateTheThisSpecialState() });
             return set;
         }
 
