@@ -274,7 +274,12 @@ namespace UnityEngine.SceneManagement
             }
             Scene scene = new Scene(data);
             if (s_Active == data && old != scene) activeSceneChanged?.Invoke(old, scene);
-            sceneLoaded?.Invoke(scene, mode);
+            // as Unity does, an exception in one handler is logged and the others still run
+            foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded?.GetInvocationList() ?? new Delegate[0])
+            {
+                try { handler(scene, mode); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
 
         static void Unload(SceneData s)
@@ -320,6 +325,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
+            s_Build.Clear();
             s_Loaded.Clear();
             s_Pending.Clear();
             s_Active = null;

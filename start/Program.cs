@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Rewired;
+using UnityEngine;
+
+namespace Start
+{
+    // The host's part of the player: it registers the scenes, runs the frames (first the load hooks
+    // and scene 0) and feeds typed lines to the input system, one Rewired action a line.
+    public static class Program
+    {
+        // Frames between two presses, so piped lines meet the screens they are meant for.
+        const int PressGap = 30;
+
+        public static int Main()
+        {
+            Application.productName = "SYDATO";
+            Scenes.Register();
+            Host.RealTime = !Console.IsInputRedirected;
+
+            var actions = typeof(RewiredConsts.Action).GetFields(BindingFlags.Public | BindingFlags.Static).Select(f => f.Name).ToArray();
+            Console.WriteLine("Type one action a line, an axis with a value (e.g. MenuNavStickY -1); end of input quits: " + string.Join(", ", actions));
+
+            var lines = new ConcurrentQueue<string>();
+            bool inputEnded = false;
+            new Thread(() =>
+            {
+                for (string line; (line = Console.ReadLine()) != null;)
+                    lines.Enqueue(line);
+                inputEnded = true;
+            }) { IsBackground = true }.Start();
+
+            Player player = ReInput.players.GetPlayer(0);
+            int held = -1, idle = 0, quitTries = 0;
+            while (!Host.QuitRequested)
+            {
+                if (held >= 0)
+                {
+                    player.SetAxis(held, 0f);
+                    held = -1;
+                }
+                if (++idle >= PressGap)
+                {
+                    if (lines.TryDequeue(out string line))
+                    {
+                        string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                        if (words.Length == 0)
+                            continue;
+                        int id = ReInput.mapping.GetActionId(words[0]);
+                        float value = 1f;
+                        if (id < 0 || (words.Length > 1 && !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)))
+                            Console.Error.WriteLine("Not an action: " + line);
+                        else
+                            player.SetAxis(held = id, value);
+                        idle = 0;
+                    }
+                    else if (inputEnded && lines.IsEmpty)
+                    {
+                        // The game may ask to confirm the quit: the answer is a submit.
+                        if (quitTries++ == 0)
+                            Application.Quit();
+                        else if (quitTries == 2)
+                            player.SetAxis(held = RewiredConsts.Action.MenuConfirm, 1f);
+                        else
+                            break;
+                        idle = 0;
+                    }
+                }
+                Host.Run(1);
+            }
+            return Host.ExitCode;
+        }
+    }
+}

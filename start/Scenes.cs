@@ -1,0 +1,180 @@
+using Com.LuisPedroFonseca.ProCamera2D;
+using SYDATO.Game;
+using SYDATO.Game.Logic;
+using SYDATO.Game.UI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using static Start.SceneKit;
+
+namespace Start
+{
+    // The scenes of the build: the launch scene (build index 0) and the master scene, each with the
+    // objects the game's code looks up there and their serialized fields as the scene sets them.
+    // Art (sprites, clips, fonts) stays blank.
+    public static class Scenes
+    {
+        public const string LaunchScene = "Launch";
+        public const string MasterScene = "Level__Master";
+
+        public static void Register()
+        {
+            var assets = new Assets();
+            SceneManager.RegisterScene(LaunchScene, () => PopulateLaunch(assets));
+            SceneManager.RegisterScene(MasterScene, () => PopulateMaster(assets));
+        }
+
+        // Prefabs and data assets the scenes refer to.
+        sealed class Assets
+        {
+            public readonly AudioMixer Mixer = new AudioMixer { name = "GameAudioMixer" };
+            public readonly LevelSetSequence LevelSets = Set(ScriptableObject.CreateInstance<LevelSetSequence>(),
+                "_levelSets", new[] { Resources.Load<LevelSet>("LevelSets/Season1") });
+
+            public readonly EventSystem EventSystem = Prefab<EventSystem>("EventSystem", go => go.AddComponent<EventSystem>());
+            public readonly Rewired.Initializer Rewired = Prefab<Rewired.Initializer>("Rewired Initializer", go => go.AddComponent<Rewired.Initializer>());
+            public readonly GameCursor Cursor = Prefab<GameCursor>("GameCursor", go => Add<GameCursor>(go, "cursorAnimSet",
+                Set(ScriptableObject.CreateInstance<EntityAnimSet>(), "_animations", new EntityAnimSet.AnimationArray())));
+
+            public readonly MessageBox MessageBox = Prefab<MessageBox>("MessageBox", go =>
+            {
+                go.AddComponent<MessageBox>();
+                NavPanel(go);
+            });
+
+            public readonly MouseControlPanel MouseControlPanel = Prefab<MouseControlPanel>("MouseControlPanel", go =>
+            {
+                go.AddComponent<RectTransform>();
+                go.AddComponent<CanvasGroup>();
+                Add<MouseControlPanel>(go,
+                    "trickCamButton", Obj("TrickCam", go, typeof(Button)).GetComponent<Button>(),
+                    "pauseButton", Obj("Pause", go, typeof(Button)).GetComponent<Button>(),
+                    "zoomCamToggle", Obj("ZoomCam", go, typeof(Toggle)).GetComponent<Toggle>());
+            });
+
+            public readonly LevelLoadingScreen LevelLoadingScreen = Prefab<LevelLoadingScreen>("LevelLoadingScreen", go =>
+            {
+                go.AddComponent<RectTransform>();
+                Add<LevelLoadingScreen>(go, "hideAtStart", false,
+                    "levelIcon", Obj("Icon", go, typeof(Image)).GetComponent<Image>(),
+                    "highScoreLabel", Label("HighScore", go),
+                    "levelTitle", Label("Title", go),
+                    "levelBriefing", Label("Briefing", go),
+                    "startButton", Obj("Start", go, typeof(Button)).GetComponent<Button>());
+                ProgressBar("ProgressBar", go);
+                NavPanel(go);
+            });
+
+            public readonly InventoryHUDSlotHandler InventorySlot = Prefab<InventoryHUDSlotHandler>("InventorySlot", go =>
+            {
+                go.AddComponent<RectTransform>();
+                go.AddComponent<Toggle>();
+                go.AddComponent<InventoryHUDSlotHandler>();
+            });
+            public readonly SpacerSlotHandler SpacerSlot = Prefab<SpacerSlotHandler>("Spacer", go =>
+            {
+                go.AddComponent<RectTransform>();
+                go.AddComponent<SpacerSlotHandler>();
+            });
+        }
+
+        static void PopulateLaunch(Assets a)
+        {
+            Add<InputController>(Obj("InputController", null),
+                "eventSystemPrefab", a.EventSystem, "cursorPrefab", a.Cursor, "rewiredInitializerPrefab", a.Rewired);
+
+            // UserDataController keeps its object across scenes, and with it the PlatformController.
+            var userData = Obj("UserData", null, typeof(PlatformController));
+            Add<UserDataController>(userData, "_levelSetSequence", a.LevelSets);
+
+            Add<GameAudioPlayer>(Obj("GameAudioPlayer", null), "gameAudioMixer", a.Mixer);
+
+            var ui = Obj("LaunchUI", null, typeof(RectTransform), typeof(AudioSource));
+            var launchUI = ui.AddComponent<LaunchUI>();
+
+            var launch = Obj("LaunchScreen", ui, typeof(RectTransform));
+            var launchScreen = launch.AddComponent<LaunchScreen>();
+            var trigger = launch.AddComponent<EventTrigger>();
+            trigger.triggers.Add(On(EventTriggerType.Submit, launchUI.HandleLaunchScreenSubmitEvent));
+            trigger.triggers.Add(On(EventTriggerType.Cancel, launchUI.HandleLaunchScreenCancelEvent));
+            NavPanel(launch);
+
+            var menu = Obj("MenuScreen", ui, typeof(RectTransform), typeof(GraphicRaycaster));
+            var menuScreen = menu.AddComponent<MenuScreen>();
+            var main = Obj("MainMenuPanel", menu, typeof(RectTransform));
+            var startGame = Obj("StartGame", main, typeof(Button));
+            var clicked = new MenuButtonEvent();
+            clicked.AddPersistentListener(menuScreen.HandleMenuSubmit);
+            Add<MenuEventTrigger>(startGame, "_id", MenuScreen.ButtonID.StartGame, "OnClickOrSubmit", clicked);
+            var mainPanel = Add<SubMenuPanel>(main, "NavPanelStyle", NavPanelStyle.SubmitCancel, "hideAtStart", false,
+                "_isInteractable", true, "_defaultSelected", startGame, "handleKeyboardUIActions", true);
+            var extras = Obj("ExtrasPanel", menu, typeof(RectTransform));
+            var extrasPanel = Add<SubMenuPanel>(extras, "parentPanel", mainPanel);
+            Set(menuScreen, "mainMenuPanel", mainPanel, "extrasPanel", extrasPanel, "submitCancelPanel", NavPanel(menu),
+                "profileNameLabel", Label("ProfileName", menu), "_isInteractable", true, "_defaultSelected", startGame);
+
+            Set(launchUI, "launchScreen", launchScreen, "loadingProgressBar", ProgressBar("LoadingProgressBar", ui),
+                "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox);
+        }
+
+        static void PopulateMaster(Assets a)
+        {
+            Obj("LogicController", null, typeof(LogicController));
+            Obj("SceneController", null, typeof(SceneController));
+
+            var cam = Obj("Main Camera", null, typeof(Camera), typeof(ProCamera2D), typeof(ProCamera2DCinematics));
+            cam.tag = "MainCamera";
+            Add<GameCamHandler>(cam, "proCam", cam.GetComponent<ProCamera2D>());
+
+            var ui = Obj("GameUI", null, typeof(RectTransform), typeof(AudioSource));
+            var hud = Obj("HUD", ui, typeof(RectTransform), typeof(Canvas));
+            var inventory = Obj("InventoryPanel", hud, typeof(RectTransform), typeof(CanvasGroup), typeof(Image));
+            Add<InventoryHUDPanel>(inventory,
+                "descriptionBubble", Obj("DescriptionBubble", inventory, typeof(RectTransform), typeof(TextBubble)).GetComponent<TextBubble>(),
+                "descriptionButton", Obj("Describe", inventory, typeof(Button)).GetComponent<Button>(),
+                "leftButton", Obj("Left", inventory, typeof(Button)).GetComponent<Button>(),
+                "rightButton", Obj("Right", inventory, typeof(Button)).GetComponent<Button>(),
+                "_statusLabel", Label("Status", inventory), "_hasCaption", true, "caption", Label("Caption", inventory),
+                "inventorySlotGrid", (RectTransform)Obj("Slots", inventory, typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform,
+                "itemSlotPrefab", a.InventorySlot, "spacerSlotPrefab", a.SpacerSlot);
+            var head = Obj("PlayerHeadPanel", hud, typeof(RectTransform));
+            Add<PlayerHeadPanel>(head, "liveAnimNames", new string[GameScore.LifesMax + 1],
+                "mainBubble", Obj("Bubble", head, typeof(RectTransform), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
+                "combineBubble", Obj("CombineBubble", head, typeof(RectTransform), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
+                "descriptionBubble", Obj("DescriptionBubble", head, typeof(RectTransform), typeof(TextBubble)).GetComponent<TextBubble>());
+            var trickCam = Obj("TrickCamHintPanel", hud, typeof(RectTransform), typeof(CanvasGroup));
+            Add<TrickCamHintPanel>(trickCam, "recBlinkRenderer", Obj("Rec", trickCam, typeof(RectTransform), typeof(CanvasRenderer)).GetComponent<CanvasRenderer>());
+            Add<GameUI>(ui, "_uiCamera", cam.GetComponent<Camera>(), "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox,
+                "gameTimeLabel", Label("GameTime", hud), "levelLoadingScreenPrefab", a.LevelLoadingScreen, "mouseControlPanelPrefab", a.MouseControlPanel);
+        }
+
+        // The submit/cancel hint row of a screen: it passes the UI submit and cancel actions to the screen.
+        static SubmitCancelPanel NavPanel(GameObject screen)
+        {
+            var nav = Obj("SubmitCancelPanel", screen, typeof(RectTransform));
+            Obj("Submit", nav, typeof(RectTransform));
+            Obj("Cancel", nav, typeof(RectTransform));
+            return Add<SubmitCancelPanel>(nav, "hideAtStart", false);
+        }
+
+        static ProgressBarHandler ProgressBar(string name, GameObject parent)
+        {
+            var bar = Obj(name, parent, typeof(RectTransform));
+            Obj("Fill", bar, typeof(Image)).GetComponent<Image>().type = Image.Type.Filled;
+            return bar.AddComponent<ProgressBarHandler>();
+        }
+
+        static TextMeshProUGUI Label(string name, GameObject parent) => Obj(name, parent, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+
+        static EventTrigger.Entry On(EventTriggerType id, UnityAction<BaseEventData> call)
+        {
+            var entry = new EventTrigger.Entry { eventID = id };
+            entry.callback.AddPersistentListener(call);
+            return entry;
+        }
+    }
+}
