@@ -46,6 +46,12 @@ namespace Start
                 NavPanel(go);
             });
 
+            public readonly VideoScreen VideoScreen = Prefab<VideoScreen>("VideoScreen", go =>
+            {
+                go.AddComponent<Canvas>();
+                go.AddComponent<VideoScreen>();
+            });
+
             public readonly MouseControlPanel MouseControlPanel = Prefab<MouseControlPanel>("MouseControlPanel", go =>
             {
                 go.AddComponent<RectTransform>();
@@ -106,19 +112,29 @@ namespace Start
             var menu = Obj("MenuScreen", ui, typeof(RectTransform), typeof(GraphicRaycaster));
             var menuScreen = menu.AddComponent<MenuScreen>();
             var main = Obj("MainMenuPanel", menu, typeof(RectTransform));
-            var startGame = Obj("StartGame", main, typeof(Button));
-            var clicked = new MenuButtonEvent();
-            clicked.AddPersistentListener(menuScreen.HandleMenuSubmit);
-            Add<MenuEventTrigger>(startGame, "_id", MenuScreen.ButtonID.StartGame, "OnClickOrSubmit", clicked);
+            var startGame = MenuButton("StartGame", main, MenuScreen.ButtonID.StartGame, menuScreen);
+            MenuButton("Extras", main, MenuScreen.ButtonID.Extras, menuScreen);
             var mainPanel = Add<SubMenuPanel>(main, "NavPanelStyle", NavPanelStyle.SubmitCancel, "hideAtStart", false,
                 "_isInteractable", true, "_defaultSelected", startGame, "handleKeyboardUIActions", true);
             var extras = Obj("ExtrasPanel", menu, typeof(RectTransform));
-            var extrasPanel = Add<SubMenuPanel>(extras, "parentPanel", mainPanel);
-            Set(menuScreen, "mainMenuPanel", mainPanel, "extrasPanel", extrasPanel, "submitCancelPanel", NavPanel(menu),
+            var extrasPanel = Add<SubMenuPanel>(extras, "parentPanel", mainPanel,
+                "_defaultSelected", MenuButton("Credits", extras, MenuScreen.ButtonID.Credits, menuScreen));
+            MenuButton("Intro", extras, MenuScreen.ButtonID.Intro, menuScreen);
+            MenuButton("Outro", extras, MenuScreen.ButtonID.Outro, menuScreen);
+            // The credits scroll in a viewport that fades; the content's height sets the scroll time.
+            var credits = Obj("CreditsPanel", menu, typeof(RectTransform));
+            var viewport = Obj("Viewport", credits, typeof(RectTransform), typeof(CanvasGroup));
+            var content = Obj("Content", viewport, typeof(RectTransform));
+            ((RectTransform)content.transform).sizeDelta = new Vector2(800f, 600f);
+            Add<ScrollRect>(credits, "m_Viewport", viewport.transform, "m_Content", content.transform);
+            var creditsPanel = Add<CreditsPanel>(credits, "parentPanel", extrasPanel, "NavPanelStyle", NavPanelStyle.Cancel);
+            var videoPanel = Add<VideoPanel>(Obj("VideoPanel", menu, typeof(RectTransform)), "parentPanel", extrasPanel, "NavPanelStyle", NavPanelStyle.Cancel);
+            Set(menuScreen, "mainMenuPanel", mainPanel, "extrasPanel", extrasPanel,
+                "creditsPanel", creditsPanel, "videoPanel", videoPanel, "submitCancelPanel", NavPanel(menu),
                 "profileNameLabel", Label("ProfileName", menu), "_isInteractable", true, "_defaultSelected", startGame);
 
             Set(launchUI, "launchScreen", launchScreen, "loadingProgressBar", ProgressBar("LoadingProgressBar", ui),
-                "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox);
+                "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox, "videoScreenPrefab", a.VideoScreen);
         }
 
         static void PopulateMaster(Assets a)
@@ -148,8 +164,18 @@ namespace Start
                 "descriptionBubble", Obj("DescriptionBubble", head, typeof(RectTransform), typeof(TextBubble)).GetComponent<TextBubble>());
             var trickCam = Obj("TrickCamHintPanel", hud, typeof(RectTransform), typeof(CanvasGroup));
             Add<TrickCamHintPanel>(trickCam, "recBlinkRenderer", Obj("Rec", trickCam, typeof(RectTransform), typeof(CanvasRenderer)).GetComponent<CanvasRenderer>());
-            Add<GameUI>(ui, "_uiCamera", cam.GetComponent<Camera>(), "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox,
+            Add<GameUI>(ui, "_uiCamera", cam.GetComponent<Camera>(), "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox, "videoScreenPrefab", a.VideoScreen,
                 "gameTimeLabel", Label("GameTime", hud), "levelLoadingScreenPrefab", a.LevelLoadingScreen, "mouseControlPanelPrefab", a.MouseControlPanel);
+        }
+
+        // A menu button: a click or submit on it reaches MenuScreen.HandleMenuSubmit with its id.
+        static GameObject MenuButton(string name, GameObject panel, MenuScreen.ButtonID id, MenuScreen menu)
+        {
+            var button = Obj(name, panel, typeof(Button));
+            var clicked = new MenuButtonEvent();
+            clicked.AddPersistentListener(menu.HandleMenuSubmit);
+            Add<MenuEventTrigger>(button, "_id", id, "OnClickOrSubmit", clicked);
+            return button;
         }
 
         // The submit/cancel hint row of a screen: it passes the UI submit and cancel actions to the screen.

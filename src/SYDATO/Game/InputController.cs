@@ -623,7 +623,7 @@ namespace SYDATO.Game
             {
                 // With noUIEffect, the object's UIEffectHandler is switched off only around the
                 // selection call and then set back to its previous enabled value, not forced on.
-                if (noUIEffect && newSelected.TryGetComponent(out UIEffectHandler ueh))
+                if (noUIEffect && newSelected != null && newSelected.TryGetComponent(out UIEffectHandler ueh))
                 {
                     bool prev = ueh.enabled;
                     ueh.enabled = false;
