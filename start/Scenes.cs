@@ -1,3 +1,4 @@
+using Animancer;
 using Com.LuisPedroFonseca.ProCamera2D;
 using SYDATO.Game;
 using SYDATO.Game.Logic;
@@ -75,6 +76,36 @@ namespace Start
                 NavPanel(go);
             });
 
+            // The level intro: its clip's length is the time until the level's logic starts.
+            public readonly LevelIntroScreen LevelIntroScreen = Prefab<LevelIntroScreen>("LevelIntroScreen", go =>
+            {
+                go.AddComponent<RectTransform>();
+                go.AddComponent<AnimancerComponent>();
+                Add<LevelIntroScreen>(go, "hideAtStart", false, "introAnimation", new AnimationClip { name = "LevelIntro", length = 2f });
+            });
+
+            public readonly LevelSelectScreen LevelSelectScreen;
+
+            public readonly TutorialScreen TutorialScreen = Prefab<TutorialScreen>("TutorialScreen", go =>
+            {
+                go.AddComponent<RectTransform>();
+                var content = Label("Content", go);
+                content.gameObject.AddComponent<SmartLocalization.LocalizedTextMeshPro>();
+                Add<TutorialScreen>(go, "hideAtStart", false, "caption", Label("Caption", go), "contentTextLabel", content,
+                    "continueButton", Obj("Continue", go, typeof(Button)).GetComponent<Button>());
+            });
+
+            // The player's control states: the machine begins in START.
+            public readonly ControlStateSet ControlStates = ScriptableObject.CreateInstance<ControlStateSet>();
+
+            public Assets()
+            {
+                ControlStates.Initialize(new[] { ControlState.Create("START", null), ControlState.CreateThePreviousSpecialState(), ControlState.CreateTheThisSpecialState() });
+                LevelSelectScreen = Prefab<LevelSelectScreen>("LevelSelectScreen", go => LevelSelect(go, LevelSets));
+            }
+
+            public readonly GameObject CoinSlot = Host.CreatePrefab("CoinSlot", go => go.AddComponent<Toggle>());
+
             public readonly InventoryHUDSlotHandler InventorySlot = Prefab<InventoryHUDSlotHandler>("InventorySlot", go =>
             {
                 go.AddComponent<RectTransform>();
@@ -139,7 +170,7 @@ namespace Start
 
         static void PopulateMaster(Assets a)
         {
-            Obj("LogicController", null, typeof(LogicController));
+            Add<LogicController>(Obj("LogicController", null), "controlStateSet", a.ControlStates);
             Obj("SceneController", null, typeof(SceneController));
 
             var cam = Obj("Main Camera", null, typeof(Camera), typeof(ProCamera2D), typeof(ProCamera2DCinematics));
@@ -159,13 +190,42 @@ namespace Start
                 "itemSlotPrefab", a.InventorySlot, "spacerSlotPrefab", a.SpacerSlot);
             var head = Obj("PlayerHeadPanel", hud, typeof(RectTransform));
             Add<PlayerHeadPanel>(head, "liveAnimNames", new string[GameScore.LifesMax + 1],
-                "mainBubble", Obj("Bubble", head, typeof(RectTransform), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
-                "combineBubble", Obj("CombineBubble", head, typeof(RectTransform), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
+                "mainBubble", Obj("Bubble", head, typeof(RectTransform), typeof(Image), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
+                "combineBubble", Obj("CombineBubble", head, typeof(RectTransform), typeof(Image), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
                 "descriptionBubble", Obj("DescriptionBubble", head, typeof(RectTransform), typeof(TextBubble)).GetComponent<TextBubble>());
             var trickCam = Obj("TrickCamHintPanel", hud, typeof(RectTransform), typeof(CanvasGroup));
             Add<TrickCamHintPanel>(trickCam, "recBlinkRenderer", Obj("Rec", trickCam, typeof(RectTransform), typeof(CanvasRenderer)).GetComponent<CanvasRenderer>());
+            var coins = Obj("CoinPanel", hud, typeof(RectTransform), typeof(HorizontalLayoutGroup));
+            Add<CoinPanel>(coins, "markerTransform", (RectTransform)Obj("Marker", coins, typeof(RectTransform)).transform, "coinSlotPrefab", a.CoinSlot);
+            var enemies = Obj("EnemyHeadsPanel", hud, typeof(RectTransform));
+            Add<EnemyHeadsPanel>(enemies, "_neighborHeadPanel", Head("NeighborHead", enemies), "_motherHeadPanel", Head("MotherHead", enemies),
+                "rageMeter", ProgressBar("RageMeter", enemies));
+            var bonus = Obj("RageBonusPanel", hud, typeof(RectTransform));
+            Add<RageBonusPanel>(bonus, "bonusCountLabel", Label("BonusCount", bonus));
             Add<GameUI>(ui, "_uiCamera", cam.GetComponent<Camera>(), "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox, "videoScreenPrefab", a.VideoScreen,
-                "gameTimeLabel", Label("GameTime", hud), "levelLoadingScreenPrefab", a.LevelLoadingScreen, "mouseControlPanelPrefab", a.MouseControlPanel);
+                "gameTimeLabel", Label("GameTime", hud), "levelLoadingScreenPrefab", a.LevelLoadingScreen, "mouseControlPanelPrefab", a.MouseControlPanel,
+                "levelIntroScreenPrefab", a.LevelIntroScreen, "levelSelectScreenPrefab", a.LevelSelectScreen, "tutorialScreenPrefab", a.TutorialScreen,
+                "WoodyWorldProgressBar", ProgressBar("WoodyProgressBar", hud));
+        }
+
+        // The level select screen: a scrolled list with a button for each level of the level sets.
+        static void LevelSelect(GameObject go, LevelSetSequence sets)
+        {
+            go.AddComponent<RectTransform>();
+            var scroll = Obj("Scroll", go, typeof(RectTransform));
+            var content = Obj("Content", scroll, typeof(RectTransform));
+            Add<ScrollRect>(scroll, "m_Content", content.transform);
+            foreach (string level in sets.GetAllLevelNames())
+            {
+                var button = Obj(level, content, typeof(RectTransform), typeof(Image), typeof(Button));
+                Label("Title", button);
+                var score = Obj("Score", button, typeof(RectTransform));
+                Add<ScoreCaptionHandler>(score, "scoreLabel", Label("Coins", score));
+                Add<DescriptionHandler>(button, "_description", sets.GetDescriptionByName(level));
+                Add<LevelSelectButton>(button, "_sceneName", level);
+            }
+            Add<LevelSelectScreen>(go, "hideAtStart", false, "totalCoinsScoreCaptions", new ScoreCaptionHandler[0], "buttonGroups", new RectTransform[0]);
+            NavPanel(go);
         }
 
         // A menu button: a click or submit on it reaches MenuScreen.HandleMenuSubmit with its id.
@@ -192,6 +252,13 @@ namespace Start
             var bar = Obj(name, parent, typeof(RectTransform));
             Obj("Fill", bar, typeof(Image)).GetComponent<Image>().type = Image.Type.Filled;
             return bar.AddComponent<ProgressBarHandler>();
+        }
+
+        static HeadPanel Head(string name, GameObject parent)
+        {
+            var head = Obj(name, parent, typeof(RectTransform));
+            return Add<HeadPanel>(head, "mainBubble", Obj("Bubble", head, typeof(RectTransform), typeof(Image), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
+                "overlayProgressBar", ProgressBar("Progress", head));
         }
 
         static TextMeshProUGUI Label(string name, GameObject parent) => Obj(name, parent, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SYDATO.Game;
+using SYDATO.Game.Logic;
+using SYDATO.Game.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static Game.Tests.Level.LevelBuilder;
+
+namespace Game.Tests.Start
+{
+    // J6 and J7 through the start's launch and master scenes, with level scenes registered as the
+    // build holds them: the level is chosen on the level select screen, loaded, and started.
+    [Collection("Host")]
+    public class LevelFlowTests : IDisposable
+    {
+        readonly SaveFolder folder = new SaveFolder();
+
+        public LevelFlowTests()
+        {
+            folder.Use();
+            Host.Reset();
+            PersistentData.Reset();
+            SteamPlatform.ClearSteamStarted();
+            VideoScreen.OnVideoFinished = null;
+            Application.productName = "SYDATO";
+            global::Start.Scenes.Register();
+            SceneManager.RegisterScene("level_aboard", () => SmallLevel("level_aboard"));
+            SceneManager.RegisterScene("level_overboard", () => SmallLevel("level_overboard"));
+        }
+
+        public void Dispose()
+        {
+            Host.Reset();
+            Application.productName = null;
+            folder.Dispose();
+        }
+
+        // The smallest level scene: a LevelRoot with its data, one room and the player "woody".
+        static void SmallLevel(string name)
+        {
+            var root = new GameObject(name);
+            var level = root.AddComponent<LevelRoot>();
+            level.LevelName = name;
+            Set(root.AddComponent<DescriptionHandler>(), "_description", new DescriptionRecord(name, name, "", null, null, null));
+            root.AddComponent<CombinationHandler>();
+            var data = new LevelData();
+            Set(data, "_levelTricks", new List<LevelTrick> { ScriptableObject.CreateInstance<LevelTrick>().Initialize("trick", 1, 1000) });
+            Set(data, "_inventoryItems", new List<InventoryItem>());
+            Set(level, "_levelData", data);
+            var room = Child(root, LevelRoom.NodeNamePrefix + "hall").AddComponent<LevelRoom>();
+            room.RoomName = "hall";
+            room.Size = new Vector3(20f, 10f);
+            Set(room, "_roomRelativePath", new SimplePath(new Vector3(1f, 0f), new Vector3(19f, 0f)));
+            Set(room, "_roomRegions", new List<RoomRegion> { new RoomRegion(new Vector3(0f, -2f), new Vector3(20f, 4f)) });
+            var woody = Put<Actor>(room, "woody", new Vector3(5f, 0f));
+            woody.AnimSet = Anims("woody", "start");
+            Child(woody.gameObject, "sprite").AddComponent<SpriteAnimPlayer>();
+            Set(woody.gameObject.AddComponent<ActorBrain>(), "brainScript", ScriptableObject.CreateInstance<WoodyBrain>());
+            woody.gameObject.AddComponent<Rigidbody2D>();
+            Set(woody.gameObject.AddComponent<WoodyMovement>(), "_moveSpeeds", new List<MoveSpeed>());
+        }
+
+        // Launch → menu → "Start Game", as the player does; the master scene takes over from there.
+        static void StartGame(Action<UserDataController> before)
+        {
+            var pad = Rewired.ReInput.players.GetPlayer(0);
+            Host.Run(60);
+            pad.SetButton(RewiredConsts.Action.MenuConfirm, true);
+            Host.Run(1);
+            pad.SetButton(RewiredConsts.Action.MenuConfirm, false);
+            Host.Run(30);
+            before(UserDataController.Instance);
+            EventSystem.current.SendPointerClick(UnityEngine.Object.FindObjectsOfType<MenuEventTrigger>().Single(b => b.name == "StartGame").gameObject);
+            Host.Run(60);
+        }
+
+        [Fact]
+        public void J7_ALoadedLevelStartsAfterItsIntroAndItsLogicRuns()
+        {
+            StartGame(udc =>
+            {
+                udc.CurrentSaveGameData.HasWatchedIntro = true;
+                udc.CurrentOptions.TutorialLevel = 0;
+            });
+            var loading = UnityEngine.Object.FindObjectOfType<LevelLoadingScreen>();
+            Assert.True(loading.IsVisible);
+            var logic = LogicController.Instance;
+            Assert.False(logic.IsCurrentLevelInitialized);
+
+            string log = Flow.FlowWorld.Log(() =>
+            {
+                loading.HandleSubmitEvent();
+                Host.Run(10);
+            });
+            Assert.Contains("SceneController: Player started Level level_aboard", log);
+            Assert.Contains("LogicController: initializing level 'level_aboard'", log);
+            Assert.True(logic.IsCurrentLevelInitialized);
+            Assert.Equal("level_aboard", logic.CurrentLevel.LevelName);
+            Assert.True(GameUI.Instance.IsLevelIntroScreenVisible);
+            Assert.Equal(0, logic.LogicTicks);
+
+            // The intro's clip runs 2 s; then the logic starts ticking.
+            Host.Run(150);
+            Assert.False(GameUI.Instance.IsLevelIntroScreenVisible);
+            Assert.True(GameUI.Instance.IsHUDVisible);
+            Assert.InRange(logic.LogicTicks, 1, 200);
+            Assert.Equal(logic.LogicTicks, logic.TheGameScore.GameTimeTicks);
+        }
+
+        [Fact]
+        public void J6_ALevelChosenOnTheSelectScreenLoadsWithItsBestResults()
+        {
+            StartGame(udc =>
+            {
+                udc.CurrentSaveGameData.GetPlayedLevelData("level_aboard").IncreaseTimesSolved();
+                udc.CurrentSaveGameData.GetPlayedLevelData("level_overboard").MaxScoreAchieved = 1234;
+            });
+            Assert.True(GameUI.Instance.IsLevelSelectScreenVisible);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<LevelRoot>());
+
+            var button = UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.SceneName == "level_overboard");
+            EventSystem.current.SendPointerClick(button.gameObject);
+            Host.Run(30);
+
+            Assert.False(GameUI.Instance.IsLevelSelectScreenVisible);
+            var loading = UnityEngine.Object.FindObjectOfType<LevelLoadingScreen>();
+            Assert.True(loading.IsVisible);
+            Assert.Equal("level_overboard", loading.GetLevelName());
+            Assert.Equal("1234", Get<TMPro.TextMeshProUGUI>(loading, "highScoreLabel").text);
+            Assert.Equal("level_overboard", Get<LevelRoot>(SceneController.Instance, "loadedLevelRoot").LevelName);
+        }
+    }
+}
