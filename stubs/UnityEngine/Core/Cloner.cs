@@ -162,7 +162,13 @@ namespace UnityEngine
         {
             copy = value;
             if (IsPlain(declared)) return true;
-            if (typeof(Delegate).IsAssignableFrom(declared)) return false;
+            if (typeof(Delegate).IsAssignableFrom(declared))
+            {
+                // only a UnityEvent's persistent calls (a List<Delegate>) are serialized; they follow their target's clone
+                if (declared != typeof(Delegate) || !(value is Delegate d)) return false;
+                copy = d.Target is Object o && map.TryGetValue(o, out object target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d;
+                return true;
+            }
             if (value == null) return !declared.IsInterface;
             if (value is Object uo)
             {

@@ -11,7 +11,7 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        [NonSerialized] private List<Delegate> _persistent;
+        private List<Delegate> _persistent; // copied by Instantiate, as Unity keeps persistent calls serialized
         [NonSerialized] private List<Delegate> _calls;
 
         protected List<Delegate> Persistent => _persistent ??= new List<Delegate>();
