@@ -383,20 +383,10 @@ namespace Game.Tests.Level
             return entity;
         }
 
-        public static GameObject Child(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
+        // The start's scene kit lays objects out and sets serialized fields as a scene would.
+        public static GameObject Child(GameObject parent, string name) => global::Start.SceneKit.Obj(name, parent);
 
-        public static void Set(object o, string field, object value)
-        {
-            FieldInfo f = null;
-            for (var t = o.GetType(); t != null && f == null; t = t.BaseType)
-                f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            f.SetValue(o, value);
-        }
+        public static void Set(object o, string field, object value) => global::Start.SceneKit.Set(o, field, value);
 
         public static T Get<T>(object o, string field)
         {
