@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Assets.Platforms.Dalvevio.Platform.Commons;
 using SYDATO.Game;
 using SYDATO.Game.Logic;
 using SYDATO.Game.UI;
@@ -125,6 +127,30 @@ namespace Game.Tests.Start
 
             Press(RewiredConsts.Action.MenuConfirm);
             Assert.True(Host.QuitRequested);
+        }
+
+        // J24's notifications: the platform raises two errors; the first shows at once in the launch
+        // scene, the second waits in the queue until Ok closes the first, then the next Update shows it.
+        [Fact]
+        public void J24_PlatformNotificationsQueueAndOkConfirmsEachInTurn()
+        {
+            OpenMenu();
+            var confirmed = new List<PlatformError>();
+            PlatformController.Platform.ShowNotification(PlatformError.StorageCorrupted, () => confirmed.Add(PlatformError.StorageCorrupted));
+            PlatformController.Platform.ShowNotification(PlatformError.SavegameError, () => confirmed.Add(PlatformError.SavegameError));
+            Host.Run(1);
+            Assert.True(PlatformController.Instance.IsPlatformNotificationVisible());
+            Assert.Same(LaunchUI.Instance, UIControllerBase.Instance);
+            Assert.True(UIControllerBase.IsAnyMessageBoxOpen);
+
+            Press(RewiredConsts.Action.MenuConfirm);
+            Assert.Equal(new[] { PlatformError.StorageCorrupted }, confirmed);
+            Assert.True(UIControllerBase.IsAnyMessageBoxOpen);
+
+            Press(RewiredConsts.Action.MenuConfirm);
+            Assert.Equal(new[] { PlatformError.StorageCorrupted, PlatformError.SavegameError }, confirmed);
+            Assert.False(UIControllerBase.IsAnyMessageBoxOpen);
+            Assert.False(PlatformController.Instance.IsPlatformNotificationVisible());
         }
 
         // J5 and J26's first start: the first level's scene is found by name, loaded beside the master
