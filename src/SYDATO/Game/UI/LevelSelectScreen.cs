@@ -77,7 +77,7 @@ namespace SYDATO.Game.UI
             DOTweenID = scrollRect.GetInstanceID();
 
             if (preventMouseDragging && scrollRect.content.GetComponent<ConsumeDragEvent>() == null)
-                scrollRect.content.gameObject.AddComponent<ConsumeDragEvent>();
+                scrollRect.gameObject.AddComponent<ConsumeDragEvent>();
 
             if (LanguageManager.HasInstance)
                 HandleLanguageChanged(LanguageManager.Instance);
