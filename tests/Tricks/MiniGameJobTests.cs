@@ -12,7 +12,7 @@ using static Game.Tests.Level.LevelBuilder;
 namespace Game.Tests.Tricks
 {
     // J18: taking from a container with a search mini game (TakeJob → LogicController.CreateMiniGame →
-    // SearchMiniGame run per tick with the stick → succeeded → item taken → DestroyMiniGame).
+    // SearchMiniGame run per tick with the stick → succeeded → item taken → DestroyMiniGame) and the trick mini game.
     public class MiniGameJobTests
     {
         static Sprite Icon(string name)
@@ -79,6 +79,72 @@ namespace Game.Tests.Tricks
             Assert.Equal(1, woody.Entity.Inventory.GetCount(key));
             Assert.Null(level.Logic.CurrentMiniGame);
             Assert.True(game == null, "the mini game is destroyed");
+        }
+
+        // The trick mini game prefab: the progress ring, the overlay cursor over its underlay.
+        static TrickMiniGame TrickPrefab() => Host.CreatePrefab("trickgame", go =>
+        {
+            var game = go.AddComponent<TrickMiniGame>();
+            var progress = Child(go, "progress").AddComponent<SpriteRenderer>();
+            progress.sharedMaterial = new Material((Shader)null);
+            Set(game, "progressRenderer", progress);
+            Set(game, "underlayRenderer", Child(go, "underlay").AddComponent<SpriteRenderer>());
+            var overlay = Child(go, "overlay");
+            Set(game, "overlayRenderer", overlay.AddComponent<SpriteRenderer>());
+            Set(game, "overlayTransform", overlay.transform);
+        }).GetComponent<TrickMiniGame>();
+
+        // J18 trick: glue on the table (CombineObjectsCommand → CombineJob → TrickMiniGame fed the stick per tick,
+        // ActionJob.WaitProgress reads its zone). Steering the overlay back places the trick; letting it drift fails.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void SteeringTheTrickMiniGamePlacesTheTrick(bool steer)
+        {
+            var level = new LevelBuilder(InputDevice.GamePad);
+            Random.InitState(5); // the overlay starts at a random offset
+            var hall = level.Room("hall");
+            var glue = level.Thing("glue");
+            var table = level.Item(hall, "table", 12f);
+            Set(table, "_flags", EntityFlag.MiniGame);
+            var handler = table.gameObject.AddComponent<MiniGameHandler>();
+            handler.Initialize("trick", TrickPrefab());
+            Set(handler, "_overlaySprite", Icon("over"));
+            Set(handler, "_underlaySprite", Icon("under"));
+            TrickLevel.Action(table, "glue", "woody", 2f);
+            TrickLevel.Action(table, "failed", "woody", 0.1f);
+            var glued = level.Item(hall, "table_manip", 12f);
+            glued.gameObject.SetActive(false);
+            var combi = ScriptableObject.CreateInstance<Combination>();
+            combi.Initialize("hall/table_manip", null, 0, true, false, new Ingredient("hall/table", true), new Ingredient("glue", true));
+            level.Root.GetComponent<CombinationHandler>().AddCombination(combi);
+            var woody = level.Woody(hall, 10f);
+            level.Start(30);
+            var bag = woody.Entity.Inventory ?? woody.Entity.AddInventory();
+            bag.Add(glue);
+
+            Assert.True(woody.HandleTriggerCommand(CombineObjectsCommand.Create(glue, table, Vector3.zero)));
+            for (int i = 0; i < 600 && level.Logic.CurrentMiniGame == null; i++) Host.Step();
+            var game = Assert.IsType<TrickMiniGame>(level.Logic.CurrentMiniGame);
+            var overlay = Get<Transform>(game, "overlayTransform");
+            var player = ReInput.players.GetPlayer(0);
+            for (int i = 0; i < 600 && level.Logic.CurrentMiniGame != null; i++)
+            {
+                // As a player would: push the overlay back towards the middle of the underlay.
+                var back = steer ? -(Vector2)overlay.localPosition.normalized : Vector2.zero;
+                player.SetAxis(RewiredConsts.Action.MoveWoodyX, back.x);
+                player.SetAxis(RewiredConsts.Action.MoveWoodyY, back.y);
+                Host.Step();
+            }
+            player.SetAxis(RewiredConsts.Action.MoveWoodyX, 0f);
+            player.SetAxis(RewiredConsts.Action.MoveWoodyY, 0f);
+            Step(30);
+
+            Assert.Null(level.Logic.CurrentMiniGame);
+            Assert.True(game == null, "the mini game is destroyed");
+            Assert.Equal(steer, glued.IsActiveInWorld);
+            Assert.Equal(!steer, table.IsActiveInWorld);
+            Assert.Equal(steer ? 0 : 1, bag.GetCount(glue));
         }
     }
 }
