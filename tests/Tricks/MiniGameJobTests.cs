@@ -146,5 +146,53 @@ namespace Game.Tests.Tricks
             Assert.Equal(!steer, table.IsActiveInWorld);
             Assert.Equal(steer ? 0 : 1, bag.GetCount(glue));
         }
+
+        // The hide mini game prefab: the board (sprite, body, collider) and the ball resting above it.
+        static HideMiniGame HidePrefab() => Host.CreatePrefab("hidegame", go =>
+        {
+            var game = go.AddComponent<HideMiniGame>();
+            var board = Child(go, "board");
+            board.AddComponent<SpriteRenderer>();
+            board.AddComponent<Rigidbody2D>();
+            board.AddComponent<BoxCollider2D>();
+            var ball = Child(go, "ball");
+            ball.transform.localPosition = new Vector3(0f, 2f, 0f);
+            ball.AddComponent<Rigidbody2D>();
+            ball.AddComponent<BoxCollider2D>();
+            Set(game, "boardTransform", board.transform);
+            Set(game, "ballTransform", ball.transform);
+            Set(game, "targetRigidbody", Child(go, "target").AddComponent<Rigidbody2D>());
+            Set(game, "boardSprites", new[] { Icon("board") });
+        }).GetComponent<HideMiniGame>();
+
+        // J17 hide: the player hides in a hideout with a hide mini game (HideJob → CreateMiniGame, run per tick);
+        // when the ball falls off the board the game fails, is destroyed and woody comes out, seen again.
+        [Fact]
+        public void DroppingTheBallInTheHideMiniGameLetsWoodyOut()
+        {
+            var level = new LevelBuilder(InputDevice.GamePad);
+            var hall = level.Room("hall");
+            var wardrobe = level.Item(hall, "wardrobe", 12f);
+            Set(wardrobe, "_flags", EntityFlag.HideOut);
+            wardrobe.gameObject.AddComponent<MiniGameHandler>().Initialize("hide", HidePrefab());
+            var woody = level.Woody(hall, 5f);
+            level.Start(30);
+
+            Assert.True(woody.HandleTriggerCommand(UseObjectCommand.Create(wardrobe, null, false)));
+            for (int i = 0; i < 600 && level.Logic.CurrentMiniGame == null; i++) Host.Step();
+            var game = Assert.IsType<HideMiniGame>(level.Logic.CurrentMiniGame);
+            Step(60);
+            Assert.True(game.IsRunning);
+            Assert.True(woody.Entity.IsHidden);
+            Assert.Same(wardrobe, woody.Entity.ParentEntity);
+
+            Get<Transform>(game, "ballTransform").localPosition = new Vector3(0f, -60f, 0f);
+            for (int i = 0; i < 300 && woody.Entity.ParentEntity != null; i++) Host.Step();
+
+            Assert.Null(level.Logic.CurrentMiniGame);
+            Assert.True(game == null, "the mini game is destroyed");
+            Assert.Null(woody.Entity.ParentEntity);
+            Assert.False(woody.Entity.IsHidden);
+        }
     }
 }

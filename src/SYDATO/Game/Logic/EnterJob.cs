@@ -86,9 +86,9 @@ namespace SYDATO.Game.Logic
                     break;
             }
 
-            if (this.targetEntity != null && theBrain.Entity.ParentEntity == this.targetEntity)
+            if (this.targetEntity != null && theBrain.Entity.ParentEntity == this.targetEntity && !this.OnEntered(theBrain))
             {
-                this.OnEntered(theBrain);
+                return false;
             }
             this.SignalOnJobFinished(theBrain);
             return true;
@@ -99,8 +99,10 @@ namespace SYDATO.Game.Logic
             return this.targetEntity.HasActorAction(theBrain, this.animName) ? this.animName : null;
         }
 
-        protected virtual void OnEntered(ActorBrain theBrain)
+        // Returns false to keep the job running after the actor has entered.
+        protected virtual bool OnEntered(ActorBrain theBrain)
         {
+            return true;
         }
     }
 }

@@ -1,3 +1,5 @@
+using SYDATO.Game.MiniGames;
+
 namespace SYDATO.Game.Logic
 {
     // Enters a hideout and hides the actor in it.
@@ -6,6 +8,8 @@ namespace SYDATO.Game.Logic
         private const string NameInternal = "HideJob";
         private const string HideAnimName = "hide";
         private const string EnterAnimName = "enter";
+
+        private bool isPlaying;
 
         public override string Name
         {
@@ -32,9 +36,39 @@ namespace SYDATO.Game.Logic
             return actionName;
         }
 
-        protected override void OnEntered(ActorBrain theBrain)
+        public override bool Run(ActorBrain theBrain)
+        {
+            if (!this.isPlaying)
+            {
+                return base.Run(theBrain);
+            }
+            MiniGameBase hideGame = this.logic.CurrentMiniGame;
+            if (hideGame != null && !hideGame.IsFailed)
+            {
+                return false;
+            }
+            // The hide mini game failed (or is gone): the player comes out of the hideout.
+            this.isPlaying = false;
+            this.logic.DestroyMiniGame();
+            theBrain.AddAndRunJob(LeaveJob.Create(this.targetEntity, "leave"));
+            return false;
+        }
+
+        public override IActorJob Stop(ActorBrain brain)
+        {
+            if (this.isPlaying)
+            {
+                this.logic.DestroyMiniGame();
+            }
+            return null;
+        }
+
+        // The player hides by playing the hideout's hide mini game, if it has one.
+        protected override bool OnEntered(ActorBrain theBrain)
         {
             theBrain.Entity.IsHidden = true;
+            this.isPlaying = theBrain.IsPlayer && this.logic.CreateMiniGame(theBrain, this.targetEntity) != null;
+            return !this.isPlaying;
         }
     }
 }
