@@ -262,11 +262,12 @@ namespace SYDATO.Game.Logic {
 
 		public delegate void EnterObjectCB(ActorBrain theBrain, GameEntity destEntity);
 
-		public static bool MovingToObject(ActorBrain theBrain, GameEntity destEntity, EnterObjectCB onEntered) {
-			return MovingToObject(theBrain, destEntity, null, onEntered);
+		// Callers cast null to EnterObjectCB; no hook is called. The optional anchor lets a plain null pick the overload below.
+		public static bool MovingToObject(ActorBrain theBrain, GameEntity destEntity, EnterObjectCB onEntered, Anchor anchor = null) {
+			return MovingToObject(theBrain, destEntity, anchor);
 		}
 
-		public static bool MovingToObject(ActorBrain theBrain, GameEntity destEntity, Anchor anchor = null, EnterObjectCB onEntered = null) {
+		public static bool MovingToObject(ActorBrain theBrain, GameEntity destEntity, Anchor anchor = null) {
 			if (theBrain == null || destEntity == null)
 				return false;
 			if (anchor == null)
@@ -274,8 +275,6 @@ namespace SYDATO.Game.Logic {
 			Vector3 position = (anchor != null ? anchor.Position : destEntity.GetAnchorOrEntityPositionByTargetName(theBrain.Entity.WorldObjectName));
 			if (!theBrain.Entity.IsAtPosition(position) || destEntity.CurrentRoom != theBrain.CurrentRoom) {
 				GotoObjectJob job = GotoObjectJob.Create(destEntity, anchor);
-				if (onEntered != null)
-					job.OnJobFinished += (aBrain, aJob) => onEntered(aBrain, destEntity);
 				theBrain.AddJob(job);
 				return true;
 			}

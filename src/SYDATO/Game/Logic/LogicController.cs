@@ -3140,8 +3140,8 @@ namespace SYDATO.Game.Logic
 
         public void PlayMusic ( MusicType music , bool force = false )
         {
-            // Unforced music changes are ignored during hunter mode. Music always plays looped at
-            // volume 0.3.
+            // Unforced music changes are ignored during hunter mode. Music always plays looped,
+            // faded in over 0.3 s.
             if ( !force && IsHunterModeActive )
             {
                 return;
@@ -5231,7 +5231,7 @@ namespace SYDATO.Game.Logic
                     var hoveredWorldPos = _theHoverInfo.CalcMouseWorldPos();
                     hoveredWorldPos.y = 0;
                     roomToApproach = _theHoverInfo.HoveredRoom;
-                    // Clicking a portal or another room walks there as an invoked move.
+                    // Clicking a portal or another room walks into that room, not to the clicked point.
                     cmd = GotoPositionCommand.Create( roomToApproach , hoveredWorldPos , null , stopAtDoor: true , sneaking: thePlayerMoveCtrl.ShouldSneak );
                 }
                 else if ( _theHoverInfo.SelectedInvItem != null )
