@@ -18,6 +18,8 @@ namespace Start
         public static int Main()
         {
             Application.productName = "SYDATO";
+            // The typed lines are the presses of one pad.
+            ReInput.controllers.ConnectJoystick();
             Scenes.Register();
             Host.RealTime = !Console.IsInputRedirected;
 

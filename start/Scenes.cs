@@ -128,30 +128,73 @@ namespace Start
             var userData = Obj("UserData", null, typeof(PlatformController));
             Add<UserDataController>(userData, "_levelSetSequence", a.LevelSets);
 
-            Add<GameAudioPlayer>(Obj("GameAudioPlayer", null), "gameAudioMixer", a.Mixer);
+            // The audio player goes on into the master scene; its own AudioSource plays the music.
+            var audio = Obj("GameAudioPlayer", null, typeof(AudioSource));
+            Add<GameAudioPlayer>(audio, "gameAudioMixer", a.Mixer, "dontDestroyOnLoad", true,
+                "ambienceAudioSource", Obj("Ambience", audio, typeof(AudioSource)).GetComponent<AudioSource>());
 
             var ui = Obj("LaunchUI", null, typeof(RectTransform), typeof(AudioSource));
             var launchUI = ui.AddComponent<LaunchUI>();
 
+            // The launch and menu screens take turns in front, so hiding keeps them.
             var launch = Obj("LaunchScreen", ui, typeof(RectTransform));
-            var launchScreen = launch.AddComponent<LaunchScreen>();
+            var launchScreen = Add<LaunchScreen>(launch, "neverDestroyAfterHide", true);
             var trigger = launch.AddComponent<EventTrigger>();
             trigger.triggers.Add(On(EventTriggerType.Submit, launchUI.HandleLaunchScreenSubmitEvent));
             trigger.triggers.Add(On(EventTriggerType.Cancel, launchUI.HandleLaunchScreenCancelEvent));
             NavPanel(launch);
 
             var menu = Obj("MenuScreen", ui, typeof(RectTransform), typeof(GraphicRaycaster));
-            var menuScreen = menu.AddComponent<MenuScreen>();
+            var menuScreen = Add<MenuScreen>(menu, "neverDestroyAfterHide", true);
             var main = Obj("MainMenuPanel", menu, typeof(RectTransform));
             var startGame = MenuButton("StartGame", main, MenuScreen.ButtonID.StartGame, menuScreen);
+            var setup = MenuButton("Setup", main, MenuScreen.ButtonID.Setup, menuScreen);
             MenuButton("Extras", main, MenuScreen.ButtonID.Extras, menuScreen);
+            MenuButton("ExitToDesktop", main, MenuScreen.ButtonID.ExitToDesktop, menuScreen);
             var mainPanel = Add<SubMenuPanel>(main, "NavPanelStyle", NavPanelStyle.SubmitCancel, "hideAtStart", false,
                 "_isInteractable", true, "_defaultSelected", startGame, "handleKeyboardUIActions", true);
+
+            // Setup: the language (left and right change it), game and audio options, controller help, reset.
+            var options = Obj("OptionsPanel", menu, typeof(RectTransform));
+            var language = Obj("Language", options, typeof(RectTransform), typeof(Button), typeof(TextMeshProUGUI));
+            Stack(language);
+            Add<LanguageButtonHandler>(language, "prevLangButton", LanguageArrow("Previous", language, -1f), "nextLangButton", LanguageArrow("Next", language, 1f));
+            MenuButton("GameSetup", options, MenuScreen.ButtonID.GameSetup, menuScreen);
+            MenuButton("AudioSetup", options, MenuScreen.ButtonID.AudioSetup, menuScreen);
+            MenuButton("ControllerHelp", options, MenuScreen.ButtonID.ControllerHelp, menuScreen);
+            MenuButton("ResetSetup", options, MenuScreen.ButtonID.ResetSetup, menuScreen);
+            var optionsPanel = Add<OptionsPanel>(options, "parentPanel", mainPanel, "NavPanelStyle", NavPanelStyle.SubmitCancel,
+                "_isInteractable", true, "_defaultSelected", language);
+
+            var game = Obj("GameOptionsPanel", menu, typeof(RectTransform));
+            var trickCam = MenuToggle("TrickCam", game);
+            var gameOptionsPanel = Add<GameOptionsPanel>(game, "parentPanel", optionsPanel, "NavPanelStyle", NavPanelStyle.SubmitCancel,
+                "_isInteractable", true, "_defaultSelected", trickCam.gameObject, "trickCamToggle", trickCam, "tutorialsToggle", MenuToggle("Tutorials", game),
+                "switchControlsButton", MenuButton("SwitchInputDevice", game, MenuScreen.ButtonID.SwitchInputDevice, menuScreen).GetComponent<Button>());
+
+            // Each mute toggle has its volume slider beside it: left and right move the slider.
+            var audioPanel = Obj("AudioOptionsPanel", menu, typeof(RectTransform));
+            var volumes = new Toggle[3];
+            string[] names = { "Master", "Effects", "Music" };
+            for (int i = 0; i < volumes.Length; i++)
+            {
+                volumes[i] = MenuToggle(names[i] + "Mute", audioPanel);
+                var slider = Obj(names[i] + "Volume", volumes[i].gameObject, typeof(RectTransform), typeof(Image), typeof(Slider)).GetComponent<Slider>();
+                slider.transform.localPosition = new Vector3(200f, 0f);
+                slider.targetGraphic = slider.GetComponent<Image>();
+            }
+            var audioOptionsPanel = Add<AudioOptionsPanel>(audioPanel, "parentPanel", optionsPanel, "NavPanelStyle", NavPanelStyle.SubmitCancel,
+                "_isInteractable", true, "_defaultSelected", volumes[0].gameObject,
+                "masterVolumeControl", volumes[0], "effectsVolumeControl", volumes[1], "musicVolumeControl", volumes[2]);
+
+            var controllerPanel = Add<SubMenuPanel>(Obj("ControllerPanel", menu, typeof(RectTransform)), "parentPanel", optionsPanel, "NavPanelStyle", NavPanelStyle.Cancel);
+
             var extras = Obj("ExtrasPanel", menu, typeof(RectTransform));
-            var extrasPanel = Add<SubMenuPanel>(extras, "parentPanel", mainPanel,
+            var extrasPanel = Add<SubMenuPanel>(extras, "parentPanel", mainPanel, "NavPanelStyle", NavPanelStyle.SubmitCancel, "_isInteractable", true,
                 "_defaultSelected", MenuButton("Credits", extras, MenuScreen.ButtonID.Credits, menuScreen));
             MenuButton("Intro", extras, MenuScreen.ButtonID.Intro, menuScreen);
             MenuButton("Outro", extras, MenuScreen.ButtonID.Outro, menuScreen);
+            MenuButton("ResetSaveGames", extras, MenuScreen.ButtonID.ResetSaveGames, menuScreen);
             // The credits scroll in a viewport that fades; the content's height sets the scroll time.
             var credits = Obj("CreditsPanel", menu, typeof(RectTransform));
             var viewport = Obj("Viewport", credits, typeof(RectTransform), typeof(CanvasGroup));
@@ -160,7 +203,8 @@ namespace Start
             Add<ScrollRect>(credits, "m_Viewport", viewport.transform, "m_Content", content.transform);
             var creditsPanel = Add<CreditsPanel>(credits, "parentPanel", extrasPanel, "NavPanelStyle", NavPanelStyle.Cancel);
             var videoPanel = Add<VideoPanel>(Obj("VideoPanel", menu, typeof(RectTransform)), "parentPanel", extrasPanel, "NavPanelStyle", NavPanelStyle.Cancel);
-            Set(menuScreen, "mainMenuPanel", mainPanel, "extrasPanel", extrasPanel,
+            Set(menuScreen, "mainMenuPanel", mainPanel, "extrasPanel", extrasPanel, "optionsPanel", optionsPanel, "gameOptionsPanel", gameOptionsPanel,
+                "audioOptionsPanel", audioOptionsPanel, "controllerPanel", controllerPanel,
                 "creditsPanel", creditsPanel, "videoPanel", videoPanel, "submitCancelPanel", NavPanel(menu),
                 "profileNameLabel", Label("ProfileName", menu), "_isInteractable", true, "_defaultSelected", startGame);
 
@@ -208,7 +252,8 @@ namespace Start
                 "WoodyWorldProgressBar", ProgressBar("WoodyProgressBar", hud));
         }
 
-        // The level select screen: a scrolled list with a button for each level of the level sets.
+        // The level select screen: a scrolled list with a button for each level of the level sets,
+        // one under the other, the first selected by default.
         static void LevelSelect(GameObject go, LevelSetSequence sets)
         {
             go.AddComponent<RectTransform>();
@@ -216,22 +261,51 @@ namespace Start
             var content = Obj("Content", scroll, typeof(RectTransform));
             Add<ScrollRect>(scroll, "m_Content", content.transform);
             foreach (string level in sets.GetAllLevelNames())
-            {
-                var button = Obj(level, content, typeof(RectTransform), typeof(Image), typeof(Button));
-                Label("Title", button);
-                var score = Obj("Score", button, typeof(RectTransform));
-                Add<ScoreCaptionHandler>(score, "scoreLabel", Label("Coins", score));
-                Add<DescriptionHandler>(button, "_description", sets.GetDescriptionByName(level));
-                Add<LevelSelectButton>(button, "_sceneName", level);
-            }
-            Add<LevelSelectScreen>(go, "hideAtStart", false, "totalCoinsScoreCaptions", new ScoreCaptionHandler[0], "buttonGroups", new RectTransform[0]);
+                Stack(LevelButton(Obj(level, content), level, sets.GetDescriptionByName(level)).gameObject);
+            go.AddComponent<GraphicRaycaster>();
+            Add<LevelSelectScreen>(go, "hideAtStart", false, "totalCoinsScoreCaptions", new ScoreCaptionHandler[0], "buttonGroups", new RectTransform[0],
+                "levelButtonPrefab", Prefab<LevelSelectButton>("LevelButton", button => LevelButton(button)),
+                "_isInteractable", true, "_defaultSelected", content.transform.GetChild(0).gameObject);
             NavPanel(go);
+        }
+
+        // A level's button: its title, its score and its level.
+        static LevelSelectButton LevelButton(GameObject button, string level = null, DescriptionRecord description = null)
+        {
+            button.AddComponent<RectTransform>();
+            button.AddComponent<Image>();
+            button.AddComponent<Button>();
+            Label("Title", button);
+            var score = Obj("Score", button, typeof(RectTransform));
+            Add<ScoreCaptionHandler>(score, "scoreLabel", Label("Coins", score));
+            Add<DescriptionHandler>(button, "_description", description);
+            return Add<LevelSelectButton>(button, "_sceneName", level);
+        }
+
+        // A menu entry is laid out under the ones before it in its panel, so a move up or down reaches the next.
+        static void Stack(GameObject entry) => entry.transform.localPosition = new Vector3(0f, -100f * entry.transform.GetSiblingIndex());
+
+        static Toggle MenuToggle(string name, GameObject panel)
+        {
+            var toggle = Obj(name, panel, typeof(RectTransform), typeof(Toggle));
+            Stack(toggle);
+            return toggle.GetComponent<Toggle>();
+        }
+
+        // The language button's arrows are for the pointer; moves skip them.
+        static Button LanguageArrow(string name, GameObject language, float side)
+        {
+            var arrow = Obj(name, language, typeof(RectTransform), typeof(Button)).GetComponent<Button>();
+            arrow.transform.localPosition = new Vector3(side * 200f, 0f);
+            arrow.navigation = new Navigation { mode = Navigation.Mode.None };
+            return arrow;
         }
 
         // A menu button: a click or submit on it reaches MenuScreen.HandleMenuSubmit with its id.
         static GameObject MenuButton(string name, GameObject panel, MenuScreen.ButtonID id, MenuScreen menu)
         {
             var button = Obj(name, panel, typeof(Button));
+            Stack(button);
             var clicked = new MenuButtonEvent();
             clicked.AddPersistentListener(menu.HandleMenuSubmit);
             Add<MenuEventTrigger>(button, "_id", id, "OnClickOrSubmit", clicked);

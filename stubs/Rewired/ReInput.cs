@@ -114,6 +114,15 @@ namespace Rewired
             {
             }
 
+            // Stand-in only: the host plugs in a pad, which Rewired reports connected.
+            public Joystick ConnectJoystick()
+            {
+                var joystick = new Joystick(Joysticks.Count);
+                Joysticks.Add(joystick);
+                ControllerConnectedEvent?.Invoke(new ControllerStatusChangedEventArgs(joystick.id));
+                return joystick;
+            }
+
             public void AddLastActiveControllerChangedDelegate(Action<Controller> callback)
             {
                 mLastActiveControllerChanged += callback;
@@ -169,12 +178,12 @@ namespace Rewired
         }
 
         // Input feed (stand-in only): a value set during frame N is read from frame N + 1 on, and
-        // a button that went down reads as down in that one frame. The feed is typed, so input
-        // makes the keyboard the last active controller.
+        // a button that went down reads as down in that one frame. Input makes the host's pad the
+        // last active controller, or the keyboard when no pad is connected.
         public void SetAxis(int actionId, float value)
         {
             if (value != 0f)
-                ReInput.controllers.SetLastActiveController(ReInput.controllers.Keyboard);
+                ReInput.controllers.SetLastActiveController(ReInput.controllers.joystickCount > 0 ? ReInput.controllers.Joysticks[0] : ReInput.controllers.Keyboard);
             if (!mActions.TryGetValue(actionId, out var state))
                 mActions.Add(actionId, state = new ActionState());
             int frame = UnityEngine.Time.frameCount;

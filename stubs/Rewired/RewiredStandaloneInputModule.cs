@@ -27,8 +27,11 @@ namespace Rewired.Integration.UnityUI
             var moveStarted = move != Vector2.zero && m_LastMove == Vector2.zero;
             m_LastMove = move;
 
+            // A press reaches one object: the one selected when it came. When the game has already
+            // moved the selection in answer to it (InputController updates before the EventSystem),
+            // the press is not sent on to the newly selected object.
             var selected = eventSystem.currentSelectedGameObject;
-            if (selected == null || !eventSystem.sendNavigationEvents)
+            if (selected == null || !eventSystem.sendNavigationEvents || eventSystem.selectionChangedThisFrame)
                 return;
 
             if (moveStarted)

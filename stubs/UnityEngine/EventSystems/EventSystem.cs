@@ -15,6 +15,7 @@ namespace UnityEngine.EventSystems
         private GameObject m_CurrentSelected;
         private GameObject m_Hovered;
         private bool m_SelectionGuard;
+        private int m_SelectedFrame = -1;
 
         public static EventSystem current
         {
@@ -34,6 +35,9 @@ namespace UnityEngine.EventSystems
         public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
         public bool alreadySelecting => m_SelectionGuard;
+
+        // Stand-in only: whether the selection changed during this frame.
+        internal bool selectionChangedThisFrame => m_SelectedFrame == Time.frameCount;
 
         public void UpdateModules()
         {
@@ -56,6 +60,7 @@ namespace UnityEngine.EventSystems
             }
             ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.deselectHandler);
             m_CurrentSelected = selected;
+            m_SelectedFrame = Time.frameCount;
             ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.selectHandler);
             m_SelectionGuard = false;
         }
