@@ -47,10 +47,13 @@ namespace Start
                 NavPanel(go);
             });
 
+            // The movies are blank clips of a few seconds; the screen's player runs them for their length.
             public readonly VideoScreen VideoScreen = Prefab<VideoScreen>("VideoScreen", go =>
             {
                 go.AddComponent<Canvas>();
-                go.AddComponent<VideoScreen>();
+                go.AddComponent<UnityEngine.Video.VideoPlayer>();
+                Add<VideoScreen>(go, "introClip", new UnityEngine.Video.VideoClip { name = "Intro", length = 3.0 },
+                    "outroClip", new UnityEngine.Video.VideoClip { name = "Outro", length = 3.0 });
             });
 
             public readonly MouseControlPanel MouseControlPanel = Prefab<MouseControlPanel>("MouseControlPanel", go =>

@@ -110,7 +110,8 @@ namespace Game.Tests.Start
             Assert.True(VideoScreen.IsPlaying);
             Assert.True(Panel(menu, "VideoPanel").IsVisible);
 
-            Host.Run(30);
+            // The intro's clip runs 3 s.
+            Host.Run(210);
             Assert.False(VideoScreen.IsPlaying);
             Assert.False(Panel(menu, "VideoPanel").IsVisible);
             Assert.True(Panel(menu, "ExtrasPanel").IsVisible);

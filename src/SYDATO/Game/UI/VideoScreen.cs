@@ -1,13 +1,13 @@
 /*
  * The full-screen player for the intro and outro movies. One screen exists at a time and is reached
- * through static members; UIControllerBase.CreateVideoScreen makes it from its prefab. No movie is
- * decoded: a started video runs until the next frame (longer while paused), then the screen hides
- * and raises OnVideoFinished, so the flow that waits on the video goes on. Stop ends a video
- * without that event.
+ * through static members; UIControllerBase.CreateVideoScreen makes it from its prefab. The screen's
+ * VideoPlayer plays the serialized intro or outro clip; when the player reaches the clip's end, the
+ * screen hides and raises OnVideoFinished, so the flow that waits on the video goes on. Pause,
+ * UnPause and Stop are passed to the player; Stop ends a video without that event.
  */
 using System;
-using System.Collections;
 using UnityEngine;
+using UnityEngine.Video;
 
 namespace SYDATO.Game.UI
 {
@@ -20,9 +20,11 @@ namespace SYDATO.Game.UI
 
         private static VideoScreen _instance;
 
-        private Coroutine playback;
-        private bool isPlaying;
-        private bool isPaused;
+        [SerializeField] private VideoClip introClip;
+        [SerializeField] private VideoClip outroClip;
+
+        private VideoPlayer videoPlayer;
+        private Action finishedCallback;
 
         public static bool HasInstance => _instance != null;
 
@@ -38,9 +40,9 @@ namespace SYDATO.Game.UI
             }
         }
 
-        public static bool IsPlaying => HasInstance && _instance.isPlaying;
+        public static bool IsPlaying => HasInstance && _instance.videoPlayer.isPlaying;
 
-        public static bool IsPaused => HasInstance && _instance.isPaused;
+        public static bool IsPaused => HasInstance && _instance.videoPlayer.isPaused;
 
         public static VideoScreen CreateFromPrefab(VideoScreen prefab)
         {
@@ -53,27 +55,27 @@ namespace SYDATO.Game.UI
 
         public static void PlayIntro(Action onFinished)
         {
-            Play("intro", onFinished);
+            Play("intro", HasInstance ? _instance.introClip : null, onFinished);
         }
 
         public static void PlayOutro(Action onFinished)
         {
-            Play("outro", onFinished);
+            Play("outro", HasInstance ? _instance.outroClip : null, onFinished);
         }
 
         public static void Pause()
         {
             if (IsPlaying)
             {
-                _instance.isPaused = true;
+                _instance.videoPlayer.Pause();
             }
         }
 
         public static void UnPause()
         {
-            if (HasInstance)
+            if (IsPaused)
             {
-                _instance.isPaused = false;
+                _instance.videoPlayer.Play();
             }
         }
 
@@ -100,14 +102,14 @@ namespace SYDATO.Game.UI
             {
                 _instance = this;
             }
+            videoPlayer = GetComponent<VideoPlayer>();
+            videoPlayer.loopPointReached += HandleLoopPointReached;
         }
 
         private void OnDisable()
         {
-            // Hiding the screen ends a running video, as its coroutine stops with the object.
-            playback = null;
-            isPlaying = false;
-            isPaused = false;
+            // Hiding the screen ends a running video, as the player stops with the object.
+            StopPlayback();
         }
 
         private void OnDestroy()
@@ -118,7 +120,7 @@ namespace SYDATO.Game.UI
             }
         }
 
-        private static void Play(string videoName, Action onFinished)
+        private static void Play(string videoName, VideoClip clip, Action onFinished)
         {
             // Without a screen there is nothing to show, and the video counts as finished at once.
             if (!HasInstance)
@@ -131,34 +133,22 @@ namespace SYDATO.Game.UI
 
             _instance.StopPlayback();
             IsVisible = true;
-            _instance.playback = _instance.StartCoroutine(_instance.PlayVideo(videoName, onFinished));
+            Debug.Log("VideoScreen: playing " + videoName);
+            _instance.finishedCallback = onFinished;
+            _instance.videoPlayer.clip = clip;
+            _instance.videoPlayer.Play();
         }
 
         private void StopPlayback()
         {
-            if (playback != null)
-            {
-                StopCoroutine(playback);
-            }
-            playback = null;
-            isPlaying = false;
-            isPaused = false;
+            finishedCallback = null;
+            videoPlayer.Stop();
         }
 
-        private IEnumerator PlayVideo(string videoName, Action onFinished)
+        private void HandleLoopPointReached(VideoPlayer source)
         {
-            Debug.Log("VideoScreen: playing " + videoName);
-            isPlaying = true;
-            isPaused = false;
-
-            do
-            {
-                yield return null;
-            }
-            while (isPaused);
-
-            playback = null;
-            isPlaying = false;
+            Action onFinished = finishedCallback;
+            StopPlayback();
             IsVisible = false;
 
             onFinished?.Invoke();
