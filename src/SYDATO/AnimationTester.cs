@@ -28,6 +28,12 @@ namespace SYDATO
 
 		void Start()
 		{
+			namedAnimancer = GetComponent<NamedAnimancerComponent>();
+
+			foreach (var clip in clips)
+			{
+				namedAnimancer.States.Create(GetInstanceName(clip), clip);
+			}
 		}
 
 		public void OnAnimComplete(AnimationEvent evt)

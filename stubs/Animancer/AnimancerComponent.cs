@@ -101,12 +101,15 @@ namespace Animancer
         internal AnimancerState GetOrCreate(AnimationClip clip)
         {
             object key = owner.GetKey(clip);
-            if (!byKey.TryGetValue(key, out AnimancerState state))
-            {
-                state = new AnimancerState(owner, clip);
-                byKey.Add(key, state);
-                All.Add(state);
-            }
+            return byKey.TryGetValue(key, out AnimancerState state) ? state : Create(key, clip);
+        }
+
+        // A new state for the clip under the given key (a key already in use throws, as in the library).
+        public AnimancerState Create(object key, AnimationClip clip)
+        {
+            var state = new AnimancerState(owner, clip);
+            byKey.Add(key, state);
+            All.Add(state);
             return state;
         }
     }
