@@ -4,7 +4,9 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Rewired;
+using SYDATO.Game.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Start
 {
@@ -37,6 +39,7 @@ namespace Start
 
             Player player = ReInput.players.GetPlayer(0);
             int held = -1, idle = 0, quitTries = 0;
+            bool pressed = false;
             while (!Host.QuitRequested)
             {
                 if (held >= 0)
@@ -46,6 +49,10 @@ namespace Start
                 }
                 if (++idle >= PressGap)
                 {
+                    // Nothing is drawn: after a press, what a player would see is printed instead.
+                    if (pressed)
+                        Console.WriteLine(Shown());
+                    pressed = false;
                     if (lines.TryDequeue(out string line))
                     {
                         string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -58,6 +65,7 @@ namespace Start
                         else
                             player.SetAxis(held = id, value);
                         idle = 0;
+                        pressed = true;
                     }
                     else if (inputEnded && lines.IsEmpty)
                     {
@@ -74,6 +82,14 @@ namespace Start
                 Host.Run(1);
             }
             return Host.ExitCode;
+        }
+
+        // The visible screens and panels, and the selected entry.
+        static string Shown()
+        {
+            var panels = UnityEngine.Object.FindObjectsOfType<PanelHandlerBase>().Where(p => p.IsVisible && !(p is SubmitCancelPanel)).Select(p => p.name);
+            GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+            return "  [" + string.Join(" / ", panels) + "] " + (selected != null ? selected.name : "");
         }
     }
 }

@@ -1,6 +1,7 @@
 using Animancer;
 using Com.LuisPedroFonseca.ProCamera2D;
 using SYDATO.Game;
+using SYDATO.Game.Localization;
 using SYDATO.Game.Logic;
 using SYDATO.Game.UI;
 using TMPro;
@@ -41,10 +42,12 @@ namespace Start
             public readonly GameCursor Cursor = Prefab<GameCursor>("GameCursor", go => Add<GameCursor>(go, "cursorAnimSet",
                 Set(ScriptableObject.CreateInstance<EntityAnimSet>(), "_animations", new EntityAnimSet.AnimationArray())));
 
+            // The box's ok button takes the selection while the box is open.
             public readonly MessageBox MessageBox = Prefab<MessageBox>("MessageBox", go =>
             {
-                go.AddComponent<MessageBox>();
-                NavPanel(go);
+                go.AddComponent<GraphicRaycaster>();
+                var ok = NavPanel(go).transform.GetChild(0).gameObject.AddComponent<Button>();
+                Add<MessageBox>(go, "_isInteractable", true, "_defaultSelected", ok.gameObject);
             });
 
             // The movies are blank clips of a few seconds; the screen's player runs them for their length.
@@ -69,12 +72,15 @@ namespace Start
             public readonly LevelLoadingScreen LevelLoadingScreen = Prefab<LevelLoadingScreen>("LevelLoadingScreen", go =>
             {
                 go.AddComponent<RectTransform>();
-                Add<LevelLoadingScreen>(go, "hideAtStart", false,
+                // The start button, selected on a pad, starts the level once it is loaded.
+                var start = Obj("Start", go, typeof(Button)).GetComponent<Button>();
+                var screen = Add<LevelLoadingScreen>(go, "hideAtStart", false,
                     "levelIcon", Obj("Icon", go, typeof(Image)).GetComponent<Image>(),
                     "highScoreLabel", Label("HighScore", go),
                     "levelTitle", Label("Title", go),
                     "levelBriefing", Label("Briefing", go),
-                    "startButton", Obj("Start", go, typeof(Button)).GetComponent<Button>());
+                    "startButton", start, "_isInteractable", true, "_defaultSelected", start.gameObject);
+                start.onClick.AddPersistentListener(screen.HandleSubmitEvent);
                 ProgressBar("ProgressBar", go);
                 NavPanel(go);
             });
@@ -149,6 +155,8 @@ namespace Start
 
             var menu = Obj("MenuScreen", ui, typeof(RectTransform), typeof(GraphicRaycaster));
             var menuScreen = Add<MenuScreen>(menu, "neverDestroyAfterHide", true);
+            // The menu's texts follow the language (a scene deserializes the key list empty, never null).
+            Add<UIPanelResolver>(menu, "localizedKeys", new System.Collections.Generic.List<LocalizedKeyProvider>());
             var main = Obj("MainMenuPanel", menu, typeof(RectTransform));
             var startGame = MenuButton("StartGame", main, MenuScreen.ButtonID.StartGame, menuScreen);
             var setup = MenuButton("Setup", main, MenuScreen.ButtonID.Setup, menuScreen);
@@ -315,12 +323,13 @@ namespace Start
             return button;
         }
 
-        // The submit/cancel hint row of a screen: it passes the UI submit and cancel actions to the screen.
+        // The submit/cancel hint row of a screen: it passes the UI submit and cancel actions to the
+        // screen; its labels name their keys in the string tables.
         static SubmitCancelPanel NavPanel(GameObject screen)
         {
             var nav = Obj("SubmitCancelPanel", screen, typeof(RectTransform));
-            Obj("Submit", nav, typeof(RectTransform));
-            Obj("Cancel", nav, typeof(RectTransform));
+            Label("Label", Obj("Submit", nav, typeof(RectTransform))).gameObject.AddComponent<LocalizedKeyProvider>().LocalizedKey = "TRC|GENERIC|Ok";
+            Label("Label", Obj("Cancel", nav, typeof(RectTransform))).gameObject.AddComponent<LocalizedKeyProvider>().LocalizedKey = "TRC|GENERIC|Cancel";
             return Add<SubmitCancelPanel>(nav, "hideAtStart", false);
         }
 

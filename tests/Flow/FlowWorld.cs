@@ -6,8 +6,8 @@ using static Game.Tests.Level.LevelBuilder;
 
 namespace Game.Tests.Flow
 {
-    // Builds what the flow tests need as a scene would: serialized fields set by reflection, the
-    // level sets as data, and the launch scene's PlatformController + InputController + UserDataController.
+    // Builds what the save and progress rule tests need as a scene would: serialized fields set by
+    // reflection, level sets as data, and the launch scene's PlatformController + InputController + UserDataController.
     static class FlowWorld
     {
         // Level sets chained in order; each set after the first needs (minCoins, minScore) of the set before it.
@@ -54,44 +54,6 @@ namespace Game.Tests.Flow
             var set = ScriptableObject.CreateInstance<EntityAnimSet>();
             Set(set, "_animations", new EntityAnimSet.AnimationArray());
             return set;
-        }
-
-        // A UI controller with its message box prefab, as the launch and master scenes hold one.
-        public static SYDATO.Game.UI.UIControllerBase MessageBoxUI()
-        {
-            var box = Host.CreatePrefab("box", go =>
-            {
-                var mb = go.AddComponent<SYDATO.Game.UI.MessageBox>();
-                var nav = Child(go, "nav");
-                nav.AddComponent<SYDATO.Game.UI.SubmitCancelPanel>();
-                Child(nav, "ok").AddComponent<TMPro.TextMeshProUGUI>();
-                Child(nav, "cancel").AddComponent<TMPro.TextMeshProUGUI>();
-                Set(mb, "contentLabel", Child(go, "content").AddComponent<TMPro.TextMeshProUGUI>());
-            });
-            var cam = new GameObject("camera");
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            var uiGo = new GameObject("ui");
-            uiGo.SetActive(false);
-            var ui = uiGo.AddComponent<SYDATO.Game.UI.UIControllerBase>();
-            Set(ui, "_messageBoxPrefab", box.GetComponent<SYDATO.Game.UI.MessageBox>());
-            uiGo.SetActive(true);
-            Host.Step();
-            return ui;
-        }
-
-        public static void Submit(Component box)
-        {
-            Host.Step();
-            UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.ISubmitHandler>(box.gameObject,
-                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.submitHandler);
-        }
-
-        public static void Cancel(Component box)
-        {
-            Host.Step();
-            UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.ICancelHandler>(box.gameObject,
-                new UnityEngine.EventSystems.BaseEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.cancelHandler);
         }
 
         public static string SaveDir => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Application.productName);

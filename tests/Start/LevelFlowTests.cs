@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using SYDATO.Game;
 using SYDATO.Game.Logic;
 using SYDATO.Game.UI;
@@ -15,28 +14,12 @@ namespace Game.Tests.Start
     // J6 and J7 through the start's launch and master scenes, with level scenes registered as the
     // build holds them: the level is chosen on the level select screen, loaded, and started.
     [Collection("Host")]
-    public class LevelFlowTests : IDisposable
+    public class LevelFlowTests : StartSession
     {
-        readonly SaveFolder folder = new SaveFolder();
-
         public LevelFlowTests()
         {
-            folder.Use();
-            Host.Reset();
-            PersistentData.Reset();
-            SteamPlatform.ClearSteamStarted();
-            VideoScreen.OnVideoFinished = null;
-            Application.productName = "SYDATO";
-            global::Start.Scenes.Register();
             SceneManager.RegisterScene("level_aboard", () => SmallLevel("level_aboard"));
             SceneManager.RegisterScene("level_overboard", () => SmallLevel("level_overboard"));
-        }
-
-        public void Dispose()
-        {
-            Host.Reset();
-            Application.productName = null;
-            folder.Dispose();
         }
 
         // The smallest level scene: a LevelRoot with its data, one room and the player "woody".
@@ -67,15 +50,10 @@ namespace Game.Tests.Start
         // Launch → menu → "Start Game", as the player does; the master scene takes over from there.
         static void StartGame(Action<UserDataController> before)
         {
-            var pad = Rewired.ReInput.players.GetPlayer(0);
-            Host.Run(60);
-            pad.SetButton(RewiredConsts.Action.MenuConfirm, true);
-            Host.Run(1);
-            pad.SetButton(RewiredConsts.Action.MenuConfirm, false);
-            Host.Run(30);
+            OpenMenu();
             before(UserDataController.Instance);
-            EventSystem.current.SendPointerClick(UnityEngine.Object.FindObjectsOfType<MenuEventTrigger>().Single(b => b.name == "StartGame").gameObject);
-            Host.Run(60);
+            Type("MenuConfirm");
+            Host.Run(30);
         }
 
         [Fact]
@@ -91,11 +69,7 @@ namespace Game.Tests.Start
             var logic = LogicController.Instance;
             Assert.False(logic.IsCurrentLevelInitialized);
 
-            string log = Flow.FlowWorld.Log(() =>
-            {
-                loading.HandleSubmitEvent();
-                Host.Run(10);
-            });
+            string log = Flow.FlowWorld.Log(() => Type("MenuConfirm"));
             Assert.Contains("SceneController: Player started Level level_aboard", log);
             Assert.Contains("LogicController: initializing level 'level_aboard'", log);
             Assert.True(logic.IsCurrentLevelInitialized);
@@ -122,9 +96,11 @@ namespace Game.Tests.Start
             Assert.True(GameUI.Instance.IsLevelSelectScreenVisible);
             Assert.Null(UnityEngine.Object.FindObjectOfType<LevelRoot>());
 
-            var button = UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.SceneName == "level_overboard");
-            EventSystem.current.SendPointerClick(button.gameObject);
-            Host.Run(30);
+            // The next level to solve is selected; a move reaches the other, and back.
+            Assert.Equal("level_overboard", EventSystem.current.currentSelectedGameObject.name);
+            Type("MenuNavStickY 1");
+            Assert.Equal("level_aboard", EventSystem.current.currentSelectedGameObject.name);
+            Type("MenuNavStickY -1", "MenuConfirm");
 
             Assert.False(GameUI.Instance.IsLevelSelectScreenVisible);
             var loading = UnityEngine.Object.FindObjectOfType<LevelLoadingScreen>();

@@ -1,9 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Platforms.Dalvevio.Platform.Commons;
 using SYDATO.Game;
-using SYDATO.Game.Logic;
 using SYDATO.Game.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,60 +10,11 @@ using Xunit;
 
 namespace Game.Tests.Start
 {
-    // J4, J5, J24, J25, J26 through the start's launch and master scenes: the menu is clicked as a
-    // mouse player clicks it, and Rewired actions are fed as the pad sends them.
+    // J4, J5, J24, J25, J26 through the start's launch and master scenes, by typed presses as the
+    // start feeds them (the menu opens with "start game" selected; moves go down the list).
     [Collection("Host")]
-    public class MenuFlowTests : IDisposable
+    public class MenuFlowTests : StartSession
     {
-        readonly SaveFolder folder = new SaveFolder();
-        readonly Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
-
-        public MenuFlowTests()
-        {
-            folder.Use();
-            Restart();
-        }
-
-        public void Dispose()
-        {
-            Host.Reset();
-            Application.productName = null;
-            folder.Dispose();
-        }
-
-        // A fresh session as the player starts one; the save folder stays.
-        void Restart()
-        {
-            Host.Reset();
-            PersistentData.Reset();
-            SteamPlatform.ClearSteamStarted();
-            VideoScreen.OnVideoFinished = null;
-            Application.productName = "SYDATO";
-        }
-
-        MenuScreen OpenMenu()
-        {
-            global::Start.Scenes.Register();
-            Host.Run(60);
-            Press(RewiredConsts.Action.MenuConfirm);
-            Assert.True(LaunchUI.Instance.IsMenuScreenVisible);
-            return UnityEngine.Object.FindObjectOfType<MenuScreen>();
-        }
-
-        void Press(int action)
-        {
-            pad.SetButton(action, true);
-            Host.Run(1);
-            pad.SetButton(action, false);
-            Host.Run(30);
-        }
-
-        static void Click(string name, int frames = 30)
-        {
-            EventSystem.current.SendPointerClick(UnityEngine.Object.FindObjectsOfType<MenuEventTrigger>().Single(b => b.name == name).gameObject);
-            Host.Run(frames);
-        }
-
         static SubMenuPanel Panel(MenuScreen menu, string name) =>
             menu.GetComponentsInChildren<SubMenuPanel>(true).Single(p => p.name == name);
 
@@ -73,11 +22,12 @@ namespace Game.Tests.Start
         public void J4_ExtrasOpensItsPanelAndCancelBacksUpToTheMainMenu()
         {
             var menu = OpenMenu();
-            Click("Extras");
+            Down(2);
+            Type("MenuConfirm");
             Assert.True(Panel(menu, "ExtrasPanel").IsVisible);
             Assert.False(Panel(menu, "MainMenuPanel").IsVisible);
 
-            Press(RewiredConsts.Action.MenuCancel);
+            Type("MenuCancel");
             Assert.True(Panel(menu, "MainMenuPanel").IsVisible);
             Assert.False(Panel(menu, "ExtrasPanel").IsVisible);
         }
@@ -86,8 +36,8 @@ namespace Game.Tests.Start
         public void J25_CreditsScrollThenCloseBackToExtras()
         {
             var menu = OpenMenu();
-            Click("Extras");
-            Click("Credits");
+            Down(2);
+            Type("MenuConfirm", "MenuConfirm");
             var credits = Panel(menu, "CreditsPanel");
             Assert.True(credits.IsVisible);
 
@@ -105,28 +55,36 @@ namespace Game.Tests.Start
         public void J26_IntroFromExtrasPlaysTheVideoAndReturnsToExtras()
         {
             var menu = OpenMenu();
-            Click("Extras");
-            Click("Intro", 0);
+            Down(2);
+            Type("MenuConfirm", "MenuNavStickY -1", "MenuConfirm");
             Assert.True(VideoScreen.IsPlaying);
             Assert.True(Panel(menu, "VideoPanel").IsVisible);
 
-            // The intro's clip runs 3 s.
-            Host.Run(210);
+            // The intro clip runs 3 s.
+            Host.Run(180);
             Assert.False(VideoScreen.IsPlaying);
             Assert.False(Panel(menu, "VideoPanel").IsVisible);
             Assert.True(Panel(menu, "ExtrasPanel").IsVisible);
         }
 
+        // Exit to desktop asks first and cancel stays; the host's quit asks too; OK quits.
         [Fact]
-        public void J24_QuitAsksFirstAndQuitsOnOk()
+        public void J24_ExitAsksFirstAndQuitsOnlyOnOk()
         {
             OpenMenu();
+            Down(3);
+            Type("MenuConfirm");
+            Assert.True(UIControllerBase.IsAnyMessageBoxOpen);
+            Type("MenuCancel");
+            Assert.False(UIControllerBase.IsAnyMessageBoxOpen);
+
             Application.Quit();
             Host.Run(30);
-            Assert.False(Host.QuitRequested);
             Assert.True(UIControllerBase.IsAnyMessageBoxOpen);
+            Type("MenuCancel");
+            Assert.False(Host.QuitRequested);
 
-            Press(RewiredConsts.Action.MenuConfirm);
+            Type("MenuConfirm", "MenuConfirm");
             Assert.True(Host.QuitRequested);
         }
 
@@ -144,40 +102,41 @@ namespace Game.Tests.Start
             Assert.Same(LaunchUI.Instance, UIControllerBase.Instance);
             Assert.True(UIControllerBase.IsAnyMessageBoxOpen);
 
-            Press(RewiredConsts.Action.MenuConfirm);
+            Type("MenuConfirm");
             Assert.Equal(new[] { PlatformError.StorageCorrupted }, confirmed);
             Assert.True(UIControllerBase.IsAnyMessageBoxOpen);
 
-            Press(RewiredConsts.Action.MenuConfirm);
+            Type("MenuConfirm");
             Assert.Equal(new[] { PlatformError.StorageCorrupted, PlatformError.SavegameError }, confirmed);
             Assert.False(UIControllerBase.IsAnyMessageBoxOpen);
             Assert.False(PlatformController.Instance.IsPlatformNotificationVisible());
         }
 
         // J5 and J26's first start: the first level's scene is found by name, loaded beside the master
-        // scene and its root moved there; starting it first plays the intro, which is saved as watched.
+        // scene and its root moved there; starting it first plays the intro for its clip's length,
+        // then the level starts; the intro is saved as watched.
         [Fact]
         public void J5_StartGameLoadsTheFirstLevelAndItsFirstStartPlaysTheIntroOnce()
         {
-            global::Start.Scenes.Register();
-            SceneManager.RegisterScene("level_aboard", () =>
-            {
-                var go = new GameObject("level_aboard");
-                go.AddComponent<LevelRoot>().LevelName = "level_aboard";
-            });
+            SceneManager.RegisterScene("level_aboard", () => new GameObject("level_aboard").AddComponent<LevelRoot>().LevelName = "level_aboard");
             OpenMenu();
-            Click("StartGame");
+            Type("MenuConfirm");
             Host.Run(60);
 
             Assert.Equal(global::Start.Scenes.MasterScene, SceneManager.GetActiveScene().name);
             Assert.Single(SceneManager.GetActiveScene().GetRootGameObjects(), go => go.GetComponent<LevelRoot>() != null);
             Assert.False(SceneManager.GetSceneByName("level_aboard").isLoaded);
-            var loading = UnityEngine.Object.FindObjectOfType<LevelLoadingScreen>();
+            var loading = Object.FindObjectOfType<LevelLoadingScreen>();
             Assert.True(loading.IsVisible);
             Assert.False(UserDataController.Instance.CurrentSaveGameData.HasWatchedIntro);
 
-            loading.OnStartGameButtonPressed();
+            Type("MenuConfirm");
             Assert.True(VideoScreen.IsPlaying);
+            Host.Run(140);
+            Assert.True(VideoScreen.IsPlaying);
+            string log = Flow.FlowWorld.Log(() => Host.Run(20));
+            Assert.False(VideoScreen.IsVisible);
+            Assert.Contains("SceneController: Player started Level level_aboard", log);
 
             Restart();
             OpenMenu();

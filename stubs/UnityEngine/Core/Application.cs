@@ -81,10 +81,21 @@ namespace UnityEngine
 
         public static event Func<bool> wantsToQuit;
 
+        private static int? s_QuitExitCode;
+
         public static void Quit() => Quit(0);
 
+        // As in the player, the quit is taken up at the end of the frame, where wantsToQuit may still refuse it.
         public static void Quit(int exitCode)
         {
+            s_QuitExitCode = exitCode;
+        }
+
+        internal static void ProcessQuit()
+        {
+            if (s_QuitExitCode is not int exitCode)
+                return;
+            s_QuitExitCode = null;
             if (wantsToQuit != null)
             {
                 foreach (Func<bool> handler in wantsToQuit.GetInvocationList())
@@ -102,6 +113,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             wantsToQuit = null;
+            s_QuitExitCode = null;
             targetFrameRate = -1;
         }
     }

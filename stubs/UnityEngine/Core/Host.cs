@@ -66,6 +66,7 @@ namespace UnityEngine
                 RunInitializers(RuntimeInitializeLoadType.AfterAssembliesLoaded);
                 RunInitializers(RuntimeInitializeLoadType.BeforeSplashScreen);
                 RunInitializers(RuntimeInitializeLoadType.BeforeSceneLoad);
+                Application.ProcessQuit();
                 if (!QuitRequested && SceneManager.sceneCountInBuildSettings > 0) SceneManager.LoadNow(0, LoadSceneMode.Single);
                 RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad);
             }
@@ -131,6 +132,7 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             RunCoroutines(true);
             RunDestroyQueue();
+            Application.ProcessQuit();
         }
 
         // Tests: destroys every object and clears scenes, time and queues so each test starts clean.

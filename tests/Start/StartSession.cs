@@ -1,0 +1,70 @@
+using System;
+using System.Globalization;
+using SYDATO.Game;
+using SYDATO.Game.UI;
+using UnityEngine;
+
+namespace Game.Tests.Start
+{
+    // A session of the game as the start runs it: the start's scenes, the host's pad, presses typed
+    // as the start types them, and a save folder of the test's own that stays across restarts.
+    public abstract class StartSession : IDisposable
+    {
+        protected readonly SaveFolder Folder = new SaveFolder();
+
+        protected StartSession()
+        {
+            Folder.Use();
+            if (Rewired.ReInput.controllers.joystickCount == 0)
+                Rewired.ReInput.controllers.ConnectJoystick();
+            Restart();
+        }
+
+        public void Dispose()
+        {
+            Host.Reset();
+            Application.productName = null;
+            Folder.Dispose();
+        }
+
+        // A fresh session as the player starts one, with the start's scenes; the save folder stays.
+        protected static void Restart()
+        {
+            Host.Reset();
+            PersistentData.Reset();
+            SteamPlatform.ClearSteamStarted();
+            VideoScreen.OnVideoFinished = null;
+            Application.productName = "SYDATO";
+            global::Start.Scenes.Register();
+        }
+
+        // Scene 0 runs until the launch screen is up; a submit there opens the menu.
+        protected static MenuScreen OpenMenu()
+        {
+            Host.Run(60);
+            Type("MenuConfirm");
+            return UnityEngine.Object.FindObjectOfType<MenuScreen>();
+        }
+
+        // Each line pressed for one frame as the start presses it: an action, or an axis and its value.
+        protected static void Type(params string[] lines)
+        {
+            var pad = Rewired.ReInput.players.GetPlayer(0);
+            foreach (string line in lines)
+            {
+                string[] words = line.Split(' ');
+                int action = Rewired.ReInput.mapping.GetActionId(words[0]);
+                pad.SetAxis(action, words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
+                Host.Run(1);
+                pad.SetAxis(action, 0f);
+                Host.Run(30);
+            }
+        }
+
+        protected static void Down(int entries)
+        {
+            for (int i = 0; i < entries; i++)
+                Type("MenuNavStickY -1");
+        }
+    }
+}
