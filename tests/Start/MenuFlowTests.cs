@@ -88,6 +88,23 @@ namespace Game.Tests.Start
             Assert.True(Host.QuitRequested);
         }
 
+        // J24's user switch: the launch screen comes back while the user's data loads again, and leads to the menu.
+        [Fact]
+        public void J24_AUserSwitchShowsTheLaunchScreenAndReloadsTheUsersData()
+        {
+            OpenMenu();
+            string log = Flow.FlowWorld.Log(() =>
+            {
+                PlatformController.Instance.SwitchUser(true);
+                Host.Run(60);
+            });
+            Assert.True(LaunchUI.Instance.IsLaunchScreenVisible);
+            Assert.Contains("UserDataController: loaded SaveGameData", log);
+            Assert.True(UserDataController.Instance.IsLoadingFinished);
+            Type("MenuConfirm");
+            Assert.True(LaunchUI.Instance.IsMenuScreenVisible);
+        }
+
         // J24's notifications: the platform raises two errors; the first shows at once in the launch
         // scene, the second waits in the queue until Ok closes the first, then the next Update shows it.
         [Fact]
