@@ -159,7 +159,7 @@ namespace Start
             Add<UIPanelResolver>(menu, "localizedKeys", new System.Collections.Generic.List<LocalizedKeyProvider>());
             var main = Obj("MainMenuPanel", menu, typeof(RectTransform));
             var startGame = MenuButton("StartGame", main, MenuScreen.ButtonID.StartGame, menuScreen);
-            var setup = MenuButton("Setup", main, MenuScreen.ButtonID.Setup, menuScreen);
+            MenuButton("Setup", main, MenuScreen.ButtonID.Setup, menuScreen);
             MenuButton("Extras", main, MenuScreen.ButtonID.Extras, menuScreen);
             MenuButton("ExitToDesktop", main, MenuScreen.ButtonID.ExitToDesktop, menuScreen);
             var mainPanel = Add<SubMenuPanel>(main, "NavPanelStyle", NavPanelStyle.SubmitCancel, "hideAtStart", false,
