@@ -95,12 +95,64 @@ namespace Start
                     "continueButton", Obj("Continue", go, typeof(Button)).GetComponent<Button>());
             });
 
-            // The player's control states: the machine begins in START.
-            public readonly ControlStateSet ControlStates = ScriptableObject.CreateInstance<ControlStateSet>();
+            // The player's pad scheme: the machine begins in START.
+            public readonly ControlStateSet ControlStates = Resources.Load<ControlStateSet>("ControlStates/Player");
+
+            // The level's pause screen and its option screen.
+            public readonly LevelPauseScreen LevelPauseScreen = Prefab<LevelPauseScreen>("LevelPauseScreen", go =>
+            {
+                go.AddComponent<RectTransform>();
+                Add<LevelPauseScreen>(go, "hideAtStart", false, "caption", Label("Caption", go), "levelNameText", Label("LevelName", go),
+                    "resumeButton", Obj("Resume", go, typeof(Button)).GetComponent<Button>(),
+                    "optionsButton", Obj("Options", go, typeof(Button)).GetComponent<Button>(),
+                    "restartLevelButton", Obj("Restart", go, typeof(Button)).GetComponent<Button>(),
+                    "finishGameButton", Obj("Finish", go, typeof(Button)).GetComponent<Button>(),
+                    "quitButton", Obj("Quit", go, typeof(Button)).GetComponent<Button>());
+                NavPanel(go);
+            });
+
+            public readonly LevelPauseOptionScreen LevelPauseOptionScreen = Prefab<LevelPauseOptionScreen>("LevelPauseOptionScreen", go =>
+            {
+                go.AddComponent<RectTransform>();
+                Add<LevelPauseOptionScreen>(go, "hideAtStart", false, "trickCamToggle", Obj("TrickCam", go, typeof(Toggle)).GetComponent<Toggle>(),
+                    "masterVolumeControl", Volume("Master", go), "effectsVolumeControl", Volume("Effects", go), "musicVolumeControl", Volume("Music", go));
+                NavPanel(go);
+            });
+
+            // The level end screen: the results (or failed) panel, and Continue and Restart.
+            public readonly LevelEndScreen LevelEndScreen = Prefab<LevelEndScreen>("LevelEndScreen", go =>
+            {
+                go.AddComponent<RectTransform>();
+                var results = Obj("Results", go, typeof(RectTransform));
+                var screen = Add<LevelEndScreen>(go, "hideAtStart", false, "caption", Label("Caption", go), "resultsPanel", results,
+                    "failedPanel", Obj("Failed", go, typeof(RectTransform)),
+                    "continueButton", Obj("Continue", go, typeof(Button)).GetComponent<Button>(),
+                    "restartButton", Obj("Restart", go, typeof(Button)).GetComponent<Button>());
+                foreach (string label in new[] { "coinsCountLabel", "coinsScoreLabel", "bonusCountLabel", "bonusScoreLabel", "perfectCountLabel",
+                    "perfectScoreLabel", "timeValueLabel", "timeScoreLabel", "lifesCountLabel", "lifesScoreLabel", "totalScoreLabel" })
+                    Set(screen, label, Label(label, results));
+                NavPanel(go);
+            });
+
+            // What GameUI makes over the world: text bubbles and progress bars.
+            public readonly TextBubble TextBubble = Prefab<TextBubble>("TextBubble", go =>
+            {
+                go.AddComponent<RectTransform>();
+                Add<TextBubble>(go, "hideAtStart", false, "textField", Label("Text", go));
+            });
+            public readonly ProgressBarHandler ProgressBar = Prefab<ProgressBarHandler>("ProgressBar", go =>
+            {
+                go.AddComponent<RectTransform>();
+                Obj("Fill", go, typeof(Image)).GetComponent<Image>().type = Image.Type.Filled;
+                go.AddComponent<ProgressBarHandler>();
+            });
+
+            // The pad's hint icons: one blank set for every platform.
+            public readonly LabeledIconSet HintIcons = ScriptableObject.CreateInstance<LabeledIconSet>();
+            public readonly Sprite Blank = Sprite.Create(null, new Rect(0f, 0f, 1f, 1f), Vector2.zero);
 
             public Assets()
             {
-                ControlStates.Initialize(new[] { ControlState.Create("START", null), ControlState.CreateThePreviousSpecialState(), ControlState.CreateTheThisSpecialState() });
                 LevelSelectScreen = Prefab<LevelSelectScreen>("LevelSelectScreen", go => LevelSelect(go, LevelSets));
             }
 
@@ -109,8 +161,7 @@ namespace Start
             public readonly InventoryHUDSlotHandler InventorySlot = Prefab<InventoryHUDSlotHandler>("InventorySlot", go =>
             {
                 go.AddComponent<RectTransform>();
-                go.AddComponent<Toggle>();
-                go.AddComponent<InventoryHUDSlotHandler>();
+                Add<InventoryHUDSlotHandler>(go, "itemImage", Obj("Icon", go, typeof(Image)).GetComponent<Image>(), "itemToggle", go.AddComponent<Toggle>());
             });
             public readonly SpacerSlotHandler SpacerSlot = Prefab<SpacerSlotHandler>("Spacer", go =>
             {
@@ -187,7 +238,7 @@ namespace Start
                 "rightButton", Obj("Right", inventory, typeof(Button)).GetComponent<Button>(),
                 "_statusLabel", Label("Status", inventory), "_hasCaption", true, "caption", Label("Caption", inventory),
                 "inventorySlotGrid", (RectTransform)Obj("Slots", inventory, typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform,
-                "itemSlotPrefab", a.InventorySlot, "spacerSlotPrefab", a.SpacerSlot);
+                "itemSlotPrefab", a.InventorySlot, "spacerSlotPrefab", a.SpacerSlot, "standardBackground", a.Blank, "mouseModeBackground", a.Blank);
             var head = Obj("PlayerHeadPanel", hud, typeof(RectTransform));
             Add<PlayerHeadPanel>(head, "liveAnimNames", new string[GameScore.LifesMax + 1],
                 "mainBubble", Obj("Bubble", head, typeof(RectTransform), typeof(Image), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
@@ -202,10 +253,15 @@ namespace Start
                 "rageMeter", ProgressBar("RageMeter", enemies));
             var bonus = Obj("RageBonusPanel", hud, typeof(RectTransform));
             Add<RageBonusPanel>(bonus, "bonusCountLabel", Label("BonusCount", bonus));
+            var hints = Obj("HintIconsPanel", hud, typeof(RectTransform), typeof(CanvasGroup));
             Add<GameUI>(ui, "_uiCamera", cam.GetComponent<Camera>(), "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox, "videoScreenPrefab", a.VideoScreen,
                 "gameTimeLabel", Label("GameTime", hud), "levelLoadingScreenPrefab", a.LevelLoadingScreen, "mouseControlPanelPrefab", a.MouseControlPanel,
                 "levelIntroScreenPrefab", a.LevelIntroScreen, "levelSelectScreenPrefab", a.LevelSelectScreen, "tutorialScreenPrefab", a.TutorialScreen,
-                "WoodyWorldProgressBar", ProgressBar("WoodyProgressBar", hud));
+                "levelPauseScreenPrefab", a.LevelPauseScreen, "levelPauseOptionScreenPrefab", a.LevelPauseOptionScreen, "levelEndScreenPrefab", a.LevelEndScreen,
+                "textBubblePrefab", a.TextBubble, "progressBarPrefab", a.ProgressBar, "hintIconsPanel", hints.AddComponent<PanelHandlerBase>(),
+                "hintIconsDesktop", a.HintIcons, "hintIconsSwitch", a.HintIcons, "hintIconsXbox", a.HintIcons, "hintIconsPS4", a.HintIcons, "hintIconsPS4_ALT", a.HintIcons,
+                "WoodyWorldProgressBar", ProgressBar("WoodyProgressBar", hud), "NeighborWorldProgressBar", ProgressBar("NeighborProgressBar", hud),
+                "MotherWorldProgressBar", ProgressBar("MotherProgressBar", hud), "MissingIconSprite", a.Blank);
         }
 
         // The level select screen: a scrolled list with a button for each level of the level sets.
@@ -252,6 +308,15 @@ namespace Start
             var bar = Obj(name, parent, typeof(RectTransform));
             Obj("Fill", bar, typeof(Image)).GetComponent<Image>().type = Image.Type.Filled;
             return bar.AddComponent<ProgressBarHandler>();
+        }
+
+        // A volume's mute toggle with its slider.
+        static Toggle Volume(string name, GameObject parent)
+        {
+            var toggle = Obj(name, parent, typeof(Toggle));
+            var slider = Obj("Slider", toggle, typeof(Image));
+            Add<Slider>(slider, "m_TargetGraphic", slider.GetComponent<Image>());
+            return toggle.GetComponent<Toggle>();
         }
 
         static HeadPanel Head(string name, GameObject parent)
