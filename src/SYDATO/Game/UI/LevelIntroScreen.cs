@@ -99,6 +99,7 @@ namespace SYDATO.Game.UI
             if (IsInvoking(HandleGameStartTriggerMethodName))
             {
                 // just in case the hide-action is trigger before the intro animation ended
+                CancelInvoke(HandleGameStartTriggerMethodName);
                 HandleGameStartTrigger();
             }
             base.Hide();
