@@ -14,7 +14,9 @@ namespace Game.Tests.Game
         [Fact]
         public void SwitchingDeviceReconfiguresInputAndShowsTheHintOverlay()
         {
-            new LevelBuilder(InputDevice.MouseKeyboard);
+            var level = new LevelBuilder(InputDevice.MouseKeyboard);
+            level.Woody(level.Room("hall"), 5f);
+            level.Start();
             var hint = new GameObject("DeviceHint");
             hint.SetActive(false);
             var panel = LevelBuilder.Child(hint, "panel");

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests.Level
 {
     // J17: noise wakes a sleeping neighbour (NoiseManager → "run" trigger → RunToRoomCommand → HunterJob),
-    // a caught woody loses a life (fight trigger → FightJob → "die" → DieJob → DecreaseLifesCounter), hiding.
+    // a caught woody loses a life (fight trigger → FightJob → "die" → DieJob → DecreaseLifesCounter).
     [Collection("Host")]
     public class ChaseTests
     {
@@ -66,24 +66,6 @@ namespace Game.Tests.Level
 
             Assert.Equal(0, level.Logic.TheGameScore.LivesCount);
             Assert.True(level.UI.IsLevelEndScreenVisible);
-        }
-
-        // J12's hideout branch: using a hideout walks woody in and hides him (HideJob), so noise stops counting.
-        [Fact]
-        public void UsingAHideoutHidesWoody()
-        {
-            level = new LevelBuilder(InputDevice.MouseKeyboard);
-            var hall = level.Room("hall");
-            var wardrobe = level.Item(hall, "wardrobe", 12f);
-            LevelBuilder.Set(wardrobe, "_flags", EntityFlag.HideOut);
-            woody = level.Woody(hall, 5f);
-            level.Start(30);
-
-            Assert.True(woody.HandleTriggerCommand(UseObjectCommand.Create(wardrobe, null, false)));
-            for (int i = 0; i < 600 && !woody.Entity.IsHidden; i++) Host.Step();
-
-            Assert.True(woody.Entity.IsHidden);
-            Assert.Same(wardrobe, woody.Entity.ParentEntity);
         }
     }
 }

@@ -1,12 +1,14 @@
 using Rewired;
 using SYDATO.Game;
 using SYDATO.Game.Logic;
+using SYDATO.Game.UI;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Level
 {
-    // In-level HUD jobs driven through the pad as a player would: J9's door, J11 hot entity, J14 cycling, J20 pause.
+    // In-level jobs driven through the pad as a player would, with the shipped control states: J9's
+    // door, J11 hot entity, the mapped buttons, J20 pause.
     [Collection("Host")]
     public class HudJobTests
     {
@@ -43,30 +45,76 @@ namespace Game.Tests.Level
             Assert.Same(lamp, level.Logic.HotEntity);
         }
 
-        // J14: the triggers cycle the selected inventory slot both ways, wrapping at the ends.
+        // The pad's buttons at an object, through the shipped control states: west looks at the
+        // world (J11), north at the selected item, the triggers cycle the items (J14), south uses the
+        // object, which woody looks at in a text bubble (J12), east turns the trick cam on and off (J29).
         [Fact]
-        public void TriggersCycleTheSelectedItem()
+        public void PadButtonsAtAnObjectDoTheirJobs()
         {
             var level = new LevelBuilder(InputDevice.GamePad);
             var hall = level.Room("hall");
-            var woody = level.Woody(hall, 5f);
+            var lamp = level.Item(hall, "lamp", 6f);
+            LevelBuilder.Set(lamp.gameObject.AddComponent<DescriptionHandler>(), "_description", new DescriptionRecord("lamp", "Lamp", "An old lamp", null, null, null));
+            LevelBuilder.HotRegion(lamp);
+            var woody = level.Woody(hall, 6f);
+            level.Actor("neighbor", level.Room("yard", 40f), 10f);
             var beer = level.Thing("beer");
             var soap = level.Thing("soap");
-            var inventory = woody.gameObject.AddComponent<InventoryHandler>();
             level.Start(30);
+            var inventory = woody.Entity.Inventory ?? woody.Entity.AddInventory();
             inventory.Add(beer);
             inventory.Add(soap);
             LevelBuilder.Step(2);
-            var first = level.UI.GetSelectedInventoryItem();
+            Assert.Same(lamp, level.Logic.HotEntity);
 
+            Press(RewiredConsts.Action.InspectWorld);
+            Assert.True(LevelBuilder.Get<TextBubble>(level.UI.PlayerHeadPanel, "descriptionBubble").IsVisible);
+            Press(RewiredConsts.Action.InspectInventory);
+            Assert.True(LevelBuilder.Get<TextBubble>(level.UI.InventoryPanel, "descriptionBubble").IsVisible);
+
+            Press(RewiredConsts.Action.Action0);
+            LevelBuilder.Step(5);
+            Assert.Equal("An old lamp", LevelBuilder.Get<TMPro.TextMeshProUGUI>(woody.Entity.TextBubble, "textField").text);
+            Assert.True(woody.Entity.TextBubble.IsVisible);
+
+            var first = level.UI.GetSelectedInventoryItem();
             Press(RewiredConsts.Action.InventoryRight);
             var second = level.UI.GetSelectedInventoryItem();
             Press(RewiredConsts.Action.InventoryLeft);
-
-            Assert.NotNull(first);
             Assert.NotSame(first, second);
             Assert.Contains(second, new[] { beer, soap });
             Assert.Same(first, level.UI.GetSelectedInventoryItem());
+
+            var cam = level.Logic.TheGameCam;
+            Press(RewiredConsts.Action.ActionCam);
+            Assert.True(cam.IsTrickCamActive);
+            Press(RewiredConsts.Action.ActionCam);
+            LevelBuilder.Step(120);
+            Assert.False(cam.IsTrickCamActive);
+        }
+
+        // J12's hideout branch on the pad: south at a hideout hides woody in it (HideJob), south again leaves it.
+        [Fact]
+        public void SouthHidesWoodyInAHideoutAndLeavesIt()
+        {
+            var level = new LevelBuilder(InputDevice.GamePad);
+            var hall = level.Room("hall");
+            var wardrobe = level.Item(hall, "wardrobe", 6f);
+            LevelBuilder.Set(wardrobe, "_flags", EntityFlag.HideOut);
+            LevelBuilder.HotRegion(wardrobe);
+            var woody = level.Woody(hall, 6f);
+            level.Start(30);
+
+            Press(RewiredConsts.Action.Action0);
+            for (int i = 0; i < 600 && !woody.Entity.IsHidden; i++) Host.Step();
+            Assert.True(woody.Entity.IsHidden);
+            Assert.Same(wardrobe, woody.Entity.ParentEntity);
+
+            LevelBuilder.Step(10);
+            Press(RewiredConsts.Action.Action0);
+            for (int i = 0; i < 600 && woody.Entity.ParentEntity != null; i++) Host.Step();
+            Assert.Null(woody.Entity.ParentEntity);
+            Assert.False(woody.Entity.IsHidden);
         }
 
         // J20: the pause button shows the pause screen and stops time; its resume button goes back.

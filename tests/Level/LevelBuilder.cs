@@ -1,121 +1,75 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using SYDATO.Game;
 using SYDATO.Game.Logic;
 using SYDATO.Game.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-using Com.LuisPedroFonseca.ProCamera2D;
-using Evt = SYDATO.Game.Logic.ControlState.StateEventType;
-using Cond = SYDATO.Game.Logic.ControlState.StateCondition;
-using Act = SYDATO.Game.Logic.ControlState.StateAction;
 
 namespace Game.Tests.Level
 {
-    // The smallest level built from the game's own components as a scene would hold them: the
-    // master scene's InputController, LogicController, GameUI and camera, then a LevelRoot with
-    // rooms, doors, the player "woody", other actors and items. Serialized fields are set by reflection.
-    // Use: new LevelBuilder(device) → Room/Door/Woody/Actor/Container → Start().
+    // The smallest level built from the game's own components as a level scene holds them: a
+    // LevelRoot with rooms, doors, the player "woody", other actors and items. It runs in the start's
+    // launch and master scenes: "Start Game" loads the master scene, which loads this level as the
+    // first level of the shipped season. Serialized fields are set by reflection.
+    // Use: new LevelBuilder(device) → Room/Door/Woody/Actor/Item → Start().
     public sealed class LevelBuilder
     {
-        public readonly InputController Input;
-        public readonly LogicController Logic;
-        public readonly GameUI UI;
+        // The first level of the shipped season, which "Start Game" loads for a new player.
+        const string LevelName = "level_aboard";
+
+        // A new player each time: the save folder starts empty.
+        static readonly SaveFolder Saves = new SaveFolder();
+
+        static LevelBuilder()
+        {
+            System.AppDomain.CurrentDomain.ProcessExit += (s, e) => Saves.Dispose();
+        }
+
+        public LogicController Logic => LogicController.Instance;
+        public GameUI UI => GameUI.Instance;
         public readonly LevelRoot Root;
         public ActorBrain Player;
+        readonly InputDevice device;
 
-        public LevelBuilder(InputDevice device = InputDevice.GamePad, string levelName = "level_test")
+        public LevelBuilder(InputDevice device = InputDevice.GamePad)
         {
             Host.Reset();
+            Directory.Delete(Saves.Path, true);
+            Directory.CreateDirectory(Saves.Path);
+            Saves.Use();
+            PersistentData.Reset();
+            SteamPlatform.ClearSteamStarted();
+            this.device = device;
             // The pad keeps its state between tests: let go of what the tests press.
             var pad = Rewired.ReInput.players.GetPlayer(0);
             pad.SetAxis(RewiredConsts.Action.MoveWoodyX, 0f);
             foreach (int action in new[] { RewiredConsts.Action.Sneak, RewiredConsts.Action.GamePause, RewiredConsts.Action.InventoryLeft, RewiredConsts.Action.InventoryRight })
                 pad.SetButton(action, false);
-            InputController input = null;
-            LogicController logic = null;
-            GameUI ui = null;
-            SceneManager.RegisterScene("launch", () =>
+            global::Start.Scenes.Register();
+            // The level's scene: once loaded it holds the level built here, as a level scene file holds its root.
+            SceneManager.RegisterScene(LevelName, null);
+            SceneManager.sceneLoaded += (scene, mode) =>
             {
-                input = new GameObject("input").AddComponent<InputController>();
-                Set(input, "eventSystemPrefab", Host.CreatePrefab("events", e => e.AddComponent<UnityEngine.EventSystems.EventSystem>()).GetComponent<UnityEngine.EventSystems.EventSystem>());
-                Set(input, "cursorPrefab", Host.CreatePrefab("cursor", c => Set(c.AddComponent<GameCursor>(), "cursorAnimSet", Anims("cursor"))).GetComponent<GameCursor>());
-                Set(input, "rewiredInitializerPrefab", Host.CreatePrefab("rewired", e => e.AddComponent<Rewired.Initializer>()).GetComponent<Rewired.Initializer>());
-            });
-            SceneManager.RegisterScene("Level__Master", () =>
-            {
-                logic = new GameObject("logic").AddComponent<LogicController>();
-                Set(logic, "controlStateSet", States());
-                var hud = new GameObject("gameui");
-                var canvas = Child(hud, "canvas").AddComponent<Canvas>();
-                var inventory = Child(canvas.gameObject, "inventory");
-                inventory.AddComponent<Image>();
-                inventory.AddComponent<CanvasGroup>();
-                var grid = Child(inventory, "grid");
-                grid.AddComponent<HorizontalLayoutGroup>();
-                var panel = inventory.AddComponent<InventoryHUDPanel>();
-                Set(panel, "_hasCaption", true);
-                Set(panel, "standardBackground", Icon("standard"));
-                Set(panel, "mouseModeBackground", Icon("mouse"));
-                Set(panel, "descriptionBubble", Child(inventory, "bubble").AddComponent<TextBubble>());
-                Set(panel, "caption", Child(inventory, "caption").AddComponent<TMPro.TextMeshProUGUI>());
-                Set(panel, "descriptionButton", Child(inventory, "describe").AddComponent<Button>());
-                Set(panel, "_statusLabel", Child(inventory, "status").AddComponent<TMPro.TextMeshProUGUI>());
-                Set(panel, "leftButton", Child(inventory, "left").AddComponent<Button>());
-                Set(panel, "rightButton", Child(inventory, "right").AddComponent<Button>());
-                Set(panel, "inventorySlotGrid", grid.AddComponent<RectTransform>());
-                Set(panel, "itemSlotPrefab", Host.CreatePrefab("slot", p =>
-                {
-                    p.AddComponent<RectTransform>();
-                    p.AddComponent<Toggle>();
-                    Set(p.AddComponent<InventoryHUDSlotHandler>(), "itemImage", Child(p, "icon").AddComponent<Image>());
-                }).GetComponent<InventoryHUDSlotHandler>());
-                Set(panel, "spacerSlotPrefab", Host.CreatePrefab("spacer", p => p.AddComponent<RectTransform>()).AddComponent<SpacerSlotHandler>());
-                Hud(canvas.gameObject);
-                Child(canvas.gameObject, "hints").AddComponent<PanelHandlerBase>();
-                var trickCam = Child(canvas.gameObject, "trickcam");
-                trickCam.AddComponent<CanvasGroup>();
-                Set(trickCam.AddComponent<TrickCamHintPanel>(), "recBlinkRenderer", Child(trickCam, "rec").AddComponent<CanvasRenderer>());
-                if (device == InputDevice.MouseKeyboard)
-                {
-                    var mouse = Child(canvas.gameObject, "mouse");
-                    mouse.AddComponent<CanvasGroup>();
-                    var mousePanel = mouse.AddComponent<MouseControlPanel>();
-                    Set(mousePanel, "trickCamButton", Child(mouse, "trickcam").AddComponent<Button>());
-                    Set(mousePanel, "zoomCamToggle", Child(mouse, "zoom").AddComponent<Toggle>());
-                    Set(mousePanel, "pauseButton", Child(mouse, "pause").AddComponent<Button>());
-                }
-                ui = hud.AddComponent<GameUI>();
-                Set(ui, "gameTimeLabel", Child(canvas.gameObject, "time").AddComponent<TMPro.TextMeshProUGUI>());
-                Set(ui, "hintIconsPanel", canvas.GetComponentInChildren<PanelHandlerBase>(true));
-                ui.WoodyWorldProgressBar = Bar(hud, "woodybar");
-                ui.NeighborWorldProgressBar = Bar(hud, "neighborbar");
-                Set(ui, "levelPauseScreenPrefab", PauseScreen());
-                Set(ui, "levelEndScreenPrefab", EndScreen());
-                var cam = new GameObject("camera");
-                cam.tag = "MainCamera";
-                cam.AddComponent<Camera>();
-                cam.AddComponent<ProCamera2D>();
-                cam.AddComponent<ProCamera2DCinematics>();
-                cam.AddComponent<GameCamHandler>();
-            });
-            SceneManager.LoadScene("launch");
+                if (scene.name == LevelName) SceneManager.MoveGameObjectToScene(Root.gameObject, scene);
+            };
+            SceneManager.LoadScene(0);
             Host.Step();
-            InputController.SetCurrentInputDevice(device);
-            SceneManager.LoadScene("Level__Master", LoadSceneMode.Additive);
-            Host.Step();
-            SceneManager.SetActiveScene(SceneManager.GetSceneByName("Level__Master"));
-            Input = input;
-            Logic = logic;
-            UI = ui;
-            // Built inactive and started by Start(), so its fields are in place before Awake as a loaded scene's are.
-            var rootObject = new GameObject(levelName);
+            var userData = UserDataController.Instance;
+            for (int i = 0; i < 60 && !userData.IsLoadingFinished; i++) Host.Step();
+            // The intro video is seen and tutorials are off, unless a test turns them on.
+            userData.CurrentSaveGameData.HasWatchedIntro = true;
+            userData.CurrentOptions.TutorialLevel = 0;
+
+            // Built inactive and kept across the launch scene's unloading until its scene loads.
+            var rootObject = new GameObject(LevelName);
             rootObject.SetActive(false);
+            Object.DontDestroyOnLoad(rootObject);
             Root = rootObject.AddComponent<LevelRoot>();
-            Set(rootObject.AddComponent<DescriptionHandler>(), "_description", new DescriptionRecord(levelName, "Test level", "", null, null, null));
+            Set(rootObject.AddComponent<DescriptionHandler>(), "_description", new DescriptionRecord(LevelName, "Test level", "", null, null, null));
             Root.gameObject.AddComponent<CombinationHandler>();
-            Root.LevelName = levelName;
+            Root.LevelName = LevelName;
             // Unity deserializes a scene's lists empty, never null.
             var data = new LevelData();
             // One trick to play, so the level is not won at the first tick.
@@ -124,117 +78,11 @@ namespace Game.Tests.Level
             Set(Root, "_levelData", data);
         }
 
-        // The HUD panels as the master scene holds them, with the parts their code dereferences.
-        static void Hud(GameObject canvas)
-        {
-            var coins = Child(canvas, "coins");
-            coins.AddComponent<HorizontalLayoutGroup>();
-            var coinPanel = coins.AddComponent<CoinPanel>();
-            Set(coinPanel, "markerTransform", Child(coins, "marker").AddComponent<RectTransform>());
-            Set(coinPanel, "coinSlotPrefab", Host.CreatePrefab("coin", p => p.AddComponent<Toggle>()));
-            var player = Child(canvas, "player");
-            var playerHead = player.AddComponent<PlayerHeadPanel>();
-            Set(playerHead, "mainBubble", Bubble(player, "bubble"));
-            Set(playerHead, "combineBubble", Bubble(player, "combine"));
-            Set(playerHead, "descriptionBubble", Child(player, "description").AddComponent<TextBubble>());
-            Set(playerHead, "liveAnimNames", new[] { "live1", "live2", "live3" });
-            Set(playerHead, "overlayProgressBar", Bar(player, "progress"));
-            var enemies = Child(canvas, "enemies");
-            var enemyHeads = enemies.AddComponent<EnemyHeadsPanel>();
-            Set(enemyHeads, "_neighborHeadPanel", Head(enemies, "neighbor"));
-            Set(enemyHeads, "_motherHeadPanel", Head(enemies, "mother"));
-            Set(enemyHeads, "rageMeter", Bar(enemies, "rage"));
-            var bonus = Child(canvas, "bonus");
-            var bonusPanel = bonus.AddComponent<RageBonusPanel>();
-            Set(bonusPanel, "bonusCountLabel", Child(bonus, "count").AddComponent<TMPro.TextMeshProUGUI>());
-        }
-
-        // A progress bar with the filled image it drives.
-        static ProgressBarHandler Bar(GameObject parent, string name)
-        {
-            var go = Child(parent, name);
-            Child(go, "fill").AddComponent<Image>().type = Image.Type.Filled;
-            return go.AddComponent<ProgressBarHandler>();
-        }
-
-        // The pause screen prefab: caption, level name and its five buttons.
-        static LevelPauseScreen PauseScreen()
-        {
-            return Host.CreatePrefab("pause", p =>
-            {
-                p.AddComponent<CanvasGroup>();
-                var screen = p.AddComponent<LevelPauseScreen>();
-                Set(screen, "hideAtStart", false);
-                Set(screen, "caption", Child(p, "caption").AddComponent<TMPro.TextMeshProUGUI>());
-                Set(screen, "levelNameText", Child(p, "level").AddComponent<TMPro.TextMeshProUGUI>());
-                foreach (string button in new[] { "resumeButton", "optionsButton", "restartLevelButton", "finishGameButton", "quitButton" })
-                    Set(screen, button, Child(p, button).AddComponent<Button>());
-            }).GetComponent<LevelPauseScreen>();
-        }
-
-        // The end screen prefab as far as a lost level shows it: the failed and results panels, caption and buttons.
-        static LevelEndScreen EndScreen()
-        {
-            return Host.CreatePrefab("end", p =>
-            {
-                p.AddComponent<CanvasGroup>();
-                var screen = p.AddComponent<LevelEndScreen>();
-                Set(screen, "hideAtStart", false);
-                Set(screen, "caption", Child(p, "caption").AddComponent<TMPro.TextMeshProUGUI>());
-                Set(screen, "resultsPanel", Child(p, "results"));
-                Set(screen, "failedPanel", Child(p, "failed"));
-                Set(screen, "continueButton", Child(p, "continue").AddComponent<Button>());
-                Set(screen, "restartButton", Child(p, "restart").AddComponent<Button>());
-            }).GetComponent<LevelEndScreen>();
-        }
-
         public static Sprite Icon(string name)
         {
             var sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
             sprite.name = name;
             return sprite;
-        }
-
-        static BubbleHandler Bubble(GameObject parent, string name)
-        {
-            var go = Child(parent, name);
-            Child(go, "image").AddComponent<Image>();
-            return go.AddComponent<BubbleHandler>();
-        }
-
-        static HeadPanel Head(GameObject parent, string name)
-        {
-            var go = Child(parent, name);
-            var head = go.AddComponent<HeadPanel>();
-            Set(head, "mainBubble", Bubble(go, "bubble"));
-            Set(head, "overlayProgressBar", Bar(go, "progress"));
-            return head;
-        }
-
-        // The player's control states as the ControlStateSet asset holds them: START takes the
-        // move events, south = use, triggers cycle the inventory.
-        static ControlStateSet States()
-        {
-            var start = ControlState.Create("START", null);
-            start.AddEvent(Evt.GamePadSouth, Cond.True, Act.Use, "THIS");
-            start.AddEvent(Evt.TriggerLeft, Cond.InventoryNotEmpty, Act.CycleInventoryLeft, "THIS");
-            start.AddEvent(Evt.TriggerRight, Cond.InventoryNotEmpty, Act.CycleInventoryRight, "THIS");
-            // At a door the stick pushed towards it uses the door once; the stick does nothing more
-            // until ChangeRoomJob reports InRoom (or the use ends without a job).
-            start.AddEvent(Evt.AtDoorLeft, Cond.True, Act.None, "ATDOORLEFT");
-            start.AddEvent(Evt.AtDoorRight, Cond.True, Act.None, "ATDOORRIGHT");
-            var left = ControlState.Create("ATDOORLEFT", start);
-            left.AddEvent(Evt.GoLeft, Cond.True, Act.Use, "CHANGEROOMS");
-            left.AddEvent(Evt.LeaveHotZone, Cond.True, Act.None, "START");
-            var right = ControlState.Create("ATDOORRIGHT", start);
-            right.AddEvent(Evt.GoRight, Cond.True, Act.Use, "CHANGEROOMS");
-            right.AddEvent(Evt.LeaveHotZone, Cond.True, Act.None, "START");
-            var changing = ControlState.Create("CHANGEROOMS", null);
-            changing.AddEvent(Evt.InRoom, Cond.True, Act.None, "START");
-            changing.AddEvent(Evt.NoJob, Cond.True, Act.None, "START");
-            var set = ScriptableObject.CreateInstance<ControlStateSet>();
-            set.Initialize(new[] { start, left, right, changing, ControlState.CreateThePreviousSpecialState(), ControlState.CreateTheThisSpecialState() });
-            return set;
         }
 
         // A room of the level at x (world units), its floor path from (x+1, 0) to (x+19, 0).
@@ -344,13 +192,18 @@ namespace Game.Tests.Level
             return thing;
         }
 
-        // Starts the level as SceneController.StartLevel does once the level scene is in: initialize, then start the game.
+        // Starts the level as a new player does: "Start Game" on the menu, the level's loading screen
+        // confirmed, the intro played; then the given frames of play.
         public void Start(int frames = 10)
         {
-            Root.gameObject.SetActive(true);
-            Logic.InitializeLevel(Root);
-            Step(1);
-            Logic.StartGame();
+            // The launch screen leaves the device the test plays with, as after the device switch prompt.
+            PersistentData.BlockInputDetection = true;
+            InputController.SetCurrentInputDevice(device);
+            Object.FindObjectOfType<LaunchUI>().StartMasterScene();
+            LevelLoadingScreen loading = null;
+            for (int i = 0; i < 300 && loading == null; i++, Host.Step()) loading = Object.FindObjectOfType<LevelLoadingScreen>();
+            loading.HandleSubmitEvent();
+            for (int i = 0; i < 600 && Logic.LogicTicks == 0; i++) Host.Step();
             Step(frames);
         }
 

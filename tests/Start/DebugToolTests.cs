@@ -1,6 +1,4 @@
-using System;
 using Game.Tests.Level;
-using Game.Tests.Tricks;
 using SYDATO.Game;
 using SYDATO.Game.UI;
 using UnityEngine;
@@ -10,36 +8,22 @@ namespace Game.Tests.Start
 {
     // The TutorialDebugger: the pad's view button shows each tutorial in turn over a running level.
     [Collection("Host")]
-    public class DebugToolTests : IDisposable
+    public class DebugToolTests
     {
-        readonly SaveFolder folder = new SaveFolder();
-
-        public DebugToolTests()
-        {
-            folder.Use();
-        }
-
-        public void Dispose()
-        {
-            Host.Reset();
-            folder.Dispose();
-        }
-
         [Fact]
         public void TutorialDebuggerCyclesTheTutorialsOnTheViewButton()
         {
             var level = new LevelBuilder();
-            TrickLevel.Screens(level.UI);
             var hall = level.Room("hall");
             level.Woody(hall, 5f);
             // Some tutorials turn the camera on the neighbour.
             level.Neighbor(level.Room("yard", 40f), 10f);
-            TrickLevel.UserData("level_test", 1);
+            UserDataController.Instance.CurrentOptions.TutorialLevel = 1;
+            level.Start();
             var debugger = new GameObject("debug");
             debugger.SetActive(false);
             LevelBuilder.Set(debugger.AddComponent<TutorialDebugger>(), "cycleAction", InputAction.View);
             debugger.SetActive(true);
-            level.Start();
 
             var pad = Rewired.ReInput.players.GetPlayer(0);
             string Press()

@@ -94,7 +94,7 @@ namespace Game.Tests.Tricks
             Set(game, "overlayTransform", overlay.transform);
         }).GetComponent<TrickMiniGame>();
 
-        // J18 trick: glue on the table (CombineObjectsCommand → CombineJob → TrickMiniGame fed the stick per tick,
+        // J15 + J18 trick: glue on the table (CombineObjectsCommand → CombineJob → TrickMiniGame fed the stick per tick,
         // ActionJob.WaitProgress reads its zone). Steering the overlay back places the trick; letting it drift fails.
         [Theory]
         [InlineData(true)]
@@ -118,16 +118,24 @@ namespace Game.Tests.Tricks
             var combi = ScriptableObject.CreateInstance<Combination>();
             combi.Initialize("hall/table_manip", null, 0, true, false, new Ingredient("hall/table", true), new Ingredient("glue", true));
             level.Root.GetComponent<CombinationHandler>().AddCombination(combi);
-            var woody = level.Woody(hall, 10f);
+            HotRegion(table);
+            var woody = level.Woody(hall, 12f);
             level.Start(30);
             var bag = woody.Entity.Inventory ?? woody.Entity.AddInventory();
             bag.Add(glue);
 
-            Assert.True(woody.HandleTriggerCommand(CombineObjectsCommand.Create(glue, table, Vector3.zero)));
+            // On the pad at the table: a trigger picks the glue for the combine bubble, south combines.
+            var player = ReInput.players.GetPlayer(0);
+            foreach (int button in new[] { RewiredConsts.Action.InventoryRight, RewiredConsts.Action.Action0 })
+            {
+                player.SetButton(button, true);
+                Step(2);
+                player.SetButton(button, false);
+                Step(2);
+            }
             for (int i = 0; i < 600 && level.Logic.CurrentMiniGame == null; i++) Host.Step();
             var game = Assert.IsType<TrickMiniGame>(level.Logic.CurrentMiniGame);
             var overlay = Get<Transform>(game, "overlayTransform");
-            var player = ReInput.players.GetPlayer(0);
             for (int i = 0; i < 600 && level.Logic.CurrentMiniGame != null; i++)
             {
                 // As a player would: push the overlay back towards the middle of the underlay.

@@ -18,7 +18,6 @@ namespace Game.Tests.Tricks
         public TrickJobTests()
         {
             level = new LevelBuilder();
-            TrickLevel.Screens(level.UI);
             var hall = level.Room("hall");
             level.Woody(hall, 5f);
             TrickLevel.Action(level.Player.GetComponent<GameEntity>(), "triumph", "woody", 0.2f);

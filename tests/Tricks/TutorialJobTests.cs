@@ -1,4 +1,3 @@
-using System;
 using Game.Tests.Level;
 using SYDATO.Game;
 using SYDATO.Game.Logic;
@@ -10,23 +9,14 @@ namespace Game.Tests.Tricks
 {
     // J27: LogicController.TriggerTutorial → UserDataController's tutorial level (off/once/always) →
     // GameUI.ShowTutorialScreen → game paused → the screen's button closes it → game unpaused.
-    public class TutorialJobTests : IDisposable
+    public class TutorialJobTests
     {
-        readonly SaveFolder folder = new SaveFolder();
         readonly LevelBuilder level;
 
         public TutorialJobTests()
         {
-            folder.Use();
             level = new LevelBuilder();
-            TrickLevel.Screens(level.UI);
             level.Woody(level.Room("hall"), 5f);
-        }
-
-        public void Dispose()
-        {
-            Host.Reset();
-            folder.Dispose();
         }
 
         TutorialScreen Screen => level.UI.GetComponentInChildren<TutorialScreen>();
@@ -34,7 +24,7 @@ namespace Game.Tests.Tricks
         [Fact]
         public void TutorialShowsOncePausesAndItsButtonResumes()
         {
-            TrickLevel.UserData("level_test", 1);
+            UserDataController.Instance.CurrentOptions.TutorialLevel = 1;
             level.Start();
 
             Assert.True(level.Logic.TriggerTutorial(TutorialID.Collect));
@@ -53,11 +43,10 @@ namespace Game.Tests.Tricks
         [Fact]
         public void TutorialLevelOffShowsNoneAndAlwaysShowsAgain()
         {
-            var userData = TrickLevel.UserData("level_test", 0);
             level.Start();
             Assert.False(level.Logic.TriggerTutorial(TutorialID.Goal));
 
-            userData.CurrentOptions.TutorialLevel = 2;
+            UserDataController.Instance.CurrentOptions.TutorialLevel = 2;
             Assert.True(level.Logic.TriggerTutorial(TutorialID.Goal));
             Assert.True(level.Logic.TriggerTutorial(TutorialID.Goal));
         }
