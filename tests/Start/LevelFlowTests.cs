@@ -12,8 +12,9 @@ using static Game.Tests.Level.LevelBuilder;
 
 namespace Game.Tests.Start
 {
-    // J6 and J7 through the start's launch and master scenes, with level scenes registered as the
-    // build holds them: the level is chosen on the level select screen, loaded, and started.
+    // J6, J7 and J19's end screen through the start's launch and master scenes, with level scenes
+    // registered as the build holds them: the level is chosen on the level select screen, loaded,
+    // started, and ended.
     [Collection("Host")]
     public class LevelFlowTests : IDisposable
     {
@@ -132,6 +133,41 @@ namespace Game.Tests.Start
             Assert.Equal("level_overboard", loading.GetLevelName());
             Assert.Equal("1234", Get<TMPro.TextMeshProUGUI>(loading, "highScoreLabel").text);
             Assert.Equal("level_overboard", Get<LevelRoot>(SceneController.Instance, "loadedLevelRoot").LevelName);
+        }
+
+        // J19's end screen: a click on Restart plays the level again from its scene (as cancel does),
+        // a click on Continue opens the level select screen (as submit does).
+        [Fact]
+        public void J19_EndScreenClicksRestartTheLevelAndContinueToLevelSelect()
+        {
+            StartGame(udc =>
+            {
+                udc.CurrentSaveGameData.HasWatchedIntro = true;
+                udc.CurrentOptions.TutorialLevel = 0;
+            });
+            UnityEngine.Object.FindObjectOfType<LevelLoadingScreen>().HandleSubmitEvent();
+            Host.Run(150);
+            var logic = LogicController.Instance;
+            var played = logic.CurrentLevel;
+            GameObject EndScreenButton(string name)
+            {
+                logic.EndGame(false);
+                Host.Run(2);
+                Assert.True(GameUI.Instance.IsLevelEndScreenVisible);
+                return Get<UnityEngine.UI.Button>(UnityEngine.Object.FindObjectOfType<LevelEndScreen>(), name).gameObject;
+            }
+
+            EventSystem.current.SendPointerClick(EndScreenButton("restartButton"));
+            Host.Run(150);
+            Assert.False(GameUI.Instance.IsLevelEndScreenVisible);
+            Assert.True(played == null, "the played level is unloaded");
+            Assert.Equal("level_aboard", logic.CurrentLevel.LevelName);
+            Assert.InRange(logic.LogicTicks, 1, 200);
+
+            EventSystem.current.SendPointerClick(EndScreenButton("continueButton"));
+            Host.Run(30);
+            Assert.False(GameUI.Instance.IsLevelEndScreenVisible);
+            Assert.True(GameUI.Instance.IsLevelSelectScreenVisible);
         }
     }
 }

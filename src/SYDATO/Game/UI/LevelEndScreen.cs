@@ -91,6 +91,14 @@ namespace SYDATO.Game.UI
             caption.richText = true;
         }
 
+        protected override void Start()
+        {
+            base.Start();
+
+            continueButton.onClick.AddListener(() => { HandleButtonClicked(continueButton); });
+            restartButton.onClick.AddListener(() => { HandleButtonClicked(restartButton); });
+        }
+
         protected override void OnEnable()
         {
             base.OnEnable();
