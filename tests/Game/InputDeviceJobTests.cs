@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests.Game
 {
-    // J29: switching the input device reconfigures the UI input and tells its listeners; the zoom and trick cams.
+    // J29: switching the input device reconfigures the UI input and tells its listeners; the zoom cam.
     public class InputDeviceJobTests
     {
         [Fact]
@@ -48,31 +48,22 @@ namespace Game.Tests.Game
             Assert.Same(mouse, image.sprite);
         }
 
+        // The pad's zoom button zooms the game camera out and back (the trick cam is in the pad test of tests/Level).
         [Fact]
-        public void ZoomAndTrickCamToggleOnTheGameCamera()
+        public void ZoomButtonTogglesTheZoomCam()
         {
             var level = new LevelBuilder();
-            var hall = level.Room("hall");
-            level.Woody(hall, 5f);
-            var neighbor = level.Actor("neighbor", hall, 15f);
+            level.Woody(level.Room("hall"), 5f);
             level.Start();
-            var cam = level.Logic.TheGameCam;
-
-            level.Logic.ToggleZoomCam();
-            LevelBuilder.Step(10);
-            Assert.True(cam.IsZoomed);
-            level.Logic.ToggleZoomCam();
-            LevelBuilder.Step(10);
-            Assert.False(cam.IsZoomed);
-
-            level.Logic.ToggleTrickCam(true);
-            LevelBuilder.Step(5);
-            Assert.True(cam.IsTrickCamActive);
-            Assert.True(cam.IsUserInitiatedTrickCam);
-            level.Logic.ToggleTrickCam(true);
-            LevelBuilder.Step(120);
-            Assert.False(cam.IsTrickCamActive);
-            Assert.False(level.Player.IsPaused);
+            var pad = Rewired.ReInput.players.GetPlayer(0);
+            foreach (bool zoomed in new[] { true, false })
+            {
+                pad.SetButton(RewiredConsts.Action.ZoomCamera, true);
+                LevelBuilder.Step(2);
+                pad.SetButton(RewiredConsts.Action.ZoomCamera, false);
+                LevelBuilder.Step(10);
+                Assert.Equal(zoomed, level.Logic.TheGameCam.IsZoomed);
+            }
         }
     }
 }
