@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests.Level
 {
     // In-level jobs driven through the pad as a player would, with the shipped control states: J9's
-    // door, J11 hot entity, the mapped buttons, J20 pause.
+    // door, the mapped buttons, J20 pause.
     [Collection("Host")]
     public class HudJobTests
     {
@@ -31,23 +31,10 @@ namespace Game.Tests.Level
             Assert.Same(kitchen, woody.CurrentRoom);
         }
 
-        // J11: standing at an object makes it the hot entity (RegionHandler hot region → LC.RefreshHotEntity).
-        [Fact]
-        public void StandingAtAnObjectMakesItHot()
-        {
-            var level = new LevelBuilder(InputDevice.GamePad);
-            var hall = level.Room("hall");
-            var lamp = level.Item(hall, "lamp", 6f);
-            LevelBuilder.HotRegion(lamp);
-            level.Woody(hall, 6f);
-            level.Start(30);
-
-            Assert.Same(lamp, level.Logic.HotEntity);
-        }
-
-        // The pad's buttons at an object, through the shipped control states: west looks at the
-        // world (J11), north at the selected item, the triggers cycle the items (J14), south uses the
-        // object, which woody looks at in a text bubble (J12), east turns the trick cam on and off (J29).
+        // The pad's buttons at an object, through the shipped control states: standing at it makes it
+        // hot (J11), west looks at the world, north at the selected item, south uses the object, which
+        // woody looks at in a text bubble (J12), the triggers cycle the items (J14), east turns the
+        // trick cam on and off (J29).
         [Fact]
         public void PadButtonsAtAnObjectDoTheirJobs()
         {
