@@ -72,6 +72,7 @@ namespace Start
             public readonly LevelLoadingScreen LevelLoadingScreen = Prefab<LevelLoadingScreen>("LevelLoadingScreen", go =>
             {
                 go.AddComponent<RectTransform>();
+                go.AddComponent<GraphicRaycaster>();
                 // The start button, selected on a pad, starts the level once it is loaded.
                 var start = Obj("Start", go, typeof(Button)).GetComponent<Button>();
                 var screen = Add<LevelLoadingScreen>(go, "hideAtStart", false,
