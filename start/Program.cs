@@ -55,12 +55,9 @@ namespace Start
                     pressed = false;
                     if (lines.TryDequeue(out string line))
                     {
-                        string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                        if (words.Length == 0)
+                        if (line.Trim().Length == 0)
                             continue;
-                        int id = ReInput.mapping.GetActionId(words[0]);
-                        float value = 1f;
-                        if (id < 0 || (words.Length > 1 && !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)))
+                        if (!Parse(line, out int id, out float value))
                             Console.Error.WriteLine("Not an action: " + line);
                         else
                             player.SetAxis(held = id, value);
@@ -82,6 +79,15 @@ namespace Start
                 Host.Run(1);
             }
             return Host.ExitCode;
+        }
+
+        // A typed line: an action of RewiredConsts, and for an axis its value (a button is pressed with 1).
+        public static bool Parse(string line, out int action, out float value)
+        {
+            string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            action = words.Length > 0 ? ReInput.mapping.GetActionId(words[0]) : -1;
+            value = 1f;
+            return action >= 0 && (words.Length < 2 || float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value));
         }
 
         // The visible screens and panels, and the selected entry.

@@ -153,8 +153,7 @@ namespace Start
             public readonly ProgressBarHandler ProgressBar = Prefab<ProgressBarHandler>("ProgressBar", go =>
             {
                 go.AddComponent<RectTransform>();
-                Obj("Fill", go, typeof(Image)).GetComponent<Image>().type = Image.Type.Filled;
-                go.AddComponent<ProgressBarHandler>();
+                ProgressBar(go);
             });
 
             // The pad's hint icons: one blank set for every platform.
@@ -235,20 +234,11 @@ namespace Start
                 "_isInteractable", true, "_defaultSelected", trickCam.gameObject, "trickCamToggle", trickCam, "tutorialsToggle", MenuToggle("Tutorials", game),
                 "switchControlsButton", MenuButton("SwitchInputDevice", game, MenuScreen.ButtonID.SwitchInputDevice, menuScreen).GetComponent<Button>());
 
-            // Each mute toggle has its volume slider beside it: left and right move the slider.
             var audioPanel = Obj("AudioOptionsPanel", menu, typeof(RectTransform));
-            var volumes = new Toggle[3];
-            string[] names = { "Master", "Effects", "Music" };
-            for (int i = 0; i < volumes.Length; i++)
-            {
-                volumes[i] = MenuToggle(names[i] + "Mute", audioPanel);
-                var slider = Obj(names[i] + "Volume", volumes[i].gameObject, typeof(RectTransform), typeof(Image), typeof(Slider)).GetComponent<Slider>();
-                slider.transform.localPosition = new Vector3(200f, 0f);
-                slider.targetGraphic = slider.GetComponent<Image>();
-            }
+            var master = Volume("Master", audioPanel);
             var audioOptionsPanel = Add<AudioOptionsPanel>(audioPanel, "parentPanel", optionsPanel, "NavPanelStyle", NavPanelStyle.SubmitCancel,
-                "_isInteractable", true, "_defaultSelected", volumes[0].gameObject,
-                "masterVolumeControl", volumes[0], "effectsVolumeControl", volumes[1], "musicVolumeControl", volumes[2]);
+                "_isInteractable", true, "_defaultSelected", master.gameObject,
+                "masterVolumeControl", master, "effectsVolumeControl", Volume("Effects", audioPanel), "musicVolumeControl", Volume("Music", audioPanel));
 
             var controllerPanel = Add<SubMenuPanel>(Obj("ControllerPanel", menu, typeof(RectTransform)), "parentPanel", optionsPanel, "NavPanelStyle", NavPanelStyle.Cancel);
 
@@ -390,20 +380,24 @@ namespace Start
             return Add<SubmitCancelPanel>(nav, "hideAtStart", false);
         }
 
-        static ProgressBarHandler ProgressBar(string name, GameObject parent)
+        static ProgressBarHandler ProgressBar(string name, GameObject parent) => ProgressBar(Obj(name, parent, typeof(RectTransform)));
+
+        // A progress bar drives its filled image.
+        static ProgressBarHandler ProgressBar(GameObject bar)
         {
-            var bar = Obj(name, parent, typeof(RectTransform));
             Obj("Fill", bar, typeof(Image)).GetComponent<Image>().type = Image.Type.Filled;
             return bar.AddComponent<ProgressBarHandler>();
         }
 
         // A volume's mute toggle with its slider.
+        // A mute toggle with its volume slider beside it: left and right move the slider.
         static Toggle Volume(string name, GameObject parent)
         {
-            var toggle = Obj(name, parent, typeof(Toggle));
-            var slider = Obj("Slider", toggle, typeof(Image));
+            var toggle = MenuToggle(name, parent);
+            var slider = Obj(name + "Volume", toggle.gameObject, typeof(Image));
+            slider.transform.localPosition = new Vector3(200f, 0f);
             Add<Slider>(slider, "m_TargetGraphic", slider.GetComponent<Image>());
-            return toggle.GetComponent<Toggle>();
+            return toggle;
         }
 
         static HeadPanel Head(string name, GameObject parent)

@@ -1,8 +1,8 @@
 using System;
-using System.Globalization;
 using SYDATO.Game;
 using SYDATO.Game.UI;
 using UnityEngine;
+using Xunit;
 
 namespace Game.Tests.Start
 {
@@ -52,9 +52,8 @@ namespace Game.Tests.Start
             var pad = Rewired.ReInput.players.GetPlayer(0);
             foreach (string line in lines)
             {
-                string[] words = line.Split(' ');
-                int action = Rewired.ReInput.mapping.GetActionId(words[0]);
-                pad.SetAxis(action, words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
+                Assert.True(global::Start.Program.Parse(line, out int action, out float value), line);
+                pad.SetAxis(action, value);
                 Host.Run(1);
                 pad.SetAxis(action, 0f);
                 Host.Run(30);
