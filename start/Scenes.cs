@@ -389,7 +389,6 @@ namespace Start
             return bar.AddComponent<ProgressBarHandler>();
         }
 
-        // A volume's mute toggle with its slider.
         // A mute toggle with its volume slider beside it: left and right move the slider.
         static Toggle Volume(string name, GameObject parent)
         {

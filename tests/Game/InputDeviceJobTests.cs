@@ -55,13 +55,9 @@ namespace Game.Tests.Game
             var level = new LevelBuilder();
             level.Woody(level.Room("hall"), 5f);
             level.Start();
-            var pad = Rewired.ReInput.players.GetPlayer(0);
             foreach (bool zoomed in new[] { true, false })
             {
-                pad.SetButton(RewiredConsts.Action.ZoomCamera, true);
-                LevelBuilder.Step(2);
-                pad.SetButton(RewiredConsts.Action.ZoomCamera, false);
-                LevelBuilder.Step(10);
+                LevelBuilder.Press(RewiredConsts.Action.ZoomCamera, after: 10);
                 Assert.Equal(zoomed, level.Logic.TheGameCam.IsZoomed);
             }
         }

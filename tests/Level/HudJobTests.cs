@@ -54,28 +54,28 @@ namespace Game.Tests.Level
             LevelBuilder.Step(2);
             Assert.Same(lamp, level.Logic.HotEntity);
 
-            Press(RewiredConsts.Action.InspectWorld);
+            LevelBuilder.Press(RewiredConsts.Action.InspectWorld);
             Assert.True(LevelBuilder.Get<TextBubble>(level.UI.PlayerHeadPanel, "descriptionBubble").IsVisible);
-            Press(RewiredConsts.Action.InspectInventory);
+            LevelBuilder.Press(RewiredConsts.Action.InspectInventory);
             Assert.True(LevelBuilder.Get<TextBubble>(level.UI.InventoryPanel, "descriptionBubble").IsVisible);
 
-            Press(RewiredConsts.Action.Action0);
+            LevelBuilder.Press(RewiredConsts.Action.Action0);
             LevelBuilder.Step(5);
             Assert.Equal("An old lamp", LevelBuilder.Get<TMPro.TextMeshProUGUI>(woody.Entity.TextBubble, "textField").text);
             Assert.True(woody.Entity.TextBubble.IsVisible);
 
             var first = level.UI.GetSelectedInventoryItem();
-            Press(RewiredConsts.Action.InventoryRight);
+            LevelBuilder.Press(RewiredConsts.Action.InventoryRight);
             var second = level.UI.GetSelectedInventoryItem();
-            Press(RewiredConsts.Action.InventoryLeft);
+            LevelBuilder.Press(RewiredConsts.Action.InventoryLeft);
             Assert.NotSame(first, second);
             Assert.Contains(second, new[] { beer, soap });
             Assert.Same(first, level.UI.GetSelectedInventoryItem());
 
             var cam = level.Logic.TheGameCam;
-            Press(RewiredConsts.Action.ActionCam);
+            LevelBuilder.Press(RewiredConsts.Action.ActionCam);
             Assert.True(cam.IsTrickCamActive);
-            Press(RewiredConsts.Action.ActionCam);
+            LevelBuilder.Press(RewiredConsts.Action.ActionCam);
             LevelBuilder.Step(120);
             Assert.False(cam.IsTrickCamActive);
         }
@@ -92,13 +92,13 @@ namespace Game.Tests.Level
             var woody = level.Woody(hall, 6f);
             level.Start(30);
 
-            Press(RewiredConsts.Action.Action0);
+            LevelBuilder.Press(RewiredConsts.Action.Action0);
             for (int i = 0; i < 600 && !woody.Entity.IsHidden; i++) Host.Step();
             Assert.True(woody.Entity.IsHidden);
             Assert.Same(wardrobe, woody.Entity.ParentEntity);
 
             LevelBuilder.Step(10);
-            Press(RewiredConsts.Action.Action0);
+            LevelBuilder.Press(RewiredConsts.Action.Action0);
             for (int i = 0; i < 600 && woody.Entity.ParentEntity != null; i++) Host.Step();
             Assert.Null(woody.Entity.ParentEntity);
             Assert.False(woody.Entity.IsHidden);
@@ -113,7 +113,7 @@ namespace Game.Tests.Level
             level.Woody(hall, 5f);
             level.Start(30);
 
-            Press(RewiredConsts.Action.GamePause);
+            LevelBuilder.Press(RewiredConsts.Action.GamePause);
             Assert.True(level.UI.IsLevelPauseScreenVisible);
             Assert.Equal(0f, Time.timeScale);
 
@@ -122,14 +122,6 @@ namespace Game.Tests.Level
             LevelBuilder.Step(5);
             Assert.False(level.UI.IsLevelPauseScreenVisible);
             Assert.Equal(1f, Time.timeScale);
-        }
-
-        static void Press(int action)
-        {
-            Pad.SetButton(action, true);
-            LevelBuilder.Step(2);
-            Pad.SetButton(action, false);
-            LevelBuilder.Step(2);
         }
     }
 }

@@ -42,6 +42,9 @@ namespace Game.Tests.Level
             PersistentData.Reset();
             SteamPlatform.ClearSteamStarted();
             this.device = device;
+            // A level played on the pad has the host's pad plugged in, as the start plugs it in.
+            if (device == InputDevice.GamePad)
+                Rewired.ReInput.controllers.ConnectJoystick();
             // The pad keeps its state between tests: let go of what the tests press.
             var pad = Rewired.ReInput.players.GetPlayer(0);
             pad.SetAxis(RewiredConsts.Action.MoveWoodyX, 0f);
@@ -192,8 +195,9 @@ namespace Game.Tests.Level
             return thing;
         }
 
-        // Starts the level as a new player does: "Start Game" on the menu, the level's loading screen
-        // confirmed, the intro played; then the given frames of play.
+        // Starts the level: the launch UI's StartMasterScene (what "Start Game" on the menu calls), then
+        // the level's loading screen confirmed once it shows (the intro video counts as watched, see
+        // the constructor), and the given frames of play once the level's logic ticks.
         public void Start(int frames = 10)
         {
             // The launch screen leaves the device the test plays with, as after the device switch prompt.
@@ -205,6 +209,16 @@ namespace Game.Tests.Level
             loading.HandleSubmitEvent();
             for (int i = 0; i < 600 && Logic.LogicTicks == 0; i++) Host.Step();
             Step(frames);
+        }
+
+        // A press of a pad button for the given frames, then the frames after letting go.
+        public static void Press(int action, int held = 2, int after = 2)
+        {
+            var pad = Rewired.ReInput.players.GetPlayer(0);
+            pad.SetButton(action, true);
+            Step(held);
+            pad.SetButton(action, false);
+            Step(after);
         }
 
         public static void Step(int frames)

@@ -25,13 +25,9 @@ namespace Game.Tests.Start
             LevelBuilder.Set(debugger.AddComponent<TutorialDebugger>(), "cycleAction", InputAction.View);
             debugger.SetActive(true);
 
-            var pad = Rewired.ReInput.players.GetPlayer(0);
             string Press()
             {
-                pad.SetButton(RewiredConsts.Action.MenuView, true);
-                LevelBuilder.Step(1);
-                pad.SetButton(RewiredConsts.Action.MenuView, false);
-                LevelBuilder.Step(2);
+                LevelBuilder.Press(RewiredConsts.Action.MenuView, held: 1);
                 Assert.True(level.UI.IsTutorialScreenVisible);
                 Assert.True(level.Logic.IsPaused);
                 return level.UI.GetComponentInChildren<TutorialScreen>().GetComponentInChildren<SmartLocalization.LocalizedTextMeshPro>().LocalizedKey;

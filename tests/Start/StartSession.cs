@@ -15,8 +15,6 @@ namespace Game.Tests.Start
         protected StartSession()
         {
             Folder.Use();
-            if (Rewired.ReInput.controllers.joystickCount == 0)
-                Rewired.ReInput.controllers.ConnectJoystick();
             Restart();
         }
 
@@ -35,6 +33,7 @@ namespace Game.Tests.Start
             SteamPlatform.ClearSteamStarted();
             VideoScreen.OnVideoFinished = null;
             Application.productName = "SYDATO";
+            Rewired.ReInput.controllers.ConnectJoystick();
             global::Start.Scenes.Register();
         }
 

@@ -150,6 +150,8 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.Reset();
             Application.Reset();
+            // The host's pad is unplugged with the rest.
+            Rewired.ReInput.controllers.Joysticks.Clear();
             FrameUpdate = null;
             QuitRequested = false;
             ExitCode = 0;
