@@ -7,7 +7,8 @@ using Game.Tests.Level;
 
 namespace Game.Tests.Game
 {
-    // J30: music, jingles, applause and volumes through GameAudioPlayer and a level's LevelAudioSet.
+    // J30: music, jingles, applause and volumes through GameAudioPlayer and a level's LevelAudioSet;
+    // a sprite anim's sound event and anim chain.
     public class AudioJobTests
     {
         public AudioJobTests()
@@ -63,6 +64,35 @@ namespace Game.Tests.Game
             Assert.True(mixer.GetFloat(GameAudioPlayer.MasterVolumeName, out float db));
             Assert.Equal(-6.02f, db, 2);
             Assert.Equal(0.5f, GameAudioPlayer.MasterVolume, 3);
+
+            // A sprite-animated entity: its clip's sound event plays the set's sound through the
+            // entity's audio source, and at the clip's end its chain goes on to the next anim.
+            var open = new AnimationClip { name = "door_open", length = 0.5f };
+            open.events = new[]
+            {
+                new AnimationEvent { functionName = "OnAnimAudioTrigger", stringParameter = "sfx/install1.wav", time = 0.1f },
+                new AnimationEvent { functionName = "OnAnimComplete", time = 0.45f },
+            };
+            var doorObject = new GameObject("door");
+            var sprite = LevelBuilder.Child(doorObject, "sprite");
+            sprite.AddComponent<SpriteAnimPlayer>();
+            var door = doorObject.AddComponent<Item>();
+            var anims = ScriptableObject.CreateInstance<EntityAnimSet>();
+            anims.Add(new EntityAnimation(open, "open", "door", null, Vector3.zero, Vector3.one, 12));
+            anims.Add(new EntityAnimation(null, "opened", "door", null, Vector3.zero, Vector3.one, 1));
+            door.AnimSet = anims;
+            var chain = sprite.AddComponent<AnimChainHandler>();
+            var chainField = typeof(AnimChainHandler).GetField("animChain", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var names = (Malee.ReorderableArray<string>)System.Activator.CreateInstance(chainField.FieldType, true);
+            names.AddRange(new[] { "open", "opened" });
+            chainField.SetValue(chain, names);
+            Host.Step();
+            door.PlayAnim(anims.GetAnimByName("open"));
+            Frames(0.3f);
+            Assert.Equal("install1", doorObject.GetComponent<AudioSource>().lastOneShotClip?.name);
+            Assert.Equal("open", door.CurrentAnimName);
+            Frames(0.3f);
+            Assert.Equal("opened", door.CurrentAnimName);
         }
     }
 }

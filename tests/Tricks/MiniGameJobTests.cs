@@ -5,6 +5,7 @@ using Rewired;
 using SYDATO.Game;
 using SYDATO.Game.Logic;
 using SYDATO.Game.MiniGames;
+using TMPro;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.Level.LevelBuilder;
@@ -127,12 +128,7 @@ namespace Game.Tests.Tricks
             // On the pad at the table: a trigger picks the glue for the combine bubble, south combines.
             var player = ReInput.players.GetPlayer(0);
             foreach (int button in new[] { RewiredConsts.Action.InventoryRight, RewiredConsts.Action.Action0 })
-            {
-                player.SetButton(button, true);
-                Step(2);
-                player.SetButton(button, false);
-                Step(2);
-            }
+                Press(button);
             for (int i = 0; i < 600 && level.Logic.CurrentMiniGame == null; i++) Host.Step();
             var game = Assert.IsType<TrickMiniGame>(level.Logic.CurrentMiniGame);
             var overlay = Get<Transform>(game, "overlayTransform");
@@ -153,6 +149,51 @@ namespace Game.Tests.Tricks
             Assert.Equal(steer, glued.IsActiveInWorld);
             Assert.Equal(!steer, table.IsActiveInWorld);
             Assert.Equal(steer ? 0 : 1, bag.GetCount(glue));
+        }
+
+        // J15 + J18 with the auto trick and the dummy mini game: glue on the table runs the table's mini game
+        // (a prefab with its background sprite, label and overlay) per tick to success, and the table is glued.
+        [Theory]
+        [InlineData(typeof(AutoTrickMiniGame))]
+        [InlineData(typeof(DummyMiniGame))]
+        public void GluingTheTableRunsItsMiniGameToSuccess(System.Type type)
+        {
+            var level = new LevelBuilder(InputDevice.GamePad);
+            Random.InitState(5);
+            var hall = level.Room("hall");
+            var glue = level.Thing("glue");
+            var table = level.Item(hall, "table", 12f);
+            Set(table, "_flags", EntityFlag.MiniGame);
+            var prefab = Host.CreatePrefab(type.Name, go =>
+            {
+                var mg = go.AddComponent(type);
+                Child(go, "background").AddComponent<SpriteRenderer>();
+                Child(go, "label").AddComponent<TextMeshPro>();
+                Set(mg, "overlayTransform", Child(go, "overlay").transform);
+            }).GetComponent<MiniGameBase>();
+            table.gameObject.AddComponent<MiniGameHandler>().Initialize(type.Name, prefab);
+            TrickLevel.Action(table, "glue", "woody", 1f);
+            var glued = level.Item(hall, "table_manip", 12f);
+            glued.gameObject.SetActive(false);
+            var combi = ScriptableObject.CreateInstance<Combination>();
+            combi.Initialize("hall/table_manip", null, 0, true, false, new Ingredient("hall/table", true), new Ingredient("glue", true));
+            level.Root.GetComponent<CombinationHandler>().AddCombination(combi);
+            var woody = level.Woody(hall, 12f);
+            level.Start(30);
+            (woody.Entity.Inventory ?? woody.Entity.AddInventory()).Add(glue);
+
+            Assert.True(woody.HandleTriggerCommand(CombineObjectsCommand.Create(glue, table, table.Position)));
+            for (int i = 0; i < 600 && level.Logic.CurrentMiniGame == null; i++) Host.Step();
+            var game = level.Logic.CurrentMiniGame;
+            Assert.IsType(type, game);
+            bool succeeded = false;
+            for (int i = 0; i < 600 && level.Logic.CurrentMiniGame != null; i++, Host.Step()) succeeded |= game.IsSucceeded;
+            Step(30);
+
+            Assert.True(succeeded, "the mini game succeeds");
+            Assert.True(game == null, "the mini game is destroyed");
+            Assert.True(glued.IsActiveInWorld);
+            Assert.False(table.IsActiveInWorld);
         }
 
         // The hide mini game prefab: the board (sprite, body, collider) and the ball resting above it.

@@ -251,6 +251,7 @@ namespace SYDATO.Game
             {
                 if (evt.time >= fromTime && evt.time < toTime)
                 {
+                    evt.animatorClipInfo = new AnimatorClipInfo(clip, 1f);
                     gameObject.SendMessage(evt.functionName, evt, SendMessageOptions.DontRequireReceiver);
                 }
             }

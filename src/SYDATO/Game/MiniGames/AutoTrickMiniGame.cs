@@ -20,6 +20,8 @@ namespace SYDATO.Game.MiniGames {
 			base.Start();
 
 			startPos = overlayTransform.localPosition;
+			backgroundSprite = GetComponentInChildren<SpriteRenderer>();
+			progressLabel = GetComponentInChildren<TextMeshPro>();
 			BeginGame();
 		}
 

@@ -17,6 +17,8 @@ namespace SYDATO.Game.MiniGames {
 		protected override void Start() {
 			base.Start();
 			startPos = overlayTransform.localPosition;
+			indicatorSprite = GetComponentInChildren<SpriteRenderer>();
+			progressLabel = GetComponentInChildren<TextMeshPro>();
 			BeginGame();
 		}
 
