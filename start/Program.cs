@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using Rewired;
 using SYDATO.Game.UI;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -90,12 +91,17 @@ namespace Start
             return action >= 0 && (words.Length < 2 || float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value));
         }
 
-        // The visible screens and panels, and the selected entry.
+        // The visible screens and panels, the selected entry, and a shown message box's title and text.
         static string Shown()
         {
             var panels = UnityEngine.Object.FindObjectsOfType<PanelHandlerBase>().Where(p => p.IsVisible && !(p is SubmitCancelPanel)).Select(p => p.name);
             GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
-            return "  [" + string.Join(" / ", panels) + "] " + (selected != null ? selected.name : "");
+            string shown = "  [" + string.Join(" / ", panels) + "] " + (selected != null ? selected.name : "");
+            MessageBox box = UIControllerBase.HasInstance ? UIControllerBase.Instance.CurrentMessageBox : null;
+            if (box != null)
+                shown += " \"" + box.transform.Find("Caption").GetComponent<TextMeshProUGUI>().text + ": "
+                    + box.transform.Find("Content").GetComponent<TextMeshProUGUI>().text + "\"";
+            return shown;
         }
     }
 }

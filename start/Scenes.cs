@@ -1,3 +1,4 @@
+using System.Linq;
 using Animancer;
 using Com.LuisPedroFonseca.ProCamera2D;
 using SYDATO.Game;
@@ -33,6 +34,8 @@ namespace Start
         // Prefabs and data assets the scenes refer to.
         sealed class Assets
         {
+            public readonly Sprite Blank = Sprite.Create(null, new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+            public readonly AudioClip SelectSound = AudioClip.Create("Select", 4410, 1, 44100, false);
             public readonly AudioMixer Mixer = new AudioMixer { name = "GameAudioMixer" };
             public readonly LevelSetSequence LevelSets = Set(ScriptableObject.CreateInstance<LevelSetSequence>(),
                 "_levelSets", new[] { Resources.Load<LevelSet>("LevelSets/Season1") });
@@ -42,12 +45,16 @@ namespace Start
             public readonly GameCursor Cursor = Prefab<GameCursor>("GameCursor", go => Add<GameCursor>(go, "cursorAnimSet",
                 Set(ScriptableObject.CreateInstance<EntityAnimSet>(), "_animations", new EntityAnimSet.AnimationArray())));
 
-            // The box's ok button takes the selection while the box is open.
-            public readonly MessageBox MessageBox = Prefab<MessageBox>("MessageBox", go =>
+            // The box's title, question and type icon; its ok button takes the selection while the
+            // box is open, and shows for the pointer too.
+            public readonly MessageBox MessageBox;
+
+            // The spinner that the launch UI shows while the game loads.
+            public readonly BusyIndicator BusyIndicator = Prefab<BusyIndicator>("BusyIndicator", go =>
             {
-                go.AddComponent<GraphicRaycaster>();
-                var ok = NavPanel(go).transform.GetChild(0).gameObject.AddComponent<Button>();
-                Add<MessageBox>(go, "_isInteractable", true, "_defaultSelected", ok.gameObject);
+                go.AddComponent<RectTransform>();
+                Obj("Spinner", go, typeof(RectTransform), typeof(Image));
+                go.AddComponent<BusyIndicator>();
             });
 
             // The movies are blank clips of a few seconds; the screen's player runs them for their length.
@@ -77,7 +84,7 @@ namespace Start
                 var start = Obj("Start", go, typeof(Button)).GetComponent<Button>();
                 var screen = Add<LevelLoadingScreen>(go, "hideAtStart", false,
                     "levelIcon", Obj("Icon", go, typeof(Image)).GetComponent<Image>(),
-                    "highScoreLabel", Label("HighScore", go),
+                    "highScoreLabel", Label("HighScore", go), "scoreCaption", ScoreCaption(go),
                     "levelTitle", Label("Title", go),
                     "levelBriefing", Label("Briefing", go),
                     "startButton", start, "_isInteractable", true, "_defaultSelected", start.gameObject);
@@ -91,7 +98,8 @@ namespace Start
             {
                 go.AddComponent<RectTransform>();
                 go.AddComponent<AnimancerComponent>();
-                Add<LevelIntroScreen>(go, "hideAtStart", false, "introAnimation", new AnimationClip { name = "LevelIntro", length = 2f });
+                Add<LevelIntroScreen>(go, "hideAtStart", false, "_hasCaption", true, "caption", Label("Caption", go),
+                    "introAnimation", new AnimationClip { name = "LevelIntro", length = 2f });
             });
 
             public readonly LevelSelectScreen LevelSelectScreen;
@@ -108,16 +116,16 @@ namespace Start
             // The player's pad scheme: the machine begins in START.
             public readonly ControlStateSet ControlStates = Resources.Load<ControlStateSet>("ControlStates/Player");
 
-            // The level's pause screen and its option screen.
+            // The level's pause screen, its buttons one under the other, Resume selected; and its option screen.
             public readonly LevelPauseScreen LevelPauseScreen = Prefab<LevelPauseScreen>("LevelPauseScreen", go =>
             {
                 go.AddComponent<RectTransform>();
+                go.AddComponent<GraphicRaycaster>();
+                var resume = PauseButton("Resume", go);
                 Add<LevelPauseScreen>(go, "hideAtStart", false, "caption", Label("Caption", go), "levelNameText", Label("LevelName", go),
-                    "resumeButton", Obj("Resume", go, typeof(Button)).GetComponent<Button>(),
-                    "optionsButton", Obj("Options", go, typeof(Button)).GetComponent<Button>(),
-                    "restartLevelButton", Obj("Restart", go, typeof(Button)).GetComponent<Button>(),
-                    "finishGameButton", Obj("Finish", go, typeof(Button)).GetComponent<Button>(),
-                    "quitButton", Obj("Quit", go, typeof(Button)).GetComponent<Button>());
+                    "resumeButton", resume, "optionsButton", PauseButton("Options", go), "restartLevelButton", PauseButton("Restart", go),
+                    "finishGameButton", PauseButton("Finish", go), "quitButton", PauseButton("Quit", go),
+                    "_isInteractable", true, "_defaultSelected", resume.gameObject);
                 NavPanel(go);
             });
 
@@ -156,12 +164,21 @@ namespace Start
                 ProgressBar(go);
             });
 
-            // The pad's hint icons: one blank set for every platform.
+            // The pad's hint icons: one set for every platform, a blank icon under each name the control states show.
             public readonly LabeledIconSet HintIcons = ScriptableObject.CreateInstance<LabeledIconSet>();
-            public readonly Sprite Blank = Sprite.Create(null, new Rect(0f, 0f, 1f, 1f), Vector2.zero);
 
             public Assets()
             {
+                HintIcons.Initialize(new[] { "ZoomCam", "InventoryLeft", "InventoryRight", "TrickCam" }.Select(name => new LabeledIconDefinition(name, Blank, name)));
+                MessageBox = Prefab<MessageBox>("MessageBox", go =>
+                {
+                    go.AddComponent<GraphicRaycaster>();
+                    var nav = Set(NavPanel(go), "pointerModeHidesSubmit", false);
+                    var ok = nav.transform.GetChild(0).gameObject.AddComponent<Button>();
+                    Add<MessageBox>(go, "_isInteractable", true, "_defaultSelected", ok.gameObject, "_hasCaption", true, "caption", Label("Caption", go),
+                        "contentLabel", Label("Content", go), "typeIcon", Obj("TypeIcon", go, typeof(Image)).GetComponent<Image>(),
+                        "typeIcons", System.Array.ConvertAll(System.Enum.GetNames(typeof(MessageType)), _ => Blank));
+                });
                 LevelSelectScreen = Prefab<LevelSelectScreen>("LevelSelectScreen", go => LevelSelect(go, LevelSets));
             }
 
@@ -171,6 +188,7 @@ namespace Start
             {
                 go.AddComponent<RectTransform>();
                 Add<InventoryHUDSlotHandler>(go, "itemImage", Obj("Icon", go, typeof(Image)).GetComponent<Image>(), "itemToggle", go.AddComponent<Toggle>());
+                go.AddComponent<UIEffectHandler>();
             });
             public readonly SpacerSlotHandler SpacerSlot = Prefab<SpacerSlotHandler>("Spacer", go =>
             {
@@ -218,7 +236,7 @@ namespace Start
 
             // Setup: the language (left and right change it), game and audio options, controller help, reset.
             var options = Obj("OptionsPanel", menu, typeof(RectTransform));
-            var language = Obj("Language", options, typeof(RectTransform), typeof(Button), typeof(TextMeshProUGUI));
+            var language = Obj("Language", options, typeof(RectTransform), typeof(Button), typeof(TextMeshProUGUI), typeof(UIEffectHandler));
             Stack(language);
             Add<LanguageButtonHandler>(language, "prevLangButton", LanguageArrow("Previous", language, -1f), "nextLangButton", LanguageArrow("Next", language, 1f));
             MenuButton("GameSetup", options, MenuScreen.ButtonID.GameSetup, menuScreen);
@@ -261,8 +279,10 @@ namespace Start
                 "creditsPanel", creditsPanel, "videoPanel", videoPanel, "submitCancelPanel", NavPanel(menu),
                 "profileNameLabel", Label("ProfileName", menu), "_isInteractable", true, "_defaultSelected", startGame);
 
+            DeviceHint(ui, a);
             Set(launchUI, "launchScreen", launchScreen, "loadingProgressBar", ProgressBar("LoadingProgressBar", ui),
-                "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox, "videoScreenPrefab", a.VideoScreen);
+                "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox, "videoScreenPrefab", a.VideoScreen,
+                "_busyIndicatorPrefab", a.BusyIndicator, "uiSelectSound", a.SelectSound);
         }
 
         static void PopulateMaster(Assets a)
@@ -278,7 +298,7 @@ namespace Start
             var hud = Obj("HUD", ui, typeof(RectTransform), typeof(Canvas));
             var inventory = Obj("InventoryPanel", hud, typeof(RectTransform), typeof(CanvasGroup), typeof(Image));
             Add<InventoryHUDPanel>(inventory,
-                "descriptionBubble", Obj("DescriptionBubble", inventory, typeof(RectTransform), typeof(TextBubble)).GetComponent<TextBubble>(),
+                "descriptionBubble", DescriptionBubble(inventory),
                 "descriptionButton", Obj("Describe", inventory, typeof(Button)).GetComponent<Button>(),
                 "leftButton", Obj("Left", inventory, typeof(Button)).GetComponent<Button>(),
                 "rightButton", Obj("Right", inventory, typeof(Button)).GetComponent<Button>(),
@@ -286,20 +306,39 @@ namespace Start
                 "inventorySlotGrid", (RectTransform)Obj("Slots", inventory, typeof(RectTransform), typeof(HorizontalLayoutGroup)).transform,
                 "itemSlotPrefab", a.InventorySlot, "spacerSlotPrefab", a.SpacerSlot, "standardBackground", a.Blank, "mouseModeBackground", a.Blank);
             var head = Obj("PlayerHeadPanel", hud, typeof(RectTransform));
-            Add<PlayerHeadPanel>(head, "liveAnimNames", new string[GameScore.LifesMax + 1],
+            // A life's head anim for each count of lives.
+            var lives = new string[GameScore.LifesMax + 1];
+            for (int i = 0; i < lives.Length; i++)
+                lives[i] = "lives" + i;
+            Add<PlayerHeadPanel>(head, "liveAnimNames", lives, "headAnimSet", HeadAnims(lives),
                 "mainBubble", Obj("Bubble", head, typeof(RectTransform), typeof(Image), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
                 "combineBubble", Obj("CombineBubble", head, typeof(RectTransform), typeof(Image), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
-                "descriptionBubble", Obj("DescriptionBubble", head, typeof(RectTransform), typeof(TextBubble)).GetComponent<TextBubble>());
+                "descriptionBubble", DescriptionBubble(head));
             var trickCam = Obj("TrickCamHintPanel", hud, typeof(RectTransform), typeof(CanvasGroup));
             Add<TrickCamHintPanel>(trickCam, "recBlinkRenderer", Obj("Rec", trickCam, typeof(RectTransform), typeof(CanvasRenderer)).GetComponent<CanvasRenderer>());
             var coins = Obj("CoinPanel", hud, typeof(RectTransform), typeof(HorizontalLayoutGroup));
             Add<CoinPanel>(coins, "markerTransform", (RectTransform)Obj("Marker", coins, typeof(RectTransform)).transform, "coinSlotPrefab", a.CoinSlot);
+            // The neighbour's head shows on the HUD from the start, with the rage valve that follows his rage.
             var enemies = Obj("EnemyHeadsPanel", hud, typeof(RectTransform));
-            Add<EnemyHeadsPanel>(enemies, "_neighborHeadPanel", Head("NeighborHead", enemies), "_motherHeadPanel", Head("MotherHead", enemies),
+            var neighbor = Set(Head("NeighborHead", enemies), "hideAtStart", false);
+            var valve = Obj("RageValve", neighbor.gameObject, typeof(RectTransform));
+            var explode = Obj("Explode", valve, typeof(RectTransform), typeof(Image), typeof(AnimAudioEventHandler));
+            Add<RageValveHandler>(valve, "rageBar", ProgressBar("Bar", valve), "defaultVisuals", Obj("Default", valve, typeof(RectTransform), typeof(Image)).transform,
+                "coughVisuals", Obj("Cough", valve, typeof(RectTransform), typeof(Image)).transform, "explodeVisuals", explode.transform);
+            Add<EnemyHeadsPanel>(enemies, "hideAtStart", false, "_neighborHeadPanel", neighbor, "_motherHeadPanel", Head("MotherHead", enemies),
                 "rageMeter", ProgressBar("RageMeter", enemies));
             var bonus = Obj("RageBonusPanel", hud, typeof(RectTransform));
             Add<RageBonusPanel>(bonus, "bonusCountLabel", Label("BonusCount", bonus));
+            // The pad's hint slots that the control states fill, each with its icon and label.
             var hints = Obj("HintIconsPanel", hud, typeof(RectTransform), typeof(CanvasGroup));
+            foreach (var slot in new[] { HintIconSlot.LeftShoulder, HintIconSlot.LeftTrigger, HintIconSlot.RightShoulder, HintIconSlot.TrickCamReady })
+            {
+                var slotObject = Obj(slot.ToString(), hints, typeof(RectTransform));
+                Obj("Icon", slotObject, typeof(Image));
+                Label("Label", slotObject);
+                slotObject.AddComponent<HintIconSlotHandler>().slotID = slot;
+            }
+            DeviceHint(ui, a);
             Add<GameUI>(ui, "_uiCamera", cam.GetComponent<Camera>(), "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox, "videoScreenPrefab", a.VideoScreen,
                 "gameTimeLabel", Label("GameTime", hud), "levelLoadingScreenPrefab", a.LevelLoadingScreen, "mouseControlPanelPrefab", a.MouseControlPanel,
                 "levelIntroScreenPrefab", a.LevelIntroScreen, "levelSelectScreenPrefab", a.LevelSelectScreen, "tutorialScreenPrefab", a.TutorialScreen,
@@ -307,7 +346,8 @@ namespace Start
                 "textBubblePrefab", a.TextBubble, "progressBarPrefab", a.ProgressBar, "hintIconsPanel", hints.AddComponent<PanelHandlerBase>(),
                 "hintIconsDesktop", a.HintIcons, "hintIconsSwitch", a.HintIcons, "hintIconsXbox", a.HintIcons, "hintIconsPS4", a.HintIcons, "hintIconsPS4_ALT", a.HintIcons,
                 "WoodyWorldProgressBar", ProgressBar("WoodyProgressBar", hud), "NeighborWorldProgressBar", ProgressBar("NeighborProgressBar", hud),
-                "MotherWorldProgressBar", ProgressBar("MotherProgressBar", hud), "MissingIconSprite", a.Blank);
+                "MotherWorldProgressBar", ProgressBar("MotherProgressBar", hud), "MissingIconSprite", a.Blank,
+                "_busyIndicatorPrefab", a.BusyIndicator, "uiSelectSound", a.SelectSound);
         }
 
         // The level select screen: a scrolled list with a button for each level of the level sets,
@@ -334,8 +374,7 @@ namespace Start
             button.AddComponent<Image>();
             button.AddComponent<Button>();
             Label("Title", button);
-            var score = Obj("Score", button, typeof(RectTransform));
-            Add<ScoreCaptionHandler>(score, "scoreLabel", Label("Coins", score));
+            ScoreCaption(button);
             Add<DescriptionHandler>(button, "_description", description);
             return Add<LevelSelectButton>(button, "_sceneName", level);
         }
@@ -345,7 +384,7 @@ namespace Start
 
         static Toggle MenuToggle(string name, GameObject panel)
         {
-            var toggle = Obj(name, panel, typeof(RectTransform), typeof(Toggle));
+            var toggle = Obj(name, panel, typeof(RectTransform), typeof(Toggle), typeof(UIEffectHandler));
             Stack(toggle);
             return toggle.GetComponent<Toggle>();
         }
@@ -353,7 +392,7 @@ namespace Start
         // The language button's arrows are for the pointer; moves skip them.
         static Button LanguageArrow(string name, GameObject language, float side)
         {
-            var arrow = Obj(name, language, typeof(RectTransform), typeof(Button)).GetComponent<Button>();
+            var arrow = Obj(name, language, typeof(RectTransform), typeof(Button), typeof(UIEffectHandler)).GetComponent<Button>();
             arrow.transform.localPosition = new Vector3(side * 200f, 0f);
             arrow.navigation = new Navigation { mode = Navigation.Mode.None };
             return arrow;
@@ -362,7 +401,7 @@ namespace Start
         // A menu button: a click or submit on it reaches MenuScreen.HandleMenuSubmit with its id.
         static GameObject MenuButton(string name, GameObject panel, MenuScreen.ButtonID id, MenuScreen menu)
         {
-            var button = Obj(name, panel, typeof(Button));
+            var button = Obj(name, panel, typeof(Button), typeof(UIEffectHandler));
             Stack(button);
             var clicked = new MenuButtonEvent();
             clicked.AddPersistentListener(menu.HandleMenuSubmit);
@@ -377,7 +416,7 @@ namespace Start
             var nav = Obj("SubmitCancelPanel", screen, typeof(RectTransform));
             Label("Label", Obj("Submit", nav, typeof(RectTransform))).gameObject.AddComponent<LocalizedKeyProvider>().LocalizedKey = "TRC|GENERIC|Ok";
             Label("Label", Obj("Cancel", nav, typeof(RectTransform))).gameObject.AddComponent<LocalizedKeyProvider>().LocalizedKey = "TRC|GENERIC|Cancel";
-            return Add<SubmitCancelPanel>(nav, "hideAtStart", false);
+            return Add<SubmitCancelPanel>(nav, "hideAtStart", false, "handleInputDeviceChanges", true);
         }
 
         static ProgressBarHandler ProgressBar(string name, GameObject parent) => ProgressBar(Obj(name, parent, typeof(RectTransform)));
@@ -403,7 +442,46 @@ namespace Start
         {
             var head = Obj(name, parent, typeof(RectTransform));
             return Add<HeadPanel>(head, "mainBubble", Obj("Bubble", head, typeof(RectTransform), typeof(Image), typeof(BubbleHandler)).GetComponent<BubbleHandler>(),
-                "overlayProgressBar", ProgressBar("Progress", head));
+                "overlayProgressBar", ProgressBar("Progress", head), "headAnimSet", HeadAnims());
+        }
+
+        // A head's anims, blank clips under the names the game plays; the first is the default.
+        static EntityAnimSet HeadAnims(params string[] more)
+        {
+            var set = ScriptableObject.CreateInstance<EntityAnimSet>();
+            foreach (string name in new[] { "normal", "angry1", "angry2", "angry3", "smile", "inactive" }.Concat(more))
+                set.Add(new EntityAnimation(new AnimationClip { name = name, length = 1f }, name, "head", null, Vector3.zero, Vector3.one, 1));
+            return set;
+        }
+
+        // A description bubble: the name of what is described over its text.
+        static TextBubble DescriptionBubble(GameObject parent)
+        {
+            var bubble = Obj("DescriptionBubble", parent, typeof(RectTransform));
+            return Add<TextBubble>(bubble, "_hasCaption", true, "caption", Label("Caption", bubble), "textField", Label("Text", bubble));
+        }
+
+        // The overlay that shows the device the input switches to, for a while.
+        static void DeviceHint(GameObject ui, Assets a)
+        {
+            var hint = Obj("InputDeviceHint", ui, typeof(RectTransform));
+            var panel = Obj("Panel", hint, typeof(RectTransform), typeof(CanvasGroup));
+            Obj("Icon", panel, typeof(Image));
+            Add<PanelHandlerBase>(panel, "hideAtStart", false);
+            Add<InputDeviceHintOverlay>(hint, "mouseInputSprite", a.Blank, "gamepadInputSprite", a.Blank);
+        }
+
+        static Button PauseButton(string name, GameObject screen)
+        {
+            var button = Obj(name, screen, typeof(RectTransform), typeof(Button));
+            Stack(button);
+            return button.GetComponent<Button>();
+        }
+
+        static ScoreCaptionHandler ScoreCaption(GameObject parent)
+        {
+            var score = Obj("Score", parent, typeof(RectTransform));
+            return Add<ScoreCaptionHandler>(score, "scoreLabel", Label("Coins", score));
         }
 
         static TextMeshProUGUI Label(string name, GameObject parent) => Obj(name, parent, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
