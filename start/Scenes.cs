@@ -279,7 +279,7 @@ namespace Start
                 "creditsPanel", creditsPanel, "videoPanel", videoPanel, "submitCancelPanel", NavPanel(menu),
                 "profileNameLabel", Label("ProfileName", menu), "_isInteractable", true, "_defaultSelected", startGame);
 
-            DeviceHint(ui, a);
+            DeviceHint(ui);
             Set(launchUI, "launchScreen", launchScreen, "loadingProgressBar", ProgressBar("LoadingProgressBar", ui),
                 "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox, "videoScreenPrefab", a.VideoScreen,
                 "_busyIndicatorPrefab", a.BusyIndicator, "uiSelectSound", a.SelectSound);
@@ -338,7 +338,7 @@ namespace Start
                 Label("Label", slotObject);
                 slotObject.AddComponent<HintIconSlotHandler>().slotID = slot;
             }
-            DeviceHint(ui, a);
+            DeviceHint(ui);
             Add<GameUI>(ui, "_uiCamera", cam.GetComponent<Camera>(), "_uiAudioSource", ui.GetComponent<AudioSource>(), "_messageBoxPrefab", a.MessageBox, "videoScreenPrefab", a.VideoScreen,
                 "gameTimeLabel", Label("GameTime", hud), "levelLoadingScreenPrefab", a.LevelLoadingScreen, "mouseControlPanelPrefab", a.MouseControlPanel,
                 "levelIntroScreenPrefab", a.LevelIntroScreen, "levelSelectScreenPrefab", a.LevelSelectScreen, "tutorialScreenPrefab", a.TutorialScreen,
@@ -462,13 +462,14 @@ namespace Start
         }
 
         // The overlay that shows the device the input switches to, for a while.
-        static void DeviceHint(GameObject ui, Assets a)
+        static void DeviceHint(GameObject ui)
         {
             var hint = Obj("InputDeviceHint", ui, typeof(RectTransform));
             var panel = Obj("Panel", hint, typeof(RectTransform), typeof(CanvasGroup));
             Obj("Icon", panel, typeof(Image));
-            Add<PanelHandlerBase>(panel, "hideAtStart", false);
-            Add<InputDeviceHintOverlay>(hint, "mouseInputSprite", a.Blank, "gamepadInputSprite", a.Blank);
+            panel.AddComponent<PanelHandlerBase>();
+            Add<InputDeviceHintOverlay>(hint, "mouseInputSprite", Sprite.Create(null, new Rect(0f, 0f, 1f, 1f), Vector2.zero),
+                "gamepadInputSprite", Sprite.Create(null, new Rect(0f, 0f, 1f, 1f), Vector2.zero));
         }
 
         static Button PauseButton(string name, GameObject screen)

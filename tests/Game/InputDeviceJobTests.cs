@@ -17,19 +17,12 @@ namespace Game.Tests.Game
             var level = new LevelBuilder(InputDevice.MouseKeyboard);
             level.Woody(level.Room("hall"), 5f);
             level.Start();
-            var hint = new GameObject("DeviceHint");
-            hint.SetActive(false);
-            var panel = LevelBuilder.Child(hint, "panel");
-            panel.AddComponent<CanvasGroup>();
-            var overlayPanel = panel.AddComponent<PanelHandlerBase>();
-            var image = LevelBuilder.Child(panel, "icon").AddComponent<Image>();
-            var overlay = hint.AddComponent<InputDeviceHintOverlay>();
-            Sprite pad = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero), mouse = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
-            LevelBuilder.Set(overlay, "gamepadInputSprite", pad);
-            LevelBuilder.Set(overlay, "mouseInputSprite", mouse);
-            LevelBuilder.Set(overlay, "stayDuration", 1f);
-            hint.SetActive(true);
-            Host.Step();
+            // The start's overlay in the master scene, hidden until the device changes.
+            var overlay = level.UI.GetComponentInChildren<InputDeviceHintOverlay>(true);
+            var overlayPanel = overlay.GetComponentInChildren<PanelHandlerBase>(true);
+            var image = overlay.GetComponentInChildren<Image>(true);
+            Sprite pad = LevelBuilder.Get<Sprite>(overlay, "gamepadInputSprite"), mouse = LevelBuilder.Get<Sprite>(overlay, "mouseInputSprite");
+            Assert.False(overlayPanel.IsVisible);
 
             Assert.True(InputController.SetCurrentInputDevice(InputDevice.GamePad));
             Assert.Equal(InputDevice.GamePad, InputController.CurrentInputDevice);
@@ -37,10 +30,11 @@ namespace Game.Tests.Game
             var module = InputController.CurrentEventSystem.GetComponent<RewiredStandaloneInputModule>();
             Assert.False(module.allowMouseInput);
             Assert.Same(pad, image.sprite);
+            LevelBuilder.Step(5);
             Assert.True(overlayPanel.IsVisible);
             Assert.False(InputController.SetCurrentInputDevice(InputDevice.GamePad));
 
-            LevelBuilder.Step(90);
+            LevelBuilder.Step(200);
             Assert.False(overlayPanel.IsVisible);
 
             Assert.True(InputController.SetCurrentInputDevice(InputDevice.MouseKeyboard));

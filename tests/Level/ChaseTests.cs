@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests.Level
 {
     // J17: noise wakes a sleeping neighbour (NoiseManager → "run" trigger → RunToRoomCommand → HunterJob),
-    // a caught woody loses a life (fight trigger → FightJob → "die" → DieJob → DecreaseLifesCounter).
+    // a caught woody loses a life (fight trigger → FightJob → "die" → DieJob → DecreaseLifesCounter), which his head shows.
     [Collection("Host")]
     public class ChaseTests
     {
@@ -53,6 +53,8 @@ namespace Game.Tests.Level
             LevelBuilder.Step(120);
 
             Assert.Equal(lives - 1, level.Logic.TheGameScore.LivesCount);
+            // The player's head shows the lives left.
+            Assert.Equal("lives" + (lives - 1), level.UI.PlayerHeadPanel.GetComponent<Animancer.AnimancerComponent>().States.Current.Clip.name);
             Assert.True(woody.IsRespawning);
             Assert.False(level.UI.IsLevelEndScreenVisible);
         }

@@ -2,7 +2,9 @@ using Rewired;
 using SYDATO.Game;
 using SYDATO.Game.Logic;
 using SYDATO.Game.UI;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Level
@@ -54,10 +56,17 @@ namespace Game.Tests.Level
             LevelBuilder.Step(2);
             Assert.Same(lamp, level.Logic.HotEntity);
 
+            // The hint slots show the pad buttons of the state: with no items yet, the zoom alone.
+            Assert.Equal(new[] { "LeftShoulder" }, Hints());
+
             LevelBuilder.Press(RewiredConsts.Action.InspectWorld);
-            Assert.True(LevelBuilder.Get<TextBubble>(level.UI.PlayerHeadPanel, "descriptionBubble").IsVisible);
+            var description = LevelBuilder.Get<TextBubble>(level.UI.PlayerHeadPanel, "descriptionBubble");
+            Assert.True(description.IsVisible);
+            Assert.Equal(new[] { "Lamp", "An old lamp" }, Texts(description));
             LevelBuilder.Press(RewiredConsts.Action.InspectInventory);
-            Assert.True(LevelBuilder.Get<TextBubble>(level.UI.InventoryPanel, "descriptionBubble").IsVisible);
+            description = LevelBuilder.Get<TextBubble>(level.UI.InventoryPanel, "descriptionBubble");
+            Assert.True(description.IsVisible);
+            Assert.Contains(Texts(description)[0], new[] { "beer", "soap" });
 
             LevelBuilder.Press(RewiredConsts.Action.Action0);
             LevelBuilder.Step(5);
@@ -66,6 +75,8 @@ namespace Game.Tests.Level
 
             var first = level.UI.GetSelectedInventoryItem();
             LevelBuilder.Press(RewiredConsts.Action.InventoryRight);
+            // The trigger goes to the combine state, whose hints add the inventory's buttons.
+            Assert.Equal(new[] { "LeftShoulder", "LeftTrigger", "RightShoulder" }, Hints());
             var second = level.UI.GetSelectedInventoryItem();
             LevelBuilder.Press(RewiredConsts.Action.InventoryLeft);
             Assert.NotSame(first, second);
@@ -79,6 +90,11 @@ namespace Game.Tests.Level
             LevelBuilder.Step(120);
             Assert.False(cam.IsTrickCamActive);
         }
+
+        // The hint slots shown, and what a bubble's caption and text say.
+        static string[] Hints() => GameUI.Instance.GetComponentsInChildren<HintIconSlotHandler>().Select(slot => slot.name).ToArray();
+
+        static string[] Texts(TextBubble bubble) => new[] { "caption", "textField" }.Select(field => LevelBuilder.Get<TMPro.TextMeshProUGUI>(bubble, field).text).ToArray();
 
         // J12's hideout branch on the pad: south at a hideout hides woody in it (HideJob), south again leaves it.
         [Fact]
@@ -105,10 +121,15 @@ namespace Game.Tests.Level
         }
 
         // J20: the pause button shows the pause screen and stops time; its resume button goes back.
-        [Fact]
-        public void PauseStopsTimeAndResumeRestartsIt()
+        // The pad moves through its buttons (Finish is there, as the test level asks for no coins);
+        // Quit asks (Yes / No) and its OK goes back to the menu, on the pad by submit and with the
+        // pointer by clicks.
+        [Theory]
+        [InlineData(InputDevice.GamePad)]
+        [InlineData(InputDevice.MouseKeyboard)]
+        public void PauseStopsTimeAndQuitGoesBackToTheMenu(InputDevice device)
         {
-            var level = new LevelBuilder(InputDevice.GamePad);
+            var level = new LevelBuilder(device);
             var hall = level.Room("hall");
             level.Woody(hall, 5f);
             level.Start(30);
@@ -117,11 +138,44 @@ namespace Game.Tests.Level
             Assert.True(level.UI.IsLevelPauseScreenVisible);
             Assert.Equal(0f, Time.timeScale);
 
-            var screen = level.UI.GetComponentInChildren<SYDATO.Game.UI.LevelPauseScreen>();
-            LevelBuilder.Get<UnityEngine.UI.Button>(screen, "resumeButton").onClick.Invoke();
+            var screen = level.UI.GetComponentInChildren<LevelPauseScreen>();
+            LevelBuilder.Get<Button>(screen, "resumeButton").onClick.Invoke();
             LevelBuilder.Step(5);
             Assert.False(level.UI.IsLevelPauseScreenVisible);
             Assert.Equal(1f, Time.timeScale);
+
+            LevelBuilder.Press(RewiredConsts.Action.GamePause);
+            var quit = LevelBuilder.Get<Button>(screen, "quitButton");
+            if (device == InputDevice.GamePad)
+            {
+                // Finish stays out of reach until the level's coins are collected.
+                foreach (string button in new[] { "Resume", "Options", "Restart", "Finish", "Quit" })
+                {
+                    Assert.Equal(button, InputController.CurrentEventSystem.currentSelectedGameObject.name);
+                    if (button == "Quit") break;
+                    Pad.SetAxis(RewiredConsts.Action.MenuNavStickY, -1f);
+                    LevelBuilder.Step(1);
+                    Pad.SetAxis(RewiredConsts.Action.MenuNavStickY, 0f);
+                    LevelBuilder.Step(2);
+                }
+                LevelBuilder.Press(RewiredConsts.Action.MenuConfirm);
+            }
+            else
+            {
+                quit.onClick.Invoke();
+                LevelBuilder.Step(2);
+            }
+            var box = level.UI.CurrentMessageBox;
+            Assert.NotNull(box);
+            Assert.Equal("Quit", box.transform.Find("Caption").GetComponent<TMPro.TextMeshProUGUI>().text);
+            var nav = box.GetComponentInChildren<SubmitCancelPanel>();
+            Assert.Equal(new[] { "Yes", "No" }, new[] { nav.SubmitNode, nav.CancelNode }.Select(n => n.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
+            if (device == InputDevice.GamePad)
+                LevelBuilder.Press(RewiredConsts.Action.MenuConfirm);
+            else
+                nav.SubmitNode.GetComponent<Button>().onClick.Invoke();
+            for (int i = 0; i < 300 && Object.FindObjectOfType<LaunchUI>() == null; i++) Host.Step();
+            Assert.NotNull(Object.FindObjectOfType<LaunchUI>());
         }
     }
 }

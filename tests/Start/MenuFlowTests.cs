@@ -75,6 +75,7 @@ namespace Game.Tests.Start
             Down(3);
             Type("MenuConfirm");
             Assert.True(UIControllerBase.IsAnyMessageBoxOpen);
+            AssertPrompt("Exit to desktop", "Do you really want to quit the game?");
             Type("MenuCancel");
             Assert.False(UIControllerBase.IsAnyMessageBoxOpen);
 

@@ -43,7 +43,9 @@ namespace Game.Tests.Start
             UserDataController.Instance.SaveGameOptions();
             Type("MenuNavStickY -1", "MenuConfirm");
             Down(4);
-            Type("MenuConfirm", "MenuCancel");
+            Type("MenuConfirm");
+            AssertPrompt("Reset setup", "Restore the default settings?");
+            Type("MenuCancel");
             Assert.False(UIControllerBase.IsAnyMessageBoxOpen);
             Assert.Equal(0.1f, SavedOptions().MusicVolume);
 
@@ -62,7 +64,9 @@ namespace Game.Tests.Start
             Down(2);
             Type("MenuConfirm");
             Down(2);
-            Type("MenuConfirm", "MenuCancel");
+            Type("MenuConfirm");
+            AssertPrompt("Reset save games", "Delete all progress and start a new save game?");
+            Type("MenuCancel");
             Assert.False(UIControllerBase.IsAnyMessageBoxOpen);
             Assert.True(UserDataController.Instance.CurrentSaveGameData.HasWatchedIntro);
 
@@ -81,6 +85,11 @@ namespace Game.Tests.Start
             Type("MenuNavStickY -1", "MenuConfirm", "MenuNavStickX 1");
             Assert.Equal("Deutsch", Object.FindObjectOfType<LanguageButtonHandler>().GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Contains(menu.GetComponentsInChildren<TMPro.TextMeshProUGUI>(true), label => label.text == "Abbrechen");
+            // Reset setup asks in German.
+            Down(4);
+            Type("MenuConfirm");
+            AssertPrompt("Einstellungen zurücksetzen", "Die Standardeinstellungen wiederherstellen?");
+            Type("MenuCancel");
 
             Type("MenuCancel");
             Assert.Equal("de", SavedOptions().LanguageCode);
@@ -95,6 +104,7 @@ namespace Game.Tests.Start
             Down(2);
             Type("MenuConfirm");
             Assert.True(UIControllerBase.IsAnyMessageBoxOpen);
+            AssertPrompt("Switch controls", "Switch the controls and return to the launch screen?");
 
             Type("MenuConfirm");
             Assert.False(UIControllerBase.IsAnyMessageBoxOpen);

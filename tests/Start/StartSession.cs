@@ -59,6 +59,15 @@ namespace Game.Tests.Start
             }
         }
 
+        // The open prompt shows this title and question on its labels.
+        protected static void AssertPrompt(string title, string question)
+        {
+            var box = UIControllerBase.Instance.CurrentMessageBox;
+            Assert.NotNull(box);
+            Assert.Equal(title, box.transform.Find("Caption").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal(question, box.transform.Find("Content").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+
         protected static void Down(int entries)
         {
             for (int i = 0; i < entries; i++)

@@ -13,7 +13,9 @@ namespace Game.Tests.Start
         [Fact]
         public void LaunchWritesOptionsAndSaveAndSubmitAndCancelMoveBetweenLaunchAndMenu()
         {
-            Host.Run(60);
+            string log = Flow.FlowWorld.Log(() => Host.Run(60));
+            Assert.DoesNotContain("no BusyIndicator found", log);
+            Assert.NotNull(LaunchUI.Instance.GetComponentInChildren<SYDATO.Game.UI.BusyIndicator>(true));
 
             string saves = Path.Combine(Folder.Path, "SYDATO");
             Assert.True(File.Exists(Path.Combine(saves, PlatformController.SettingsFileName + ".json")));

@@ -30,6 +30,8 @@ namespace Game.Tests.Tricks
             Assert.True(level.Logic.TriggerTutorial(TutorialID.Collect));
             LevelBuilder.Step(2);
             Assert.NotNull(Screen);
+            var content = Screen.GetComponentInChildren<SmartLocalization.LocalizedTextMeshPro>(true).GetComponent<TMPro.TextMeshProUGUI>();
+            Assert.Equal(TutorialManager.GetFallbackText(TutorialID.Collect), content.text);
             Assert.True(level.Logic.IsPaused);
             Assert.Equal(0f, Time.timeScale);
 

@@ -33,7 +33,8 @@ namespace SYDATO.Game.UI
             deviceImage = GetComponentInChildren<Image>(true);
             panel = GetComponentInChildren<PanelHandlerBase>(true);
 
-            panel.SetHideAtStart(true);
+            // Hidden here, the panel first starts when the first switch shows it: its Start must not hide it again.
+            panel.SetHideAtStart(false);
             panel.Hide();
 		}
 		
