@@ -83,6 +83,17 @@ namespace Game.Tests.Tricks
         }
 
         // The trick mini game prefab: the progress ring, the overlay cursor over its underlay.
+        // The glued table, hidden until glue and the hall's table combine into it.
+        static Item GluedTable(LevelBuilder level, LevelRoom hall)
+        {
+            var glued = level.Item(hall, "table_manip", 12f);
+            glued.gameObject.SetActive(false);
+            var combi = ScriptableObject.CreateInstance<Combination>();
+            combi.Initialize("hall/table_manip", null, 0, true, false, new Ingredient("hall/table", true), new Ingredient("glue", true));
+            level.Root.GetComponent<CombinationHandler>().AddCombination(combi);
+            return glued;
+        }
+
         static TrickMiniGame TrickPrefab() => Host.CreatePrefab("trickgame", go =>
         {
             var game = go.AddComponent<TrickMiniGame>();
@@ -114,11 +125,7 @@ namespace Game.Tests.Tricks
             Set(handler, "_underlaySprite", Icon("under"));
             TrickLevel.Action(table, "glue", "woody", 2f);
             TrickLevel.Action(table, "failed", "woody", 0.1f);
-            var glued = level.Item(hall, "table_manip", 12f);
-            glued.gameObject.SetActive(false);
-            var combi = ScriptableObject.CreateInstance<Combination>();
-            combi.Initialize("hall/table_manip", null, 0, true, false, new Ingredient("hall/table", true), new Ingredient("glue", true));
-            level.Root.GetComponent<CombinationHandler>().AddCombination(combi);
+            var glued = GluedTable(level, hall);
             HotRegion(table);
             var woody = level.Woody(hall, 12f);
             level.Start(30);
@@ -173,11 +180,7 @@ namespace Game.Tests.Tricks
             }).GetComponent<MiniGameBase>();
             table.gameObject.AddComponent<MiniGameHandler>().Initialize(type.Name, prefab);
             TrickLevel.Action(table, "glue", "woody", 1f);
-            var glued = level.Item(hall, "table_manip", 12f);
-            glued.gameObject.SetActive(false);
-            var combi = ScriptableObject.CreateInstance<Combination>();
-            combi.Initialize("hall/table_manip", null, 0, true, false, new Ingredient("hall/table", true), new Ingredient("glue", true));
-            level.Root.GetComponent<CombinationHandler>().AddCombination(combi);
+            var glued = GluedTable(level, hall);
             var woody = level.Woody(hall, 12f);
             level.Start(30);
             (woody.Entity.Inventory ?? woody.Entity.AddInventory()).Add(glue);
