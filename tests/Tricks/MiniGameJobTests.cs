@@ -159,7 +159,8 @@ namespace Game.Tests.Tricks
         }
 
         // J15 + J18 with the auto trick and the dummy mini game: glue on the table runs the table's mini game
-        // (a prefab with its background sprite, label and overlay) per tick to success, and the table is glued.
+        // (a prefab with its background sprite, label and overlay) per tick to success, from the tick that creates it
+        // with no exception, and the table is glued.
         [Theory]
         [InlineData(typeof(AutoTrickMiniGame))]
         [InlineData(typeof(DummyMiniGame))]
@@ -185,15 +186,20 @@ namespace Game.Tests.Tricks
             level.Start(30);
             (woody.Entity.Inventory ?? woody.Entity.AddInventory()).Add(glue);
 
-            Assert.True(woody.HandleTriggerCommand(CombineObjectsCommand.Create(glue, table, table.Position)));
-            for (int i = 0; i < 600 && level.Logic.CurrentMiniGame == null; i++) Host.Step();
-            var game = level.Logic.CurrentMiniGame;
-            Assert.IsType(type, game);
+            MiniGameBase game = null;
             bool succeeded = false;
-            for (int i = 0; i < 600 && level.Logic.CurrentMiniGame != null; i++, Host.Step()) succeeded |= game.IsSucceeded;
+            string log = Flow.FlowWorld.Log(() =>
+            {
+                Assert.True(woody.HandleTriggerCommand(CombineObjectsCommand.Create(glue, table, table.Position)));
+                for (int i = 0; i < 600 && level.Logic.CurrentMiniGame == null; i++) Host.Step();
+                game = level.Logic.CurrentMiniGame;
+                Assert.IsType(type, game);
+                for (int i = 0; i < 600 && level.Logic.CurrentMiniGame != null; i++, Host.Step()) succeeded |= game.IsSucceeded;
+            });
             Step(30);
 
             Assert.True(succeeded, "the mini game succeeds");
+            Assert.DoesNotContain("Exception", log);
             Assert.True(game == null, "the mini game is destroyed");
             Assert.True(glued.IsActiveInWorld);
             Assert.False(table.IsActiveInWorld);

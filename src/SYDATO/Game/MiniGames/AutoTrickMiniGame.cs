@@ -16,12 +16,16 @@ namespace SYDATO.Game.MiniGames {
 		private SpriteRenderer backgroundSprite;
 		private TextMeshPro progressLabel;
 
+		protected override void Awake() {
+			base.Awake();
+			backgroundSprite = GetComponentInChildren<SpriteRenderer>();
+			progressLabel = GetComponentInChildren<TextMeshPro>();
+		}
+
 		protected override void Start() {
 			base.Start();
 
 			startPos = overlayTransform.localPosition;
-			backgroundSprite = GetComponentInChildren<SpriteRenderer>();
-			progressLabel = GetComponentInChildren<TextMeshPro>();
 			BeginGame();
 		}
 

@@ -14,11 +14,15 @@ namespace SYDATO.Game.MiniGames {
 		private SpriteRenderer indicatorSprite;
 		private TextMeshPro progressLabel;
 
+		protected override void Awake() {
+			base.Awake();
+			indicatorSprite = GetComponentInChildren<SpriteRenderer>();
+			progressLabel = GetComponentInChildren<TextMeshPro>();
+		}
+
 		protected override void Start() {
 			base.Start();
 			startPos = overlayTransform.localPosition;
-			indicatorSprite = GetComponentInChildren<SpriteRenderer>();
-			progressLabel = GetComponentInChildren<TextMeshPro>();
 			BeginGame();
 		}
 
