@@ -75,7 +75,7 @@ namespace Assets.Platforms.Dalvevio.Achievements
         /// </summary>
         public void UpdateAllAchievements()
         {
-            this.mAchievementData.AchievementSnapshots.Clear();
+            this.mAchievementData?.AchievementSnapshots?.Clear();
 
             foreach (KeyValuePair<AchievementShort, AnAchievement> keyValuePair in mAchievements)
             {
