@@ -67,7 +67,7 @@ namespace Assets.Platforms.Dalvevio.Logging
             }
             catch (FormatException)
             {
-                parsedMessage = mMessage.Replace("{", "{{").Replace("}", "}}");
+                parsedMessage = mMessage;
             }
 
             if (mLogContext != null)
