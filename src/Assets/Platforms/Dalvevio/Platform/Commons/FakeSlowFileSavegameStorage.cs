@@ -55,7 +55,20 @@ namespace Assets.Platforms.Dalvevio.Platform.Commons
         public override IPromise<IEnumerable<string>> GetAvailableSavegames()
         {
             var promise = new Promise<IEnumerable<string>>();
-            Delay(() => base.GetAvailableSavegames().ForwardTo(promise));
+            Delay(() =>
+            {
+                IPromise<IEnumerable<string>> listed;
+                try
+                {
+                    listed = base.GetAvailableSavegames();
+                }
+                catch (Exception e)
+                {
+                    promise.Set(e);
+                    return;
+                }
+                listed.ForwardTo(promise);
+            });
 
             return promise;
         }
@@ -103,15 +116,29 @@ namespace Assets.Platforms.Dalvevio.Platform.Commons
             }
             else
             {
-                Delay(() => base.Write(parameter, copy, operationFlags).Then(action =>
+                Delay(() =>
                 {
-                    copy.Dispose();
-                    promise.Set(action.Value);
-                }).OnError(action =>
-                {
-                    copy.Dispose();
-                    promise.Set(action.Value);
-                }), 0.5f);
+                    IPromise<Nothing> written;
+                    try
+                    {
+                        written = base.Write(parameter, copy, operationFlags);
+                    }
+                    catch (Exception e)
+                    {
+                        copy.Dispose();
+                        promise.Set(e);
+                        return;
+                    }
+                    written.Then(action =>
+                    {
+                        copy.Dispose();
+                        promise.Set(action.Value);
+                    }).OnError(action =>
+                    {
+                        copy.Dispose();
+                        promise.Set(action.Error);
+                    });
+                }, 0.5f);
             }
             return promise;
         }
@@ -119,7 +146,20 @@ namespace Assets.Platforms.Dalvevio.Platform.Commons
         public override IPromise<Nothing> Delete(string path, string customExtension = null)
         {
             var promise = new Promise<Nothing>();
-            Delay(() => base.Delete(path, customExtension).ForwardTo(promise), 3);
+            Delay(() =>
+            {
+                IPromise<Nothing> deleted;
+                try
+                {
+                    deleted = base.Delete(path, customExtension);
+                }
+                catch (Exception e)
+                {
+                    promise.Set(e);
+                    return;
+                }
+                deleted.ForwardTo(promise);
+            }, 3);
             return promise;
         }
 
