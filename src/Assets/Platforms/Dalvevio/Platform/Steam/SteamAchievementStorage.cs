@@ -15,6 +15,9 @@ namespace Assets.Platforms.Dalvevio.Platform.Steam
         private readonly Platform mPlatform;
         private readonly Steamworks.CGameID mGameID;
         private bool mEnabled;
+        private Steamworks.Callback<Steamworks.UserStatsReceived_t> mUserStatsReceivedCallback;
+        private Steamworks.Callback<Steamworks.UserStatsStored_t> mUserStatsStoredCallback;
+        private Steamworks.Callback<Steamworks.UserAchievementStored_t> mAchievementStoredCallback;
         
 
         public SteamAchievementStorage(Platform platform)
@@ -25,9 +28,9 @@ namespace Assets.Platforms.Dalvevio.Platform.Steam
             {
                 mGameID = new Steamworks.CGameID(Steamworks.SteamUtils.GetAppID());
 
-                Steamworks.Callback<Steamworks.UserStatsReceived_t>.Create(OnUserStatsReceived);
-                Steamworks.Callback<Steamworks.UserStatsStored_t>.Create(OnUserStatsStored);
-                Steamworks.Callback<Steamworks.UserAchievementStored_t>.Create(OnAchievementStored);
+                mUserStatsReceivedCallback = Steamworks.Callback<Steamworks.UserStatsReceived_t>.Create(OnUserStatsReceived);
+                mUserStatsStoredCallback = Steamworks.Callback<Steamworks.UserStatsStored_t>.Create(OnUserStatsStored);
+                mAchievementStoredCallback = Steamworks.Callback<Steamworks.UserAchievementStored_t>.Create(OnAchievementStored);
             }
         }
 
@@ -64,7 +67,12 @@ namespace Assets.Platforms.Dalvevio.Platform.Steam
                 string sApiName = Steamworks.SteamUserStats.GetAchievementName((uint)achievement.SteamAchievementId);
 
                 int v;
-                Steamworks.SteamUserStats.GetStat(achievement.SteamStatName, out v);
+                if (!Steamworks.SteamUserStats.GetStat(achievement.SteamStatName, out v))
+                {
+                    Logger.Default.Error(string.Format("[{0}] Stat could not be read: [{1}]", "SteamAchievementStorage", achievement));
+                    return;
+                }
+                bool wasAchieved = GetAchievementState(achievement) == AchievementState.Achieved;
                 v++;
 
                 Steamworks.SteamUserStats.SetStat(achievement.SteamStatName, v);
@@ -74,7 +82,7 @@ namespace Assets.Platforms.Dalvevio.Platform.Steam
                 }
                 else
                 {
-                    if (v >= achievement.MaxCount && GetAchievementState(achievement) == AchievementState.Achieved)
+                    if (!wasAchieved && v >= achievement.MaxCount && GetAchievementState(achievement) == AchievementState.Achieved)
                     {
                         Logger.Debug.Info($"[SteamAchievementStorage] Unlocked Achievement {sApiName}");
 
