@@ -79,9 +79,9 @@ public class ProgressBarPositioner : MonoBehaviour
 
     private Vector2 WorldToCanvasPositionAlt(RectTransform canvas, Camera camera, Vector3 position)
     {
-        // This projects through Camera.main; viewport (0.5, 0.5) on an 1100x500 canvas gives (550,
+        // This projects through the given camera; viewport (0.5, 0.5) on an 1100x500 canvas gives (550,
         // 250), with no pivot offset subtracted as in WorldToCanvasPosition.
-        Vector2 tempPosition = Camera.main.WorldToViewportPoint(position);
+        Vector2 tempPosition = camera.WorldToViewportPoint(position);
 
         return new Vector2((tempPosition.x * canvas.sizeDelta.x), (tempPosition.y * canvas.sizeDelta.y));
     }
