@@ -27,6 +27,7 @@ namespace SYDATO
 			foreach (var tester in GetComponentsInChildren<AnimationTester>())
 			{
 				tester.OnAnimationEvent += HandleAnimEvent;
+				legacyTesters.Add(tester);
 				tester.StartSequence();
 			}
 		}
