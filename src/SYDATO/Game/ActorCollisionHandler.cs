@@ -60,9 +60,10 @@ namespace SYDATO.Game
             _actor.OnHiddenStateChanged += HandleActorSleepingStateChanged;
         }
 
-        void OnDisable()
+        void OnDestroy()
         {
-            _actor.OnHiddenStateChanged -= HandleActorSleepingStateChanged;
+            if (_actor != null)
+                _actor.OnHiddenStateChanged -= HandleActorSleepingStateChanged;
         }        
 
         private void OnTriggerEnter2D(Collider2D otherTrig)
@@ -85,7 +86,8 @@ namespace SYDATO.Game
             var room = otherTrig.GetComponent<RegionHandler>();
             if (room != null && room.RegionType == RegionHandler.RegionTypeTag.HotRegion)
             {
-                _triggeredRegion = null;
+                if (_triggeredRegion == room)
+                    _triggeredRegion = null;
 
                 if (OnHotRegionExit != null)
                 {
