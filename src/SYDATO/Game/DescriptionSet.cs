@@ -49,7 +49,10 @@ namespace SYDATO.Game
 			DescriptionRecord existing;
 			if (descriptions.TryGetValue(desc.LogicName, out existing))
 			{
-				existing.CloneFrom(desc);
+				if (update)
+				{
+					existing.CloneFrom(desc);
+				}
 				return;
 			}
 			
@@ -117,7 +120,7 @@ namespace SYDATO.Game
 			var sanitizedGameObjectName = lastSlash  >= 0 ? theEntity.WorldObjectName.Substring(lastSlash+1) : theEntity.WorldObjectName;
 			
 			// Find description record first by its description name.
-			if (!string.IsNullOrEmpty(theEntity.Description.LogicName))
+			if (theEntity.Description != null && !string.IsNullOrEmpty(theEntity.Description.LogicName))
 			{
 				retVal = this.GetDescriptionByName(theEntity.Description.LogicName);
 			}
