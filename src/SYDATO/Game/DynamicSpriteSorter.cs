@@ -92,8 +92,9 @@ namespace SYDATO.Game
 				    && thisSprite.sortingOrder <= o.sortingOrder)				// within layer
 				{
 					// shift depth layer up
+					if (!orderWasModified)
+						baseOrder = thisSprite.sortingOrder;
 					orderWasModified = true;
-					baseOrder = thisSprite.sortingOrder;
 					thisSprite.sortingOrder = o.sortingOrder + 1;
 				}
 			}
