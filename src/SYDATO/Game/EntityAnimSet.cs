@@ -13,6 +13,12 @@ namespace SYDATO.Game
         [Serializable]
         public class AnimationArray : ReorderableArray<EntityAnimation>
         {
+            private static readonly IComparer<string> NameComparer = Comparer<string>.Create((a, b) =>
+            {
+                var c = Comparer<string>.Default.Compare(a, b);
+                return c == 0 ? 1 : c;
+            });
+
             /// <summary>
             /// Utility sort function. Allows use of animation not at index 0. 
             /// This will "lock" the first element, assuming it might contain the fallback/default animation.
@@ -23,7 +29,7 @@ namespace SYDATO.Game
             {
                 EntityAnimation firstAnim = null;
                 SortedList<string, EntityAnimation> emptyList = null;
-                if (lockFirst)
+                if (lockFirst && Count > 0)
                 {
                     firstAnim = this[0];
                     RemoveAt(0);
@@ -31,10 +37,10 @@ namespace SYDATO.Game
 
                 if (emptyAnimsAtEnd)
                 {
-                    emptyList = new SortedList<string, EntityAnimation>();
+                    emptyList = new SortedList<string, EntityAnimation>(NameComparer);
                 }
 
-                var tempList = new SortedList<string, EntityAnimation>();
+                var tempList = new SortedList<string, EntityAnimation>(NameComparer);
                 foreach (var anim in this)
                 {
                     if (emptyAnimsAtEnd && anim.IsEmpty)
