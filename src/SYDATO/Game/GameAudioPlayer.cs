@@ -113,7 +113,7 @@ namespace SYDATO.Game
         #region MonoBehaviour
         private void Awake()
         {
-            if (HasInstance)
+            if (HasInstance && (_instance != this))
             {
                 this.enabled = false;
                 DestroyImmediate(gameObject);
@@ -178,17 +178,17 @@ namespace SYDATO.Game
             // Music singleton
             musicAudioSource.outputAudioMixerGroup = MusicMixer;
             musicAudioSource.loop = true;
-            launchTimeMusicVolume = GetMixerVolumeLinear(MusicVolumeName);
+            launchTimeMusicVolume = musicAudioSource.volume;
 
             // Jingles singleton
             jingleAudioSource.outputAudioMixerGroup = SfxMixer;
             jingleAudioSource.loop = false;
 
             // Initialize mute support from preferences
-            preMuteMasterVolume = GetMixerVolumeLinear(MasterVolumeName);
-            preMuteMusicVolume = GetMixerVolumeLinear(MusicVolumeName);
-            preMuteSFXVolume = GetMixerVolumeLinear(SfxVolumeName);
-            preMuteUIVolume = GetMixerVolumeLinear(UIVolumeName);
+            if (!_isMasterMixerMuted) preMuteMasterVolume = GetMixerVolumeLinear(MasterVolumeName);
+            if (!_isMusicMixerMuted) preMuteMusicVolume = GetMixerVolumeLinear(MusicVolumeName);
+            if (!_isSfxMixerMuted) preMuteSFXVolume = GetMixerVolumeLinear(SfxVolumeName);
+            if (!_isUIMixerMuted) preMuteUIVolume = GetMixerVolumeLinear(UIVolumeName);
         }
         #endregion MonoBehaviour
 
@@ -581,7 +581,7 @@ namespace SYDATO.Game
             if(newClip != null)
             {
                 // rely on implementation...
-                PlayMusic(newClip, fadeDuration, true);
+                PlayMusic(newClip, fadeDuration, loop);
             }
         }
 
@@ -697,6 +697,7 @@ namespace SYDATO.Game
             if (startLevelMusicDelayedCoroutine != null)
             {
                 StopCoroutine(startLevelMusicDelayedCoroutine);
+                IsMusicLocked = false;
             }
             startLevelMusicDelayedCoroutine = null;
         }
@@ -874,7 +875,7 @@ namespace SYDATO.Game
                 LevelAudioSet.SortAndClean(audioSet.GameAudioClips);
 
                 // insert in dictionary for later fast search
-                _gameAudioClips = audioSet.GameAudioClips.ToDictionary(c => c.Clip.name, StringComparer.InvariantCultureIgnoreCase);
+                _gameAudioClips = audioSet.GameAudioClips.Where(c => c.Clip != null).GroupBy(c => c.Clip.name, StringComparer.InvariantCultureIgnoreCase).ToDictionary(g => g.Key, g => g.First(), StringComparer.InvariantCultureIgnoreCase);
 
                 isInitialized = true;
             }
