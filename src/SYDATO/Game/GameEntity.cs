@@ -342,7 +342,10 @@ namespace SYDATO.Game
                 }
             }
 
-            _progressDisplay.SetProgress(progress);
+            if (_progressDisplay != null)
+            {
+                _progressDisplay.SetProgress(progress);
+            }
         }
 
         public void HideProgressDisplay()
@@ -1073,11 +1076,12 @@ namespace SYDATO.Game
 
         public void SetParentEntity(GameEntity targetEntity, bool allowSameRoomOnly = true)
         {
-            // Falls back to the current room's transform when there is no target, or when the
-            // target sits in another room while allowSameRoomOnly is set.
+            // Falls back to the current room's transform, or the level's when there is no room,
+            // when there is no target, or when the target sits in another room while
+            // allowSameRoomOnly is set.
             if (targetEntity == null || (allowSameRoomOnly && targetEntity.CurrentRoom != CurrentRoom))
             {
-                transform.SetParent(CurrentRoom.transform);
+                transform.SetParent(CurrentRoom != null ? CurrentRoom.transform : LogicController.Instance.CurrentLevel.transform);
             }
             else
             {
