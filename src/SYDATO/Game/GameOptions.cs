@@ -35,7 +35,7 @@ namespace SYDATO.Game {
       LanguageCode = GetPlatformLanguage();
     }
 
-    public GameOptions(string json) {
+    public GameOptions(string json) : this() {
       var decoded = JsonUtility.FromJson<GameOptions>(json);
 
       CloneFrom(decoded);
