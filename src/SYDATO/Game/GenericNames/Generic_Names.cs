@@ -161,7 +161,7 @@ namespace SYDATO.Game.GenericNames
 
         // Messageboxes
         public const string MessageBoxNo = "mb_no";
-        public const string MessageBoxOk = " mb_ok";
+        public const string MessageBoxOk = "mb_ok";
         public const string MessageBoxYes = "mb_yes";
         public const string Noise = "noise";
         public const string NoiseMulti = "noise_mult";
