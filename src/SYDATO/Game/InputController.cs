@@ -248,7 +248,7 @@ namespace SYDATO.Game
             // Rewired or touches any shared state; the first instance assigns _instance.
             if (_instance == null)
             {
-                _instance = Instance;
+                _instance = this;
             }
             else if (_instance != this)
             {

@@ -122,7 +122,7 @@ namespace SYDATO.Game
         {
             if(_instance == null)
             {
-                _instance = Instance;
+                _instance = this;
             }
             else if (_instance != this)
             {

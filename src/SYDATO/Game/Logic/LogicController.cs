@@ -400,7 +400,7 @@ namespace SYDATO.Game.Logic
             // later instance removes only this component.
             if ( _instance == null )
             {
-                _instance = Instance;
+                _instance = this;
                 
                 if ( dontDestroyOnLoad )
                 { 

@@ -107,10 +107,10 @@ namespace SYDATO.Game.UI
         /// </summary>
         private void Awake()
         {
-            // The first object to wake up caches an instance through the scene lookup, and any
+            // The first object to wake up becomes the instance, and any
             // later object with this component destroys itself before it does any setup.
             if (_instance == null) {
-                _instance = Instance;
+                _instance = this;
             }
             else {
                 if (_instance != this) {

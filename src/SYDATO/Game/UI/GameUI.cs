@@ -278,7 +278,7 @@ namespace SYDATO.Game.UI
             // component and logs a warning.
             if (_instance == null)
             {
-                _instance = Instance;
+                _instance = this;
                 if (dontDestroyOnLoad)
                 {
                     GameObject.DontDestroyOnLoad(this.gameObject);
