@@ -190,7 +190,7 @@ namespace SYDATO.Game
                 currItemSlot = new Slot()
                 {
                     _item = newItem,
-                    _count = count
+                    _count = Mathf.Min(count, MaximalItemCount)
                 };
                 _itemSlots.Add(currItemSlot);
             }
