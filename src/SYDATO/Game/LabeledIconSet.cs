@@ -170,17 +170,14 @@ namespace SYDATO.Game
 				return;
 			}
 			
-			for (int i = 0; i < _iconDefinitions.Count; i++)
+			foreach (var iconDef in _iconDefinitions.Values)
 			{
-				foreach (var iconDef in _iconDefinitions.Values)
+				if (iconDef.Sprite == null)
 				{
-					if (iconDef.Sprite == null)
-					{
-						continue;
-					}
-					
-					sprites.Add(iconDef.Sprite);
+					continue;
 				}
+				
+				sprites.Add(iconDef.Sprite);
 			}
 		}
 	}
