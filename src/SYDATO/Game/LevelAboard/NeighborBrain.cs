@@ -99,7 +99,7 @@ namespace SYDATO.Game.LevelAboard
             logic.SetActorBubble(theBrain, theRelingClosed.Icon);
             if (!MovingToObject(theBrain, theWaterPuddle)) {
                 // object exists?
-                Item item = GetFirstExistingEntity(new GameEntity[] {theWaterPuddle, theSoapPuddle}) as Item;
+                Item item = GetFirstExistingEntity(new GameEntity[] {theWaterPuddle, thePuddleClosed, theSoapPuddle}) as Item;
 
                 ActionScript script = new ActionScript(theBrain);
                 if (item == theSoapPuddle) {
