@@ -317,7 +317,7 @@ namespace SYDATO.Game.LevelArt
 				}
 				else
 				{
-					act.AddPlayAnim(thePictureInProgress, Anims.PaintSteps[UnityEngine.Random.Range(0, Anims.PaintSteps.Length - 1)]);
+					act.AddPlayAnim(thePictureInProgress, Anims.PaintSteps[UnityEngine.Random.Range(0, Anims.PaintSteps.Length)]);
 					act.AddAction(thePictureInProgress, "paint_nonsense");
 				}
 
