@@ -136,7 +136,7 @@ namespace SYDATO.Game.LevelClouds
                     logic.RemoveEntityFromWorld(theLine);
                 }
             }
-            else if (IsEntityPresent(theElephant) && IsEntityPresent(theLine))
+            else if (IsEntityPresent(theElephant) && !IsEntityPresent(theLine))
             {
                 logic.AddEntityToWorld(theLine);
             }
