@@ -248,8 +248,6 @@ namespace SYDATO.Game.LevelDarling
                 {
                     theOlgaMat.PlayAnimByName("shell");
                     script.AddAction(theOlgaMatGuarded, "shell", false);
-
-                    script.Execute(GoToKidState, true);
                 }
 
                 script.AddAddObject(theShell, logic.GetRoomByName("beachright"), theShell.SpriteOrderLayer);
