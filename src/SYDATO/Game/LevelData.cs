@@ -232,7 +232,7 @@ namespace SYDATO.Game
                 _inventoryItems = new List<InventoryItem>();
             }
 
-            int index = _inventoryItems.FindIndex(ii => ii.ItemName.EqualsIgnoreCase(invItem.ItemName));
+            int index = _inventoryItems.FindIndex(ii => ii != null && ii.ItemName.EqualsIgnoreCase(invItem.ItemName));
             if (index >= 0)
             {
                 _inventoryItems.RemoveAt(index);
