@@ -130,7 +130,7 @@ namespace SYDATO.Game.LevelFucius
         GameEntity parentEntity = theBrain.Entity.ParentEntity;
         ActionScript actionScript = new ActionScript(theBrain);
         actionScript.AddLeave(parentEntity);
-        actionScript.AddSwitchObject(parentEntity, (GameEntity) this.thePingPong);
+        actionScript.AddSwitchObject(parentEntity, (UnityEngine.Object) parentEntity == (UnityEngine.Object) this.theOlgaMatGuarded ? (GameEntity) this.theOlgaMat : (GameEntity) this.thePingPong);
         actionScript.Execute((BrainScriptBase.State) null);
       }
       else
