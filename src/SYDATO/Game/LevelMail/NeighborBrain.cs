@@ -99,6 +99,7 @@ namespace SYDATO.Game.LevelMail
 				}
 				else if (isCandleExplosive)
 				{
+					hasCakeExploded = true;
 					actionScript.AddAction(theCake, "put_tnt");
 					actionScript.AddAction(theCake, "light_tnt");
 					actionScript.AddAction(theCake, "celebrate_boom");
