@@ -94,7 +94,7 @@ namespace SYDATO.Game.LevelOccupied
                 bool flag = item == theChiliPaper;
                 bool flag2 = item2 == theRicechuteManip;
                 actionScript.AddAction(theToilet, (!flag) ? "shit" : "shit_chili");
-                actionScript.AddPlayAnim(theToiletPaper, "ms");
+                actionScript.AddPlayAnim(flag ? theChiliPaper : theToiletPaper, "ms");
                 if (flag2)
                 {
                     actionScript.AddPlayAnim(theRicechuteManip, "flush");
