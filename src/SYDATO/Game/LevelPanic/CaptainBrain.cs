@@ -82,7 +82,7 @@ namespace SYDATO.Game.LevelPanic {
 						script.AddSwitchObject( theGrogGuarded, theGrog, theGrog.SpriteOrderLayer, "ms" );
 						script.Execute( new State( SleepState ), true );
 					} else {
-						script.AddPlayAnim( theGrogGuarded, "ms" );
+						script.AddPlayAnim( grog, "ms" );
 						script.AddPlayAnim( grog, "disappear" );
 						script.AddAction( theSteeringCaptain, "crash" );
 						// With layer -1, the captain-at-the-wheel item is replaced by the empty
