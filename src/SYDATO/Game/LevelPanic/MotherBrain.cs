@@ -116,7 +116,8 @@ namespace SYDATO.Game.LevelPanic {
 		void HurtNeighborState(ActorBrain theBrain) {
 			logic.SetActorBubble( theBrain, "m_hurt_n" );
 			theBrain.SetMoveType( MoveType.Run );
-			startSpriteOrderLayer = theBrain.Entity.SpriteOrderLayer;
+			if ( theBrain.Entity.SpriteOrderLayer != theNeighbor.SpriteOrderLayer + 1 )
+				startSpriteOrderLayer = theBrain.Entity.SpriteOrderLayer;
 			theBrain.Entity.SpriteOrderLayer = theNeighbor.SpriteOrderLayer + 1;
 			FightActor( theBrain, theNeighbor, new State( SleepInDeckChairState ) );
 		}
