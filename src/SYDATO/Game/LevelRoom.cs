@@ -419,6 +419,7 @@ namespace SYDATO.Game
                     _focusAnchor.Position = newAnchor.Position;
                     _focusAnchor.TargetName = newAnchor.TargetName;
                     _focusAnchor.IsFocused = newAnchor.IsFocused;
+                    return;
                 }
                 else
                 {
@@ -442,8 +443,8 @@ namespace SYDATO.Game
                 // use center of region center bounds if we're using a smaller sub region
                 if (useRoomRegionCenters && null != _roomRegions && _roomRegions.Count > 0)
                 {
-                    Bounds bounds = new Bounds(_roomRegions[0].RegionRect.center, _roomRegions[0].RegionRect.size);
                     Vector2 roomPos2d = new Vector2(Position.x, Position.y);
+                    Bounds bounds = new Bounds(roomPos2d + _roomRegions[0].RegionRect.center, _roomRegions[0].RegionRect.size);
 
                     foreach (var roomRegion in _roomRegions)
                     {
