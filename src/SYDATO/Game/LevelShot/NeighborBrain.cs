@@ -406,6 +406,7 @@ namespace SYDATO.Game.LevelShot
 			if (!this.IsCarryingFifi())
 			{
 				this.SetState(new BrainScriptBase.State(this.GoToDynamiteBoxState), false);
+				return;
 			}
 			this.logic.SetActorBubble(theBrain, this.theTopLeftFifi.Icon);
 			theBrain.SetMoveType(MoveType.CarryFifi);
