@@ -100,9 +100,11 @@ namespace SYDATO.Game.LevelSofa
                     if (sittingTime > 4)
                     {
                         script.Execute(new BrainScriptBase.State(GoToBeerState));
+                    } else
+                    {
+                        script.Execute();
                     }
                 }
-                script.Execute();
                 beerCycle++;
             } else
             {
