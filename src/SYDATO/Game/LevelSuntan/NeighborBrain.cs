@@ -232,7 +232,7 @@ namespace SYDATO.Game.LevelSuntan
                     script.AddShout(ShoutCategory.Standard, false, true);
                     script.AddMakeTrick(TrickCallbackFlag.None);
                     isFlowerDead = true;
-                    script.Execute(new BrainScriptBase.State(GoToCoffeeMakerState));
+                    script.Execute(new BrainScriptBase.State(GoPutWateringCanState));
                 } else
                 {
                     script.AddAction(theBrain.Entity, "water", false);
