@@ -64,7 +64,7 @@ namespace SYDATO.Game.Localization
 
 		public static string ToKey(SYDATO.Game.GenericNames.TextCategory textCat)
 		{
-			return textCat.ToString().ToUpper();
+			return textCat.ToString().ToUpperInvariant();
 		}
 		public static string ToAlternativeKey(params string[] names)
 		{
@@ -87,7 +87,7 @@ namespace SYDATO.Game.Localization
 		}
 		public static string ToLevelKey(string levelName, params string[] names)
 		{
-			return BuildKey(levelName.ToUpper(), BuildKey(names));
+			return BuildKey(levelName.ToUpperInvariant(), BuildKey(names));
 		}
 		public static string ToGenericKey(params string[] names)
 		{
