@@ -149,9 +149,17 @@ namespace SYDATO.Game.Logic
                 // it does already exist, lets see if we find a better way to get here
                 if (g + h < n.Length + n.Heuristic)
                 {
-                    n.Length = g;
-                    n.Heuristic = h;
-                    n.Parent = node;
+                    // queue a fresh entry so the heap order stays valid; the old entry keeps its cost
+                    nodes.Remove(n);
+                    n = new AStarNode
+                    {
+                        Parent = node,
+                        Heuristic = h,
+                        Position = pos,
+                        Length = g
+                    };
+                    openQueue.Enqueue(n);
+                    nodes.Add(n);
                 }
             }
         }
