@@ -30,7 +30,7 @@ namespace SYDATO.Game.Logic {
 		private enum ActionJobState { Init, Wait, Finish }
 		private ActionJobState state;
 
-		private List<ActionPair> actionPairs;
+		private List<ActionPair> actionPairs = new List<ActionPair>();
 
 
 		public ActionJob(bool showProgress, bool allowStop): base(allowStop){
@@ -173,7 +173,7 @@ namespace SYDATO.Game.Logic {
 					animFrameMax = Mathf.Max(animFrameMax, logic.ConvertSecondsToLogicTicks(animDuration));
 					
 					startTime = Time.time;
-					endTime = startTime + animDuration;
+					endTime = Mathf.Max(endTime, startTime + animDuration);
 					
 					break;
 					
