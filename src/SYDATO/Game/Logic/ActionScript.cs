@@ -47,7 +47,7 @@ namespace SYDATO.Game.Logic
                     }
                     else
                     {
-                        if (theSingleJob == null || theActorBrain.HasBrainScript == false)
+                        if (theSingleJob == null)
                         {
                             theSingleJob = BrainScriptBase.CreateSetBrainScriptStateCBJob(theActorBrain, nextState);
                         }
