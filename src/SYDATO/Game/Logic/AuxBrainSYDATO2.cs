@@ -86,7 +86,7 @@ namespace SYDATO.Game.Logic
                     theCrayfish.PlayAnim(animHide);
                 }
             }
-            else
+            else if (theCrayfish.CurrentAnim == animHide)
             {
                 theCrayfish.PlayAnim(animUnhide);
             }
