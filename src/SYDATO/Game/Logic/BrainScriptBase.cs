@@ -104,7 +104,7 @@ namespace SYDATO.Game.Logic {
 		}
 
 		public virtual string GetStateInfo(ActorBrain theBrain = null) {
-			return (name + "->" + state.Method.Name);
+			return (name + "->" + (state != NullState ? state.Method.Name : "<null>"));
 		}
 
 		public virtual void EnterInitState() {
