@@ -140,7 +140,7 @@ namespace SYDATO.Game.Logic
 
             foreach (Ingredient ingredient in combi.Ingredients)
             {
-                GameEntity entity = _ingredientSceneRefs[ingredient] as GameEntity;
+                GameEntity entity = GetSceneReference(ingredient) as GameEntity;
 
                 if (entity == null) continue;
 
@@ -275,11 +275,11 @@ namespace SYDATO.Game.Logic
 
                 foreach (Ingredient ing in combi.Ingredients)
                 {
-                    if (_ingredientSceneRefs[ing] == combinableA || (_matchByName && ing.IngredientName.EqualsIgnoreCase(combinableA.GetLogicName())))
+                    if (GetSceneReference(ing) == combinableA || (_matchByName && ing.IngredientName.EqualsIgnoreCase(combinableA.GetLogicName())))
                     {
                         firstMatch = true;
                     }
-                    else if (combinableB != null && (_ingredientSceneRefs[ing] == combinableB || (_matchByName && ing.IngredientName.EqualsIgnoreCase(combinableB.GetLogicName()))))
+                    else if (combinableB != null && (GetSceneReference(ing) == combinableB || (_matchByName && ing.IngredientName.EqualsIgnoreCase(combinableB.GetLogicName()))))
                     {
                         secondMatch = true;
                     }
@@ -287,6 +287,7 @@ namespace SYDATO.Game.Logic
                     if (firstMatch && (secondMatch || singleMatch))
                     {
                         resultList.Add(combi);
+                        break;
                     }
                 }
             }
@@ -308,7 +309,7 @@ namespace SYDATO.Game.Logic
             {
                 if (ingredient.ConsumeOnUse)
                 {
-                    ICombinable combinable = _ingredientSceneRefs[ingredient];
+                    ICombinable combinable = GetSceneReference(ingredient);
                     ICombinable consumeResultCombinable = null;
                     if (!string.IsNullOrEmpty(ingredient.ConsumeResultName))
                     {
