@@ -160,7 +160,7 @@ namespace SYDATO.Game.Logic
                 }
                 else // ActionJob was run => maybe animation, maybe not.
                 {
-                    if (!hasMiniGame || logic.CurrentMiniGame.SuccessValue == 1f)
+                    if (!hasMiniGame || (logic.CurrentMiniGame != null && logic.CurrentMiniGame.SuccessValue == 1f))
                     {
 
                         logic.MakeCombination(combiToCreate, theBrain, resultOffset);
@@ -222,7 +222,7 @@ namespace SYDATO.Game.Logic
 
         public override string GetStateInfo(ActorBrain theBrain = null)
         {
-            return string.Format("{0}, Combi: {1}, Target: {2}", NameInternal, combiToCreate.CombinationName, actionTarget.WorldObjectName);
+            return string.Format("{0}, Combi: {1}, Target: {2}", NameInternal, combiToCreate.CombinationName, actionTarget != null ? actionTarget.WorldObjectName : string.Empty);
         }
 
 
