@@ -86,7 +86,7 @@ public class CombineObjectsCommand : Command
     {
       itemEntity = itemA as GameEntity; ;
     }
-    else if (itemEntity == null && itemB != null)
+    if (itemEntity == null && itemB != null)
     {
       itemEntity = itemB as GameEntity;
     }
