@@ -566,6 +566,12 @@ namespace SYDATO.Game.Logic
         {
             switch (id)
             {
+                case HUDElementID.InventoryPanel:
+                    theBrain.Logic.TheGameUI.IsInventoryPanelVisible = visibleFlag;
+                    break;
+                case HUDElementID.ScorePanel:
+                    theBrain.Logic.TheGameUI.IsScorePanelVisible = visibleFlag;
+                    break;
                 case HUDElementID.CombineBubble:
                     theBrain.Logic.TheGameUI.IsCombineBubbleVisible = visibleFlag;
                     break;
