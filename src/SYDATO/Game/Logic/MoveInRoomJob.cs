@@ -59,7 +59,7 @@ namespace SYDATO.Game.Logic
 
         public override bool Run(ActorBrain theBrain)
         {
-            this.wasDirectMoved = theBrain.TryGetComponent(out ActorMovementBase movement) && movement.IsDirectMoveActive;
+            this.wasDirectMoved |= theBrain.TryGetComponent(out ActorMovementBase movement) && movement.IsDirectMoveActive;
             theBrain.DeactivateDirectMove();
 
             if (this.MoveActor(theBrain))
@@ -211,8 +211,7 @@ namespace SYDATO.Game.Logic
                     actor = currentRoom.GetBlockingActor(nextPos, LogicController.MinimalActorDistances, theBrain.Entity);
                     if (actor != null && actor.IgnoreInPathFinding == false)
                     {
-                        actor = currentRoom.GetBlockingActor(theBrain.Entity.Position, LogicController.MinimalActorDistances, theBrain.Entity);
-                        blocked = actor != null;
+                        blocked = currentRoom.GetBlockingActor(theBrain.Entity.Position, LogicController.MinimalActorDistances, theBrain.Entity) != actor;
                     }
                 }
             }
