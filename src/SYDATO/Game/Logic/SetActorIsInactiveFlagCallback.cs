@@ -41,7 +41,7 @@ namespace SYDATO.Game.Logic
 			if (targetBrain != null) {
 				targetBrain.IsInactive = isInactiveFlag;
 				string anim = isInactiveFlag ? "inactive" : "normal";
-				targetBrain.Logic.SetHeadAnim(theBrain, anim, true);
+				targetBrain.Logic.SetHeadAnim(targetBrain, anim, true);
 			}
 			
 			return true;
