@@ -95,6 +95,7 @@ namespace SYDATO.Game.Logic
 		public TriggerBase Initialize(string behavior, string actionActor, TriggerFlag flags, bool repeat)
 		{
 			_behaviorName = behavior;
+			_actionActorName = actionActor;
 			_flags = flags;
 			_isRepeating = repeat;
 			return this;
