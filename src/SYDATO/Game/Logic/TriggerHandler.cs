@@ -67,7 +67,6 @@ namespace SYDATO.Game.Logic
 				if (trigger == null) continue;
 
 				var triggered = false;
-				trigger.IsActive = false;
 				// Only one of these should be valid trigger objects
 				source = trigger.TriggerSubject as LevelRoom;          // was is used. Performance hog on mobile. Replaced with as.
 				if (source == null)
@@ -183,7 +182,7 @@ namespace SYDATO.Game.Logic
 				}
 			}
 
-			if (actionActorBrain.Entity.IsHidden || room == null) return false;
+			if (actionActorBrain.Entity.IsHidden || (room == null && source != null)) return false;
 			if (actionActorBrain.Entity.IsActiveInWorld == false) return false;
 			if (nearObject != null && nearObject.IsHidden) return false;
 
