@@ -330,7 +330,7 @@ namespace SYDATO.Game.MiniGames
                     var replacementIndex = Random.Range(0, iconPool.Count);
 
                     // make sure we dont replace with the target
-                    if (replacementIndex == iconPool.IndexOf(targetSprite))
+                    if (replacementIndex == iconPool.IndexOf(targetSprite) || (affectedSlot.IconIndices.Count < iconPool.Count && affectedSlot.IconIndices.Contains(replacementIndex)))
                     {
                         continue;
                     }
