@@ -135,7 +135,7 @@ namespace SYDATO.Game.MiniGames
             
             if (currentZone >= (numZones - 2))
             {
-                _progressStep = UnityEngine.Mathf.Clamp((int) (-2.0f * ((float) (int) _successValue) / 10.0f),  -20, -4);
+                _progressStep = UnityEngine.Mathf.Clamp((int) (-2.0f * (_successValue * 100f) / 10.0f),  -20, -4);
                 progressMaterial.SetColor(colorPropID, offCol);
             }
             else
