@@ -113,7 +113,7 @@ namespace SYDATO.Game
                     return carryFifiSet;
 
                 default:
-                    UnityEngine.Debug.Log("NeighborMovement: fallback 'Walk' used for unassigned movetype " + _activeMoveType);
+                    UnityEngine.Debug.Log("NeighborMovement: fallback 'Walk' used for unassigned movetype " + state);
 
                     return base.GetAnimSet(MoveType.Walk);
                 
