@@ -245,18 +245,21 @@ namespace SYDATO.Game
 								else
 								{
 									IsReady = true;
+									result.Set(new Nothing());
 								}
 							}
 						).OnError(
 							InitializeUserStoragePromise =>
 							{
 								HandlePlatformError(PlatformError.StorageCreationError);
+								result.Set(new Nothing());
 							}
 						);
 					}
 					else
 					{
 						IsReady = true;
+						result.Set(new Nothing());
 					}
 				}
 			);
@@ -468,6 +471,12 @@ namespace SYDATO.Game
 						() => PlatformController.ConfirmMessageBox(),
 						null);
 					break;
+				case PlatformError.StorageDeleteError:
+					Platform.ShowNotification(
+						PlatformError.StorageDeleteError,
+						() => PlatformController.ConfirmMessageBox(),
+						null);
+					break;
 			}
 		}
 
@@ -556,7 +565,7 @@ namespace SYDATO.Game
 		public static Assets.Platforms.Dalvevio.Promises.IPromise<SaveGameData> LoadSaveGame(string saveFileName)
 		{
 			//Load Save Game from Data and Return it            
-			if (IsReady && DoesSaveGameExist())
+			if (IsReady && mSavegameStorage != null && mSavegameStorage.Exists(saveFileName, "sav"))
 			{
 				byte[] serializedBytes;
 				var outerPromise = new Assets.Platforms.Dalvevio.Promises.Promise<SaveGameData>();
@@ -839,6 +848,7 @@ namespace SYDATO.Game
 			Assets.Platforms.Dalvevio.Logging.Logger.Default.Info("OnUserChanged removed");
 			Platform.GamePaused -= OnGamePaused;
 			Platform.GameUnpaused -= OnGameUnpaused;
+			Platform.OnlineStateChanged -= OnlineStateChanged;
 			Platform.StopClient();
 			mSavegameStorage.Dispose();
 			InputController.Instance.LoadAllInputMaps(true);
