@@ -76,7 +76,7 @@ namespace SYDATO.Game
                 rcRegion.transform.localPosition = new Vector3(0f, 0f, zOffset);
                 rcRegion.transform.SetAsFirstSibling();
 
-                if (doCreateColliders)
+                if (doCreateColliders && !rcRegion.hasColliders)
                     CreateColliders(rcRegion);
 
                 return rcRegion;
