@@ -35,7 +35,7 @@ namespace SYDATO.Game {
       if (!levelNameSorted) {
         return new List<PlayedLevelStats>(levelStats);
       }
-      return SortByName(levelStats);
+      return SortByName(new List<PlayedLevelStats>(levelStats));
     }
 
     public void GetTotalCoinsAndScore(out int coins, out int score) {
