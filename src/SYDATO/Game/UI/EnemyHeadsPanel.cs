@@ -140,7 +140,9 @@ namespace SYDATO.Game.UI {
 		}
 
 		public void SetMotherBubble (Sprite sprite) {
-			_motherHeadPanel.SetBubbleSprite (sprite);
+			if (_motherHeadPanel != null) {
+				_motherHeadPanel.SetBubbleSprite (sprite);
+			}
 		}
 
 		public void SetMotherProgress (float progress) {
