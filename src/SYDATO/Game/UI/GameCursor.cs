@@ -119,8 +119,8 @@ namespace SYDATO.Game.UI
                 }
             }
 
-            // Only a warning is logged here; setup carries on and still reaches the dictionary
-            // loop below.
+            // Only a warning is logged here; setup carries on, and with no set the dictionary
+            // below stays empty.
             if (cursorAnimSet == null || cursorAnimSet.Count == 0) {
                 Debug.LogWarning("CursorAnimator: no animset or empty animset assigned...");
             }
@@ -141,6 +141,7 @@ namespace SYDATO.Game.UI
             dummyRenderer.enabled = false;
 
             animDict = new Dictionary<string, AnimationClip>();
+            if (cursorAnimSet != null)
             foreach (EntityAnimation anim in cursorAnimSet) {
                 // Dictionary.Add throws ArgumentException on a repeated key, so animation names in
                 // the set must be unique.
@@ -310,9 +311,9 @@ namespace SYDATO.Game.UI
                 yield return new WaitForSecondsRealtime(delay);
                 // While the pointer is locked to the centre, the texture is not pushed.
                 if (Cursor.lockState != CursorLockMode.Locked) {
-                    // The whole texture of the current sprite becomes the pointer image, with its
-                    // top-left corner as the hot spot.
-                    Cursor.SetCursor(this.dummyRenderer.sprite.texture, Vector2.zero, this.mode);
+                    // The whole texture of the current sprite becomes the pointer image, with the
+                    // configured hot spot.
+                    Cursor.SetCursor(this.dummyRenderer.sprite.texture, this.hotSpot, this.mode);
                 }
             }
         }
