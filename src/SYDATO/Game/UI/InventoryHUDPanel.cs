@@ -202,6 +202,10 @@ namespace SYDATO.Game.UI
         /// <param name="inventory">The InventoryHandler instance whose contents to display</param>
         public void SetSourceInventory(InventoryHandler inventory)
         {
+            if (sourceInventory != null)
+            {
+                sourceInventory.OnContentChanged -= HandleInventoryChanged;
+            }
             sourceInventory = inventory;
             RefreshSlots();
             if(inventory.GetTotalCount() > 0)
