@@ -51,13 +51,21 @@ namespace SYDATO.Game.UI
         {
             if (LanguageManager.HasInstance)
             {
-                LanguageManager.Instance.OnChangeLanguage += HandleLanguageChanged;
-
                 langCodes = LanguageManager.Instance.GetSupportedLanguages().ConvertAll(c => c.languageCode);
                 foreach (string lc in hiddenLanguages)
                 {
                     langCodes.Remove(lc);
                 }
+            }
+
+            Refresh();
+        }
+
+        private void OnEnable()
+        {
+            if (LanguageManager.HasInstance)
+            {
+                LanguageManager.Instance.OnChangeLanguage += HandleLanguageChanged;
             }
 
             Refresh();
