@@ -120,6 +120,7 @@ namespace SYDATO.Game.UI
             {
                 failedPanel.SetActive(true);
                 resultsPanel.SetActive(false);
+                SetCaption(failureCaption);
                 return;
             }
 
