@@ -117,7 +117,7 @@ namespace SYDATO.Game.UI
             {
                 // Handle screen edge
                 var screenEdgeOffsetFactor = GameCamHandler.GetScreenEdgeValue(_panelCanvas.worldCamera,
-                    Input.mousePosition, 0.075f);
+                    Input.mousePosition, edgeRegionThickness);
                 
                 var edgeHighlight = screenEdgeOffsetFactor.y;
                 if (edgeHighlight != 0 && !DOTween.IsTweening(scrollRect))
@@ -221,6 +221,10 @@ namespace SYDATO.Game.UI
                 }
                 else
                 {
+                    // Refresh the Lock state for all buttons
+                    foreach (LevelSelectButton lockBtn in levelBtnDict.Values)
+                        lockBtn.SetInteractable(lvSetSequence.IsLevelUnlocked(lockBtn.GetLevelName()));
+
                     // Refresh the Lock and solved states for all buttons that have stats entries
                     foreach (PlayedLevelStats stats in UserDataController.Instance.CurrentSaveGameData.GetLevelStats())
                     {
