@@ -12,6 +12,8 @@ namespace UnityEngine
             Console.Out.Flush();
         }
 
+        public static bool isDebugBuild => false;
+
         public static void Log(object message) => Write(null, message);
         public static void Log(object message, Object context) => Write(null, message);
         public static void LogWarning(object message) => Write("Warning: ", message);

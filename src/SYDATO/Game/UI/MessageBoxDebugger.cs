@@ -14,8 +14,11 @@ namespace SYDATO.Game.UI
 		#region MonoBehaviour
 		private void Awake()
 		{
-			Debug.Log("MessageBoxDebugger: release build detected, self destroy ...");
-			DestroyImmediate(this);
+			if (!Debug.isDebugBuild)
+			{
+				Debug.Log("MessageBoxDebugger: release build detected, self destroy ...");
+				DestroyImmediate(this);
+			}
 
 		}
 		private void OnEnable()
