@@ -347,7 +347,7 @@ namespace SYDATO.Game.UI
                     else
                     {
                         _panelCanvasGroup
-                            .DOFade(1.0f, duration)
+                            .DOFade(alphaAtLaunch, duration)
                             .SetId(FadeInTweenID)
                             .OnComplete(() =>
                             {
@@ -369,6 +369,11 @@ namespace SYDATO.Game.UI
             }
             else
             {
+                if (_panelCanvasGroup != null)
+                {
+                    _panelCanvasGroup.alpha = alphaAtLaunch;
+                }
+
                 // just invoke callback and notify any listener, like onFadeInComplete in different scenarios would
                 if (OnFadeInComplete != null)
                 {
