@@ -21,7 +21,7 @@ namespace SYDATO.Game.UI
         {
             int index = (int)style;
 
-            return ((availableStyles.Length != 0) && (index < availableStyles.Length)) ? 
+            return (availableStyles.Length != 0) ? 
                 ((index < availableStyles.Length) ? availableStyles[index] : availableStyles[0]) : 
                 null;
         }
