@@ -21,7 +21,7 @@ namespace SYDATO.Game.UI
 
         void Awake()
         {
-            scaleAtLaunch = this.transform.localScale = Vector3.one;
+            scaleAtLaunch = this.transform.localScale;
         }
 
         // Start is called before the first frame update
