@@ -77,7 +77,7 @@ namespace SYDATO.Game.UI
                 inventoryPanel.OnSelectedItemChanged += HandleSelectedInvItemChanged;
             }
 
-            SetCombineBubbleSprite(inventoryPanel.SelectedItem != null ? inventoryPanel.SelectedItem.NormalSprite : null, false);
+            SetCombineBubbleSprite((inventoryPanel != null) && (inventoryPanel.SelectedItem != null) ? inventoryPanel.SelectedItem.NormalSprite : null, false);
 
             if (hideBubblesAtStart)
             {
@@ -126,11 +126,11 @@ namespace SYDATO.Game.UI
                         HideDescriptionBubble();
                         IsCombineBubbleVisible = false;
                     }
-                    else if (autoDisplayCombineBubble && (inventoryPanel.SelectedItem != null))
+                    mainBubble.IsVisible = value;
+                    if (value && autoDisplayCombineBubble && (inventoryPanel.SelectedItem != null))
                     {
                         IsCombineBubbleVisible = true;
                     }
-                    mainBubble.IsVisible = value;
                 }
             }
         }
