@@ -74,7 +74,6 @@ namespace SYDATO.Game.UI
             SetValveVisuals(ValveMode.Default);
 
             prevRage = 0f;
-            prevBonusCount = 0;
 
             // Visual effects are tied to animation frame-specific functions
             AnimAudioEventHandler[] evtHandlers = GetComponentsInChildren<AnimAudioEventHandler>(true);
@@ -100,7 +99,7 @@ namespace SYDATO.Game.UI
             }
 
             // Visual effects are tied to animation frame-specific functions
-            AnimAudioEventHandler[] evtHandlers = GetComponentsInChildren<AnimAudioEventHandler>();
+            AnimAudioEventHandler[] evtHandlers = GetComponentsInChildren<AnimAudioEventHandler>(true);
             foreach (AnimAudioEventHandler handler in evtHandlers)
             {
                 handler.OnAnimationEvent -= HandleAnimEvent;
@@ -119,6 +118,7 @@ namespace SYDATO.Game.UI
         {
             if (LogicController.HasInstance && (LogicController.Instance.TheGameScore != null))
             {
+                prevBonusCount = LogicController.Instance.TheGameScore.BonusCount;
                 LogicController.Instance.TheGameScore.OnScoreChanged -= HandleScoreChanged;
                 LogicController.Instance.TheGameScore.OnScoreChanged += HandleScoreChanged;
             }
