@@ -76,10 +76,11 @@ namespace SYDATO.Game.UI
         ConfigureChildNodes();
       }
 
-      style = StripStyle(newStyle);
+      style = newStyle;
+      var shownStyle = StripStyle(newStyle);
 
-      _submitNode.gameObject.SetActive(style == NavPanelStyle.Submit || style == NavPanelStyle.SubmitCancel);
-      _cancelNode.gameObject.SetActive(style == NavPanelStyle.Cancel || style == NavPanelStyle.SubmitCancel);
+      _submitNode.gameObject.SetActive(shownStyle == NavPanelStyle.Submit || shownStyle == NavPanelStyle.SubmitCancel);
+      _cancelNode.gameObject.SetActive(shownStyle == NavPanelStyle.Cancel || shownStyle == NavPanelStyle.SubmitCancel);
     }
 
     public override void HandleInputDeviceChanged(InputDevice newDevice)
