@@ -106,7 +106,7 @@ namespace SYDATO.Game.UI
                 _uiCamera = FindUICamera();
             }
 
-            if( _uiAudioSource == null)
+            if( _uiAudioSource == null && _uiCamera != null)
             {
                 // The audio source comes from the Inspector first, then from the UI camera, and is
                 // created here only as a last resort.
@@ -288,7 +288,14 @@ namespace SYDATO.Game.UI
                                           MessageType msgBoxType = MessageType.Info, 
                                           Action<MessageBox, MessageBoxEvent, bool> msgBoxEventHandler = null )
         {
-            // Captured before anything else so it reflects the moment of opening. For example, a
+            // Only one box is kept. Terminating the previous box fires its handler with Terminate,
+            // hides it, restores and clears its backups, and runs the unblocking step.
+            if( _currentMsgBox != null)
+            {
+                TerminateMessageBox();
+            }
+
+            // Captured after the previous box is terminated so it reflects the moment of opening. For example, a
             // running, unpaused level gives true, and the later close will then call UnPauseGame.
             wasGameUnPausedWhenOpened =
                 LogicController.HasInstance && LogicController.Instance.IsCurrentLevelInitialized &&
@@ -300,18 +307,13 @@ namespace SYDATO.Game.UI
             
             // The current selection is backed up before the box takes focus, so closing can return
             // focus to the same control.
-            firstSelectedBackup = InputController.CurrentEventSystem.firstSelectedGameObject;
+            firstSelectedBackup = InputController.CurrentEventSystem != null
+                ? InputController.CurrentEventSystem.firstSelectedGameObject
+                : null;
             selectableBackup =
-                InputController.CurrentEventSystem.currentSelectedGameObject != null
+                InputController.CurrentEventSystem != null && InputController.CurrentEventSystem.currentSelectedGameObject != null
                     ? InputController.CurrentEventSystem.currentSelectedGameObject.GetComponent<Selectable>()
                     : null;
-            
-            // Only one box is kept. Terminating the previous box fires its handler with Terminate,
-            // hides it, restores and clears the backups just taken, and runs the unblocking step.
-            if( _currentMsgBox != null)
-            {
-                TerminateMessageBox();
-            }
 
             // The new box is parented under this controller's transform.
             _currentMsgBox = Instantiate( _messageBoxPrefab, Vector3.zero, Quaternion.identity, transform);
@@ -440,7 +442,10 @@ namespace SYDATO.Game.UI
                 {
                     // instantiate the busyIndicator prefab and assign it to the parent
                     if( parent == null)
-                        parent = GetComponentInChildren<ScreenHandler>().transform as RectTransform;
+                    {
+                        var screenHandler = GetComponentInChildren<ScreenHandler>();
+                        parent = (screenHandler != null ? screenHandler.transform : transform) as RectTransform;
+                    }
                     busyIndicator = Instantiate( _busyIndicatorPrefab, Vector3.zero, Quaternion.identity, parent);
                     busyIndicator.SetUICamera( _uiCamera);
                 }
