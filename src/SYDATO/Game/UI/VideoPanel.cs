@@ -48,6 +48,12 @@ namespace SYDATO.Game.UI
             base.OnDisable();        
         }
 
+        protected override void OnDestroy()
+        {
+            VideoScreen.OnVideoFinished -= HandleVideoStoppedOrFinished;
+            base.OnDestroy();
+        }
+
         public void PlayOutro()
         {
             if (_hasCaption)
