@@ -103,10 +103,13 @@ namespace SYDATO.Game.Unknown
                 action.AddStoppableAction(theBrain.Entity, (player.Position.x < theBrain.Entity.Position.x) ? "bark3" : "bark1");
                 action.Execute(null, true);
 
-                logic.TheTriggerHandler.CauseTrigger("run", neighbor.Brain, theBrain.Entity);
+                if (neighbor != null)
+                {
+                    logic.TheTriggerHandler.CauseTrigger("run", neighbor.Brain, theBrain.Entity);
+                }
                 isBarking = true;
             }
-            else if (neighbor.CurrentRoom == theBrain.CurrentRoom)
+            else if (neighbor != null && neighbor.CurrentRoom == theBrain.CurrentRoom)
             {
                 SetState(new State(WhineState));
             }
