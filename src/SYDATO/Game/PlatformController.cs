@@ -605,6 +605,10 @@ namespace SYDATO.Game
 				catch (Exception e)
 				{
 					UnityEngine.Debug.LogWarning(e.Message + e.InnerException + e.StackTrace);
+					if (!outerPromise.HasFinished)
+					{
+						outerPromise.Set((SaveGameData) null);
+					}
 				}
 
 				return outerPromise;

@@ -351,8 +351,9 @@ namespace SYDATO.Game
 
         public void ClearCompletedTutorials()
         {
-            // Dereferences the save data directly, so it must have been loaded or created first.
-            _currentSaveGameData.ClearCompletedTutorials();
+            // Clears the session list and, when save data exists, the stored record as well.
+            sessionCompletedTutorials?.Clear();
+            _currentSaveGameData?.ClearCompletedTutorials();
         }
        
 
