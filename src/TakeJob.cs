@@ -130,7 +130,7 @@ using UnityEngine;using SYDATO.Game.GenericNames;using SYDATO.Game.MiniGames; na
                 InventoryItem takenItem = null; if(containerInv.GetCount(itemToTake) >= 1) takenItem = itemToTake;
                 if (takenItem != null) {
                     if (brainInv.GetCount(takenItem) == 0) {
-                        containerInv.Remove(takenItem, countToTake);
+                        if (countToTake > 0) containerInv.Remove(takenItem, 1);
                         brainInv.Add(takenItem, 1);
                     } else {
                         gotAlreadyItem = true;
