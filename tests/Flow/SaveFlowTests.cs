@@ -71,6 +71,30 @@ namespace Game.Tests.Flow
         }
 
         [Fact]
+        public void ASettingsFileHoldingNoOptionsLoadsTheDefaults()
+        {
+            Directory.CreateDirectory(SaveDir);
+            File.WriteAllBytes(Path.Combine(SaveDir, "SYDATOSettings.json"), System.Text.Encoding.Unicode.GetBytes("null"));
+            var udc = Launch(TwoSeasons());
+            Assert.True(udc.IsLoadingFinished);
+            Assert.Equal(0.75f, udc.CurrentOptions.MusicVolume);
+        }
+
+        [Fact]
+        public void ClearingTutorialsBeforeAnySaveDataClearsTheSessionOnes()
+        {
+            // Woken but not yet started, the controller has no save data; clearing tutorials then clears the session's.
+            var go = new GameObject("data");
+            go.SetActive(false);
+            var udc = go.AddComponent<UserDataController>();
+            Set(udc, "_levelSetSequence", TwoSeasons());
+            go.SetActive(true);
+            udc.CheckTutorialCompleted(TutorialID.Alert, true);
+            udc.ClearCompletedTutorials();
+            Assert.False(udc.CheckTutorialCompleted(TutorialID.Alert, false));
+        }
+
+        [Fact]
         public void AWonLevelIsSavedAndUnlocksTheNextSeason()
         {
             var seq = TwoSeasons();

@@ -65,6 +65,13 @@ namespace Game.Tests.Game
             Assert.Equal(-6.02f, db, 2);
             Assert.Equal(0.5f, GameAudioPlayer.MasterVolume, 3);
 
+            // Cancelling the level music held by the start jingle lets later music play.
+            player.PlayStartJingle();
+            player.CancelDelayedLevelMusicStart();
+            player.PlayMusic(MusicType.Normal);
+            Frames(0.4f);
+            Assert.Same(normal, music.clip);
+
             // A sprite-animated entity: its clip's sound event plays the set's sound through the
             // entity's audio source, and at the clip's end its chain goes on to the next anim.
             var open = new AnimationClip { name = "door_open", length = 0.5f };
@@ -93,6 +100,13 @@ namespace Game.Tests.Game
             Assert.Equal("open", door.CurrentAnimName);
             Frames(0.3f);
             Assert.Equal("opened", door.CurrentAnimName);
+
+            // A set whose clip names differ only in case still loads, and a clip plays by name.
+            var twins = ScriptableObject.CreateInstance<LevelAudioSet>();
+            LevelBuilder.Set(twins, "_gameAudioClips", new List<GameAudioClip> { new GameAudioClip { Clip = Clip("Knock", 1f) }, new GameAudioClip { Clip = Clip("knock", 1f) } });
+            player.LoadAudioSet(twins);
+            player.PlayJingleByName("knock");
+            Assert.Equal("knock", jingles.lastOneShotClip.name, ignoreCase: true);
         }
     }
 }

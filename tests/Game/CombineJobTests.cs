@@ -34,6 +34,11 @@ namespace Game.Tests.Game
             spill.Initialize("kit/spiltbeer", null, 0, false, true, new Ingredient("kit/beer", false));
             drink = ScriptableObject.CreateInstance<Combination>();
             drink.Initialize("kit/emptybeer", null, 0, false, false, new Ingredient("kit/beer", true));
+            // A combination naming an item the level lacks, kept as the launch does not sanitize.
+            var stale = ScriptableObject.CreateInstance<Combination>();
+            stale.Initialize("kit/glassbeer", null, 0, false, false, new Ingredient("kit/glass", true));
+            LevelBuilder.Set(combinations, "sanitizeAtLaunch", false);
+            combinations.AddCombination(stale);
             combinations.AddCombination(wrong);
             combinations.AddCombination(trick);
             combinations.AddCombination(spill);
@@ -70,6 +75,13 @@ namespace Game.Tests.Game
             Assert.Same(drink, level.Logic.GetFirstValidCombination(null, beer));
             Assert.Null(level.Logic.GetFirstCombination(laxative, soap));
             Assert.Null(level.Logic.GetFirstCombination(null, laxative));
+        }
+
+        // A combination with an ingredient missing from the level leaves the others found.
+        [Fact]
+        public void AStaleCombinationLeavesTheOthersFound()
+        {
+            Assert.Same(trick, level.Logic.GetFirstCombination(laxative, beer));
         }
     }
 }

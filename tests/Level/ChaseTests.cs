@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using Rewired;
 using SYDATO.Game;
 using SYDATO.Game.Logic;
+using SYDATO.Game.Unknown;
 using UnityEngine;
 using Xunit;
 
@@ -68,6 +70,52 @@ namespace Game.Tests.Level
 
             Assert.Equal(0, level.Logic.TheGameScore.LivesCount);
             Assert.True(level.UI.IsLevelEndScreenVisible);
+        }
+
+        // Woken in a level without a neighbour and away from woody, the pet falls asleep again.
+        [Fact]
+        public void APetWokenWithoutANeighbourFallsAsleep()
+        {
+            level = new LevelBuilder(InputDevice.GamePad);
+            woody = level.Woody(level.Room("hall"), 3f);
+            var pet = level.Actor("pet", level.Room("yard", 30f), 10f, ScriptableObject.CreateInstance<PetBrain>());
+            level.Start(0);
+
+            string log = Flow.FlowWorld.Log(() =>
+            {
+                level.Logic.TheTriggerHandler.CauseTrigger("wakeup", pet, woody.Entity);
+                LevelBuilder.Step(120);
+            });
+
+            Assert.DoesNotContain("Exception", log);
+            Assert.True(pet.Entity.IsHidden);
+        }
+
+        // A repeating near-object trigger fires once while its actor stays near; a noise trigger fires.
+        [Fact]
+        public void NearObjectTriggerFiresOnceAndNoiseTriggerFires()
+        {
+            level = new LevelBuilder(InputDevice.GamePad);
+            var hall = level.Room("hall");
+            woody = level.Woody(hall, 3f);
+            level.Item(hall, "chair", 12f);
+            var script = ScriptableObject.CreateInstance<CountingScript>();
+            var aux = level.Actor("aux", hall, 12f, script);
+            aux.AddTrigger(ScriptableObject.CreateInstance<ObjectTrigger>().Initialize("near", null, TriggerFlag.NearObject, true, "hall/chair"));
+            aux.AddTrigger(ScriptableObject.CreateInstance<NoiseTrigger>().Initialize("noise", null, TriggerFlag.InSameHouse, false, 0));
+            level.Start(60);
+
+            Assert.Equal(new[] { "near", "noise" }, script.Got.ToArray());
+        }
+
+        // A brain script that takes every command and notes its name.
+        class CountingScript : BrainScriptBase
+        {
+            public readonly List<string> Got = new List<string>();
+            protected override void OnEnable() { }
+            protected override void InitState(ActorBrain theBrain) { }
+            public override HandleAbleTag MayHandleCommand(ActorBrain theBrain, Command cmd) => HandleAbleTag.Yes;
+            public override void HandleCommand(ActorBrain theBrain, Command cmd) => Got.Add(cmd.Name);
         }
     }
 }

@@ -4,6 +4,7 @@ using SYDATO.Game.Logic;
 using SYDATO.Game.UI;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -118,6 +119,44 @@ namespace Game.Tests.Level
             for (int i = 0; i < 600 && woody.Entity.ParentEntity != null; i++) Host.Step();
             Assert.Null(woody.Entity.ParentEntity);
             Assert.False(woody.Entity.IsHidden);
+        }
+
+        // A HUD panel faded out and shown again is opaque; a box opened over another gives the
+        // focus back to the pause screen's button once it closes.
+        [Fact]
+        public void HiddenPanelsAndReplacedBoxesComeBackAsBefore()
+        {
+            var level = new LevelBuilder(InputDevice.GamePad);
+            level.Woody(level.Room("hall"), 5f);
+            level.Start(30);
+
+            var inventory = level.UI.InventoryPanel;
+            level.UI.IsInventoryPanelVisible = true;
+            inventory.FadeOut(0.3f);
+            LevelBuilder.Step(30);
+            level.UI.IsInventoryPanelVisible = true;
+            Assert.Equal(1f, inventory.PanelCanvasGroup.alpha);
+
+            LevelBuilder.Press(RewiredConsts.Action.GamePause);
+            level.UI.OpenMessageBox("A", "a", "OK");
+            level.UI.OpenMessageBox("B", "b", "OK");
+            level.UI.CloseMessageBox();
+            LevelBuilder.Step(2);
+            Assert.Equal("Resume", InputController.CurrentEventSystem.currentSelectedGameObject.name);
+        }
+
+        // A heads panel without a mother head still sets up the HUD: a level with no neighbour hides his head.
+        [Fact]
+        public void HudSetsUpWithoutAMotherHead()
+        {
+            var level = new LevelBuilder(InputDevice.GamePad);
+            level.Woody(level.Room("hall"), 5f);
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (GameUI.HasInstance) LevelBuilder.Set(GameUI.Instance.GetComponentInChildren<EnemyHeadsPanel>(true), "_motherHeadPanel", null);
+            };
+            Assert.DoesNotContain("Exception", Flow.FlowWorld.Log(() => level.Start()));
+            Assert.False(level.UI.IsNeighborHeadVisible);
         }
 
         // J20: the pause button shows the pause screen and stops time; its resume button goes back.

@@ -42,6 +42,12 @@ namespace Game.Tests
             Assert.True(Steamworks.SteamUserStats.RequestCurrentStats());
             Assert.True(Steamworks.SteamUserStats.GetStat(pilot.SteamStatName, out int after));
             Assert.Equal(before + 1, after);
+
+            // With an achievements file saved, loading it and then syncing on going online does not throw.
+            System.IO.File.WriteAllText(System.IO.Path.Combine(Assets.Platforms.Dalvevio.Platform.Steam.Platform.SavegameStoragePath, "Achievements.json"), "{}");
+            var loaded = (IAchievementSystem)Activator.CreateInstance(system.GetType(), storage, savegames);
+            loaded.Load();
+            loaded.UpdateAllAchievements();
         }
     }
 }
