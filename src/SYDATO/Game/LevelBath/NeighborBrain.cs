@@ -96,8 +96,7 @@ public class NeighborBrain : NeighborSYDATO1
 	private void GoToAlbumState(ActorBrain theBrain)
 	{
 		base.logic.SetActorBubble(theBrain, this.theAlbum.Icon);
-		bool flag = BrainScriptBase.MovingToObject(theBrain, this.theAlbum, null);
-		if (!flag)
+		if (!BrainScriptBase.MovingToObject(theBrain, this.theAlbum, null))
 		{
 			Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(new GameEntity[]
 			{
@@ -124,8 +123,7 @@ public class NeighborBrain : NeighborSYDATO1
 	private void GoToCandyState(ActorBrain theBrain)
 	{
 		base.logic.SetActorBubble(theBrain, this.theCandy.Icon);
-		bool flag = BrainScriptBase.MovingToObject(theBrain, this.theCandy, null);
-		if (!flag)
+		if (!BrainScriptBase.MovingToObject(theBrain, this.theCandy, null))
 		{
 			Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(new GameEntity[]
 			{
@@ -153,8 +151,7 @@ public class NeighborBrain : NeighborSYDATO1
 	{
 		base.logic.SetActorBubble(theBrain, this.theMilkBottle.Icon);
 		this.justPuked = false;
-		bool flag = BrainScriptBase.MovingToObject(theBrain, this.theMilkBottle, null);
-		if (!flag)
+		if (!BrainScriptBase.MovingToObject(theBrain, this.theMilkBottle, null))
 		{
 			Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(new GameEntity[]
 			{
@@ -183,8 +180,7 @@ public class NeighborBrain : NeighborSYDATO1
 	private void GoToBathState(ActorBrain theBrain)
 	{
 		base.logic.SetActorBubble(theBrain, this.theTubEmpty.Icon);
-		bool flag = BrainScriptBase.MovingToObject(theBrain, this.theTubEmpty, null);
-		if (!flag)
+		if (!BrainScriptBase.MovingToObject(theBrain, this.theTubEmpty, null))
 		{
 			Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(new GameEntity[]
 			{
@@ -252,8 +248,7 @@ public class NeighborBrain : NeighborSYDATO1
 	{
 		base.logic.SetActorBubble(theBrain, this.theToilet.Icon);
 		theBrain.SetMoveType(MoveType.RunToToilet);
-		bool flag = BrainScriptBase.MovingToObject(theBrain, this.theToilet, null);
-		if (!flag)
+		if (!BrainScriptBase.MovingToObject(theBrain, this.theToilet, null))
 		{
 			Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(new GameEntity[]
 			{
