@@ -54,8 +54,8 @@ namespace SYDATO.Game.LevelClouds
 
 		public override HandleAbleTag MayHandleCommand(ActorBrain theBrain, Command cmd)
 		{
-			bool flag = theBrain.Entity.ParentEntity == null;
-			if (cmd.MayExecute(theBrain) && flag)
+			bool hasNoParentEntity = theBrain.Entity.ParentEntity == null;
+			if (cmd.MayExecute(theBrain) && hasNoParentEntity)
 			{
 				return HandleAbleTag.Yes;
 			}

@@ -139,13 +139,13 @@ namespace SYDATO.Game.LevelCovert
             }
             if (!item.IsLocked)
             {
-                bool flag = item == theShark;
+                bool isShark = item == theShark;
                 logic.RemoveEntityFromWorld(item);
-                item = flag ? theSharkGuarded : theSubGuarded;
+                item = isShark ? theSharkGuarded : theSubGuarded;
                 logic.AddEntityToWorld(item, logic.GetRoomByName("beachleft"));
                 ActionScript actionScript = new ActionScript(theBrain);
                 actionScript.AddAction(item, "take", false);
-                actionScript.AddSwitchObject(item, flag? theSharkOffShore : theSubOffShore);
+                actionScript.AddSwitchObject(item, isShark? theSharkOffShore : theSubOffShore);
                 actionScript.Execute(GoToOlgaMatState);
             }
         }

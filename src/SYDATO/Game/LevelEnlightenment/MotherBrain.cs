@@ -43,15 +43,15 @@ namespace SYDATO.Game.LevelEnlightenment
 
 		public override void HandleCommand(ActorBrain theBrain, Command cmd)
 		{
-			bool flag2 = StringExtensions.EqualsIgnoreCase(cmd.Name, "run");
-			bool flag3 = StringExtensions.EqualsIgnoreCase(cmd.Name, "crash");
+			bool isRun = StringExtensions.EqualsIgnoreCase(cmd.Name, "run");
+			bool isCrash = StringExtensions.EqualsIgnoreCase(cmd.Name, "crash");
 			cmd.Execute(theBrain);
-			if (flag2)
+			if (isRun)
 			{
 				preKillWoodyState = GetState();
 				SetState(new State(KillWoodyState), false);
 			}
-			else if (flag3)
+			else if (isCrash)
 			{
 				SetState(new State(HurtNeighborState), false);
 			}
@@ -59,7 +59,7 @@ namespace SYDATO.Game.LevelEnlightenment
 
 		public override HandleAbleTag MayHandleCommand(ActorBrain theBrain, Command cmd)
 		{
-			bool flag3 = StringExtensions.EqualsIgnoreCase(cmd.Name, "crash");
+			bool isCrash = StringExtensions.EqualsIgnoreCase(cmd.Name, "crash");
 			State state = GetState();
 			if (state == new State(InitState) || state == new State(IdleState))
 			{
@@ -69,7 +69,7 @@ namespace SYDATO.Game.LevelEnlightenment
 			{
 				return HandleAbleTag.Yes;
 			}
-			if (flag3)
+			if (isCrash)
 			{
 				return HandleAbleTag.Later;
 			}

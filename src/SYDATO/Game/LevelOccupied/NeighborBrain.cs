@@ -90,12 +90,12 @@ namespace SYDATO.Game.LevelOccupied
                 ActionScript actionScript = new ActionScript(theBrain);
                 actionScript.IsStoppable = false;
                 Item item = BrainScriptBase.GetFirstExistingEntity(theToiletPaper, theChiliPaper) as Item;
-                Item item2 = BrainScriptBase.GetFirstExistingEntity(theRicechute, theRicechuteManip) as Item;
-                bool flag = item == theChiliPaper;
-                bool flag2 = item2 == theRicechuteManip;
-                actionScript.AddAction(theToilet, (!flag) ? "shit" : "shit_chili");
-                actionScript.AddPlayAnim(flag ? theChiliPaper : theToiletPaper, "ms");
-                if (flag2)
+                Item ricechute = BrainScriptBase.GetFirstExistingEntity(theRicechute, theRicechuteManip) as Item;
+                bool isChiliPaper = item == theChiliPaper;
+                bool isRicechuteManip = ricechute == theRicechuteManip;
+                actionScript.AddAction(theToilet, (!isChiliPaper) ? "shit" : "shit_chili");
+                actionScript.AddPlayAnim(isChiliPaper ? theChiliPaper : theToiletPaper, "ms");
+                if (isRicechuteManip)
                 {
                     actionScript.AddPlayAnim(theRicechuteManip, "flush");
                     actionScript.AddAction(theToilet, "flush_rice");
@@ -105,16 +105,16 @@ namespace SYDATO.Game.LevelOccupied
                 {
                     actionScript.AddAction(theToilet, "flush");
                 }
-                if (flag || flag2)
+                if (isChiliPaper || isRicechuteManip)
                 {
-                    actionScript.AddShout(flag & flag2 ? ShoutCategory.Heavy : ShoutCategory.Standard);
+                    actionScript.AddShout(isChiliPaper & isRicechuteManip ? ShoutCategory.Heavy : ShoutCategory.Standard);
                     actionScript.AddMakeTrick();
                     actionScript.AddAction(theToilet, "repair");
-                    if (flag)
+                    if (isChiliPaper)
                     {
                         actionScript.AddSwitchObject(theChiliPaper, theToiletPaper);
                     }
-                    if (flag2)
+                    if (isRicechuteManip)
                     {
                         actionScript.AddSwitchObject(theRicechuteManip, theRicechute);
                     }

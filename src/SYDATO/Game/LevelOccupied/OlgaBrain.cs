@@ -36,12 +36,12 @@ namespace SYDATO.Game.LevelOccupied
 
         public override HandleAbleTag MayHandleCommand(ActorBrain theBrain, Command cmd)
         {
-            bool flag = cmd.Name.EqualsIgnoreCase("shout");
-            if (flag && cmd.MayExecute(theBrain))
+            bool isShout = cmd.Name.EqualsIgnoreCase("shout");
+            if (isShout && cmd.MayExecute(theBrain))
             {
                 return HandleAbleTag.Yes;
             }
-            if (flag)
+            if (isShout)
             {
                 return HandleAbleTag.Later;
             }

@@ -54,12 +54,12 @@ namespace SYDATO.Game.LevelOverboard
 
         public override HandleAbleTag MayHandleCommand(ActorBrain theBrain, Command cmd)
         {
-            bool flag = cmd.Name.EqualsIgnoreCase("puke") || cmd.Name.EqualsIgnoreCase("roddone") || cmd.Name.EqualsIgnoreCase("rodhook") || cmd.Name.EqualsIgnoreCase("goup") || cmd.Name.EqualsIgnoreCase("bonbons");
-            if (cmd.MayExecute(theBrain) && flag)
+            bool isOwnCommand = cmd.Name.EqualsIgnoreCase("puke") || cmd.Name.EqualsIgnoreCase("roddone") || cmd.Name.EqualsIgnoreCase("rodhook") || cmd.Name.EqualsIgnoreCase("goup") || cmd.Name.EqualsIgnoreCase("bonbons");
+            if (cmd.MayExecute(theBrain) && isOwnCommand)
             {
                 return HandleAbleTag.Yes;
             }
-            if (flag)
+            if (isOwnCommand)
             {
                 return HandleAbleTag.Later;
             }

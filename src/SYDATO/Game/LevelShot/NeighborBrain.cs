@@ -10,14 +10,14 @@ namespace SYDATO.Game.LevelShot
 	{
 		public override HandleAbleTag MayHandleCommand(ActorBrain theBrain, Command cmd)
 		{
-			bool flag = cmd.Name.EqualsIgnoreCase("mother_pillow");
+			bool isMotherPillow = cmd.Name.EqualsIgnoreCase("mother_pillow");
 			BrainScriptBase.State state = this.GetState();
-			bool flag2 = state != new BrainScriptBase.State(this.RunToMotherState) && state != new BrainScriptBase.State(this.BringCushionState) && state != new BrainScriptBase.State(this.WaitForMotherFartFightState);
-			if (base.MayHandleCommand(theBrain, cmd) == HandleAbleTag.Yes && flag2)
+			bool isAwayFromMother = state != new BrainScriptBase.State(this.RunToMotherState) && state != new BrainScriptBase.State(this.BringCushionState) && state != new BrainScriptBase.State(this.WaitForMotherFartFightState);
+			if (base.MayHandleCommand(theBrain, cmd) == HandleAbleTag.Yes && isAwayFromMother)
 			{
 				return HandleAbleTag.Yes;
 			}
-			if (flag && flag2)
+			if (isMotherPillow && isAwayFromMother)
 			{
 				return HandleAbleTag.Later;
 			}
@@ -178,7 +178,7 @@ namespace SYDATO.Game.LevelShot
 				ActionScript actionScript = new ActionScript(theBrain);
 				if (!item.IsLocked)
 				{
-					Item item2 = BrainScriptBase.GetFirstExistingEntity(new GameEntity[]
+					Item blanket = BrainScriptBase.GetFirstExistingEntity(new GameEntity[]
 					{
 						this.theUsedBlanket,
 						this.theFleaBlanket
@@ -187,10 +187,10 @@ namespace SYDATO.Game.LevelShot
 					{
 						actionScript.AddPlayAnim(theBrain.Entity, "ms3", false);
 						actionScript.AddPlayAnim(theBrain.Entity, "laughleft", true);
-						if (item2 != null)
+						if (blanket != null)
 						{
-							actionScript.AddPlayAnim(item2, "empty", false);
-							if (item2 == this.theUsedBlanket)
+							actionScript.AddPlayAnim(blanket, "empty", false);
+							if (blanket == this.theUsedBlanket)
 							{
 								actionScript.AddSwitchObject(this.theUsedBlanket, this.theFleaBlanket, this.theFleaBlanket.SpriteOrderLayer, "empty");
 							}
@@ -476,7 +476,7 @@ namespace SYDATO.Game.LevelShot
 
 		private bool IsCarryingFifi()
 		{
-			bool flag = BrainScriptBase.GetFirstExistingEntity(new GameEntity[]
+			bool isNoFifiInWorld = BrainScriptBase.GetFirstExistingEntity(new GameEntity[]
 			{
 				this.theTopLeftFifi,
 				this.theTopLeftFifiAlone,
@@ -489,7 +489,7 @@ namespace SYDATO.Game.LevelShot
 				this.theUsedBlanket,
 				this.theFleaBlanket
 			}) as Item;
-			return flag && (item == null || item.CurrentAnimName.EqualsIgnoreCase("empty"));
+			return isNoFifiInWorld && (item == null || item.CurrentAnimName.EqualsIgnoreCase("empty"));
 		}
 
 		private void AssignCachedItems()
