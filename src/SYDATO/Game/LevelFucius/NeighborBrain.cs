@@ -42,7 +42,7 @@ namespace SYDATO.Game.LevelFucius
     private void GoAskOlgaState(ActorBrain theBrain)
     {
       this.logic.SetActorBubble(theBrain, this.thePingPong.Icon);
-      if (BrainScriptBase.MovingToObject(theBrain, this.theOlgaMat, (BrainScriptBase.EnterObjectCB) null))
+      if (BrainScriptBase.MovingToObject(theBrain, this.theOlgaMat, null))
         return;
       if (this.doAskOlga)
       {
@@ -51,7 +51,7 @@ namespace SYDATO.Game.LevelFucius
       }
       else
       {
-        theBrain.AddJob(WaitJob.CreateSecs(6f));
+        theBrain.AddJob(WaitJob.CreateSecs(PingPongWaitSeconds));
         theBrain.AddJob(BrainScriptBase.CreateSetBrainScriptStateCBJob(theBrain, new BrainScriptBase.State(this.GoToPingPongState)));
       }
     }
@@ -60,20 +60,20 @@ namespace SYDATO.Game.LevelFucius
     {
       this.logic.SetActorBubble(theBrain, this.thePingPong.Icon);
       Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.thePingPongGuarded, this.thePingPongEggGuarded, this.thePingPong, this.thePingPongEgg) as Item;
-      if ((UnityEngine.Object) firstExistingEntity != (UnityEngine.Object) null && !BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, (BrainScriptBase.EnterObjectCB) null))
+      if (firstExistingEntity != null && !BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, null))
       {
         this.doAskOlga = true;
         ActionScript actionScript = new ActionScript(theBrain);
-        if ((UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.thePingPongGuarded)
+        if (firstExistingEntity == this.thePingPongGuarded)
         {
-          actionScript.AddAction((GameEntity) this.thePingPongGuarded, "play");
+          actionScript.AddAction(this.thePingPongGuarded, "play");
           actionScript.Execute(new BrainScriptBase.State(this.GoToWaterSkiState));
         }
-        else if ((UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.thePingPongEggGuarded)
+        else if (firstExistingEntity == this.thePingPongEggGuarded)
         {
           this.didEnableTrickCam = this.logic.TheGameOptions.AutoTrickCam;
           actionScript.AddTrickBegin(this.didEnableTrickCam);
-          actionScript.AddAction((GameEntity) this.thePingPongEggGuarded, "play");
+          actionScript.AddAction(this.thePingPongEggGuarded, "play");
           actionScript.Execute(new BrainScriptBase.State(this.WaitForOlgaFightState));
         }
       }
@@ -97,23 +97,23 @@ namespace SYDATO.Game.LevelFucius
     {
       this.logic.SetActorBubble(theBrain, this.theWaterSki.Icon);
       Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.theWaterSki, this.theWaterSkiNailed) as Item;
-      if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, (BrainScriptBase.EnterObjectCB) null))
+      if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, null))
         return;
-      this.logic.RemoveEntityFromWorld((GameEntity) firstExistingEntity);
+      this.logic.RemoveEntityFromWorld(firstExistingEntity);
       theBrain.IsInactive = true;
       this.logic.SetHeadAnim(theBrain, "inactive");
       ActionScript actionScript = new ActionScript(theBrain);
-      if ((UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.theWaterSkiNailed)
+      if (firstExistingEntity == this.theWaterSkiNailed)
       {
         this.logic.AddEntityToWorld(this.theWaterSkiNailedGuarded);
         this.didEnableTrickCam = this.logic.TheGameOptions.AutoTrickCam;
         actionScript.AddTrickBegin(this.didEnableTrickCam);
-        actionScript.AddAction((GameEntity) this.theWaterSkiNailedGuarded, "skiing");
+        actionScript.AddAction(this.theWaterSkiNailedGuarded, "skiing");
       }
       else
       {
         this.logic.AddEntityToWorld(this.theWaterSkiGuarded);
-        actionScript.AddAction((GameEntity) this.theWaterSkiGuarded, "skiing");
+        actionScript.AddAction(this.theWaterSkiGuarded, "skiing");
       }
       actionScript.Execute(new BrainScriptBase.State(this.ReturnWaterSkiState));
     }
@@ -121,60 +121,60 @@ namespace SYDATO.Game.LevelFucius
     private void ReturnWaterSkiState(ActorBrain theBrain)
     {
       Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.theWaterSki, this.theWaterSkiGuarded, this.theWaterSkiNailed, this.theWaterSkiNailedGuarded) as Item;
-      if ((UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) null)
+      if (firstExistingEntity == null)
         return;
-      bool flag = (UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.theWaterSkiNailedGuarded;
-      theBrain.SetMoveType(flag ? MoveType.Walk : MoveType.Swim);
-      if (BrainScriptBase.MovingToObject(theBrain, this.theWaterSki, (BrainScriptBase.EnterObjectCB) null))
+      bool isNailed = firstExistingEntity == this.theWaterSkiNailedGuarded;
+      theBrain.SetMoveType(isNailed ? MoveType.Walk : MoveType.Swim);
+      if (BrainScriptBase.MovingToObject(theBrain, this.theWaterSki, null))
         return;
       theBrain.IsInactive = false;
       theBrain.SetMoveType(MoveType.Walk);
       this.logic.SetHeadAnim(theBrain, "normal");
       ActionScript actionScript = new ActionScript(theBrain);
-      if (flag)
+      if (isNailed)
       {
         actionScript.AddAction(theBrain.Entity, "pant");
         actionScript.AddShout(ShoutCategory.Medium, false);
         actionScript.AddTrickEnd(this.didEnableTrickCam);
         this.didEnableTrickCam = false;
-        actionScript.AddAction((GameEntity) this.theWaterSkiNailedGuarded, "repair");
+        actionScript.AddAction(this.theWaterSkiNailedGuarded, "repair");
       }
       else
-        actionScript.AddAction((GameEntity) this.theWaterSkiGuarded, "putski");
-      actionScript.AddSwitchObject((GameEntity) firstExistingEntity, (GameEntity) this.theWaterSki);
+        actionScript.AddAction(this.theWaterSkiGuarded, "putski");
+      actionScript.AddSwitchObject(firstExistingEntity, this.theWaterSki);
       actionScript.Execute(new BrainScriptBase.State(this.GoToEelSushiState));
     }
 
     private void GoToEelSushiState(ActorBrain theBrain)
     {
       this.logic.SetActorBubble(theBrain, "eelsushi");
-      if (BrainScriptBase.MovingToObject(theBrain, this.theChef, (BrainScriptBase.EnterObjectCB) null))
+      if (BrainScriptBase.MovingToObject(theBrain, this.theChef, null))
         return;
       Actor firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.theChef, this.theChefBlind) as Actor;
-      bool flag = BrainScriptBase.IsEntityPresent((GameEntity) this.theTube);
+      bool isTubePresent = BrainScriptBase.IsEntityPresent(this.theTube);
       ActionScript actionScript = new ActionScript(theBrain);
-      if (flag && (UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.theChefBlind)
+      if (isTubePresent && firstExistingEntity == this.theChefBlind)
       {
         this.theTube.PlayAnimByName("disappear");
-        actionScript.AddAction((GameEntity) firstExistingEntity, "cut_tyre");
-        actionScript.AddRemoveObject((GameEntity) this.theTube);
-        actionScript.AddAction((GameEntity) firstExistingEntity, "eat_tyre");
+        actionScript.AddAction(firstExistingEntity, "cut_tyre");
+        actionScript.AddRemoveObject(this.theTube);
+        actionScript.AddAction(firstExistingEntity, "eat_tyre");
         actionScript.AddShout(ShoutCategory.Heavy, false);
         actionScript.AddMakeTrick();
       }
-      else if (flag)
+      else if (isTubePresent)
       {
         this.theTube.PlayAnimByName("disappear");
-        actionScript.AddAction((GameEntity) firstExistingEntity, "take_tyre");
-        actionScript.AddRemoveObject((GameEntity) this.theTube);
-        actionScript.AddAction((GameEntity) firstExistingEntity, "cut_eel");
-        actionScript.AddAction((GameEntity) firstExistingEntity, "eat_eel");
+        actionScript.AddAction(firstExistingEntity, "take_tyre");
+        actionScript.AddRemoveObject(this.theTube);
+        actionScript.AddAction(firstExistingEntity, "cut_eel");
+        actionScript.AddAction(firstExistingEntity, "eat_eel");
         actionScript.AddMakeTrick();
       }
       else
       {
-        actionScript.AddAction((GameEntity) firstExistingEntity, "cut_eel");
-        actionScript.AddAction((GameEntity) firstExistingEntity, "eat_eel");
+        actionScript.AddAction(firstExistingEntity, "cut_eel");
+        actionScript.AddAction(firstExistingEntity, "eat_eel");
       }
       actionScript.Execute(new BrainScriptBase.State(this.GoToFireworkState));
     }
@@ -182,17 +182,17 @@ namespace SYDATO.Game.LevelFucius
     private void GoToFireworkState(ActorBrain theBrain)
     {
       this.logic.SetActorBubble(theBrain, this.theFirework.Icon);
-      if (BrainScriptBase.MovingToObject(theBrain, this.theFirework, (BrainScriptBase.EnterObjectCB) null))
+      if (BrainScriptBase.MovingToObject(theBrain, this.theFirework, null))
         return;
       ActionScript actionScript = new ActionScript(theBrain);
-      if ((UnityEngine.Object) (BrainScriptBase.GetFirstExistingEntity(this.theFirework, this.theFireworkRope) as Item) == (UnityEngine.Object) this.theFireworkRope)
+      if ((BrainScriptBase.GetFirstExistingEntity(this.theFirework, this.theFireworkRope) as Item) == this.theFireworkRope)
       {
         this.logic.AddEntityToWorld(this.theRocketRope);
         this.logic.AddEntityToWorld(this.theFirework);
-        this.logic.RemoveEntityFromWorld((GameEntity) this.theFireworkRope);
+        this.logic.RemoveEntityFromWorld(this.theFireworkRope);
         theBrain.Entity.PlayAnimByName("inv");
-        actionScript.AddAction((GameEntity) this.theRocketRope, "ignite");
-        actionScript.AddRemoveObject((GameEntity) this.theRocketRope);
+        actionScript.AddAction(this.theRocketRope, "ignite");
+        actionScript.AddRemoveObject(this.theRocketRope);
         actionScript.AddAction(theBrain.Entity, "crash");
         actionScript.AddShout(ShoutCategory.Medium, false);
         actionScript.AddMakeTrick();
@@ -200,8 +200,8 @@ namespace SYDATO.Game.LevelFucius
       else
       {
         this.logic.AddEntityToWorld(this.theRocket);
-        actionScript.AddAction((GameEntity) this.theRocket, "ignite");
-        actionScript.AddRemoveObject((GameEntity) this.theRocket);
+        actionScript.AddAction(this.theRocket, "ignite");
+        actionScript.AddRemoveObject(this.theRocket);
       }
       actionScript.Execute(new BrainScriptBase.State(this.GoToSandLionState));
     }
@@ -209,78 +209,78 @@ namespace SYDATO.Game.LevelFucius
     private void GoToSandLionState(ActorBrain theBrain)
     {
       this.logic.SetActorBubble(theBrain, this.theSandLion.Icon);
-      if (BrainScriptBase.MovingToObject(theBrain, this.theSandLion, (BrainScriptBase.EnterObjectCB) null))
+      if (BrainScriptBase.MovingToObject(theBrain, this.theSandLion, null))
         return;
       Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.theSandLion, this.theSandLionIron) as Item;
       ActionScript actionScript = new ActionScript(theBrain);
       actionScript.AddAction(theBrain.Entity, "lookaround");
-      actionScript.AddAction((GameEntity) firstExistingEntity, "kick");
-      if ((UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.theSandLionIron)
+      actionScript.AddAction(firstExistingEntity, "kick");
+      if (firstExistingEntity == this.theSandLionIron)
       {
         actionScript.AddShout(ShoutCategory.Light, false);
         actionScript.AddMakeTrick();
-        this.theKid.Brain.AddJob(ActionJob.Create((GameEntity) this.theKid, "laugh"));
+        this.theKid.Brain.AddJob(ActionJob.Create(this.theKid, "laugh"));
         actionScript.Execute(new BrainScriptBase.State(this.RepairSandLionState));
       }
       else
       {
         actionScript.Execute(new BrainScriptBase.State(this.GoAskOlgaState));
-        this.theKid.Brain.AddJob(ActionJob.Create((GameEntity) this.theSandLion, "build"));
-        this.theKid.Brain.AddJob(ActionJob.Create((GameEntity) this.theKid, "dirt"));
+        this.theKid.Brain.AddJob(ActionJob.Create(this.theSandLion, "build"));
+        this.theKid.Brain.AddJob(ActionJob.Create(this.theKid, "dirt"));
       }
     }
 
     private void RepairSandLionState(ActorBrain theBrain)
     {
       this.RunRepairObjectActions(theBrain, this.theSandLionIron, this.theSandLion, "repair", new BrainScriptBase.State(this.GoAskOlgaState));
-      this.theKid.Brain.AddJob(ActionJob.Create((GameEntity) this.theSandLion, "build"));
+      this.theKid.Brain.AddJob(ActionJob.Create(this.theSandLion, "build"));
     }
 
     private void AssignCachedItems()
     {
-      if ((UnityEngine.Object) this.thePingPongGuarded == (UnityEngine.Object) null)
+      if (this.thePingPongGuarded == null)
         this.thePingPongGuarded = this.logic.GetItemByName("beachright/pingpong_guarded");
-      if ((UnityEngine.Object) this.thePingPongEggGuarded == (UnityEngine.Object) null)
+      if (this.thePingPongEggGuarded == null)
         this.thePingPongEggGuarded = this.logic.GetItemByName("beachright/pingpong_egg_guarded");
-      if ((UnityEngine.Object) this.thePingPong == (UnityEngine.Object) null)
+      if (this.thePingPong == null)
         this.thePingPong = this.logic.GetItemByName("beachright/pingpong");
-      if ((UnityEngine.Object) this.thePingPongEgg == (UnityEngine.Object) null)
+      if (this.thePingPongEgg == null)
         this.thePingPongEgg = this.logic.GetItemByName("beachright/pingpong_egg");
-      if ((UnityEngine.Object) this.theOlgaMat == (UnityEngine.Object) null)
+      if (this.theOlgaMat == null)
         this.theOlgaMat = this.logic.GetItemByName("beachright/mat");
-      if ((UnityEngine.Object) this.theOlgaMatGuarded == (UnityEngine.Object) null)
+      if (this.theOlgaMatGuarded == null)
         this.theOlgaMatGuarded = this.logic.GetItemByName("beachright/mat_guarded");
-      if ((UnityEngine.Object) this.theWaterSki == (UnityEngine.Object) null)
+      if (this.theWaterSki == null)
         this.theWaterSki = this.logic.GetItemByName("beachleft/waterski");
-      if ((UnityEngine.Object) this.theWaterSkiNailed == (UnityEngine.Object) null)
+      if (this.theWaterSkiNailed == null)
         this.theWaterSkiNailed = this.logic.GetItemByName("beachleft/waterski_nailed");
-      if ((UnityEngine.Object) this.theWaterSkiGuarded == (UnityEngine.Object) null)
+      if (this.theWaterSkiGuarded == null)
         this.theWaterSkiGuarded = this.logic.GetItemByName("beachleft/waterski_guarded");
-      if ((UnityEngine.Object) this.theWaterSkiNailedGuarded == (UnityEngine.Object) null)
+      if (this.theWaterSkiNailedGuarded == null)
         this.theWaterSkiNailedGuarded = this.logic.GetItemByName("beachleft/waterski_nailed_guarded");
-      if ((UnityEngine.Object) this.theTube == (UnityEngine.Object) null)
+      if (this.theTube == null)
         this.theTube = this.logic.GetItemByName("shop/tube");
-      if ((UnityEngine.Object) this.theGlassesGuarded == (UnityEngine.Object) null)
+      if (this.theGlassesGuarded == null)
         this.theGlassesGuarded = this.logic.GetItemByName("shop/glasses_guarded");
-      if ((UnityEngine.Object) this.theGlasses == (UnityEngine.Object) null)
+      if (this.theGlasses == null)
         this.theGlasses = this.logic.GetItemByName("shop/glasses");
-      if ((UnityEngine.Object) this.theSandLion == (UnityEngine.Object) null)
+      if (this.theSandLion == null)
         this.theSandLion = this.logic.GetItemByName("beachleft/sandlion");
-      if ((UnityEngine.Object) this.theSandLionIron == (UnityEngine.Object) null)
+      if (this.theSandLionIron == null)
         this.theSandLionIron = this.logic.GetItemByName("beachleft/sandlion_iron");
-      if ((UnityEngine.Object) this.theFirework == (UnityEngine.Object) null)
+      if (this.theFirework == null)
         this.theFirework = this.logic.GetItemByName("beachleft/firework");
-      if ((UnityEngine.Object) this.theFireworkRope == (UnityEngine.Object) null)
+      if (this.theFireworkRope == null)
         this.theFireworkRope = this.logic.GetItemByName("beachleft/firework_rope");
-      if ((UnityEngine.Object) this.theRocket == (UnityEngine.Object) null)
+      if (this.theRocket == null)
         this.theRocket = this.logic.GetItemByName("beachleft/rocket");
-      if ((UnityEngine.Object) this.theRocketRope == (UnityEngine.Object) null)
+      if (this.theRocketRope == null)
         this.theRocketRope = this.logic.GetItemByName("beachleft/rocket_rope");
-      if ((UnityEngine.Object) this.theChef == (UnityEngine.Object) null)
+      if (this.theChef == null)
         this.theChef = this.logic.GetActorByName("shop/chef");
-      if ((UnityEngine.Object) this.theChefBlind == (UnityEngine.Object) null)
+      if (this.theChefBlind == null)
         this.theChefBlind = this.logic.GetActorByName("shop/chef_blind");
-      if (!((UnityEngine.Object) this.theKid == (UnityEngine.Object) null))
+      if (!(this.theKid == null))
         return;
       this.theKid = this.logic.GetActorByName("kid");
     }

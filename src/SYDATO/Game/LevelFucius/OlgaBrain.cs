@@ -20,10 +20,10 @@ namespace SYDATO.Game.LevelFucius
 
     public override HandleAbleTag MayHandleCommand(ActorBrain thisBrain, Command cmd)
     {
-      bool flag = StringExtensions.EqualsIgnoreCase(cmd.Name, "egg") || StringExtensions.EqualsIgnoreCase(cmd.Name, "pingpong") || StringExtensions.EqualsIgnoreCase(cmd.Name, "sun");
-      if (flag && cmd.MayExecute(thisBrain))
+      bool isOwnCommand = StringExtensions.EqualsIgnoreCase(cmd.Name, "egg") || StringExtensions.EqualsIgnoreCase(cmd.Name, "pingpong") || StringExtensions.EqualsIgnoreCase(cmd.Name, "sun");
+      if (isOwnCommand && cmd.MayExecute(thisBrain))
         return HandleAbleTag.Yes;
-      return flag ? HandleAbleTag.Later : HandleAbleTag.No;
+      return isOwnCommand ? HandleAbleTag.Later : HandleAbleTag.No;
     }
 
     public override void HandleCommand(ActorBrain thisBrain, Command command)
@@ -53,7 +53,7 @@ namespace SYDATO.Game.LevelFucius
 
     protected override void InitState(ActorBrain theBrain)
     {
-      if ((UnityEngine.Object) this.logic == (UnityEngine.Object) null)
+      if (this.logic == null)
         this.logic = LogicController.Instance;
       this.AssignCachedItems();
       this.startSpriteLayer = theBrain.Entity.SpriteOrderLayer;
@@ -64,100 +64,100 @@ namespace SYDATO.Game.LevelFucius
     {
       theBrain.SetMoveType(MoveType.Walk);
       GameEntity parentEntity = theBrain.Entity.ParentEntity;
-      if ((UnityEngine.Object) parentEntity == (UnityEngine.Object) this.thePingPongGuarded || (UnityEngine.Object) parentEntity == (UnityEngine.Object) this.thePingPongEggGuarded)
+      if (parentEntity == this.thePingPongGuarded || parentEntity == this.thePingPongEggGuarded)
       {
         ActionScript actionScript = new ActionScript(theBrain);
         actionScript.AddLeave(parentEntity);
-        actionScript.AddSwitchObject(parentEntity, (GameEntity) this.thePingPong);
-        actionScript.Execute((BrainScriptBase.State) null);
+        actionScript.AddSwitchObject(parentEntity, this.thePingPong);
+        actionScript.Execute(null);
       }
       else
       {
         Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.theOlgaMat, this.theOlgaMatGuarded) as Item;
         theBrain.Entity.SpriteOrderLayer = this.startSpriteLayer;
-        if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, (BrainScriptBase.EnterObjectCB) null))
+        if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, null))
           return;
-        if ((UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.theOlgaMat)
+        if (firstExistingEntity == this.theOlgaMat)
         {
-          this.logic.RemoveEntityFromWorld((GameEntity) this.theOlgaMat);
-          this.logic.AddEntityToWorld((GameEntity) this.theOlgaMatGuarded);
+          this.logic.RemoveEntityFromWorld(this.theOlgaMat);
+          this.logic.AddEntityToWorld(this.theOlgaMatGuarded);
         }
-        BrainScriptBase.EnteringObject(theBrain, (GameEntity) this.theOlgaMatGuarded);
+        BrainScriptBase.EnteringObject(theBrain, this.theOlgaMatGuarded);
       }
     }
 
     private void WaitForOlgaMatState(ActorBrain theBrain)
     {
       theBrain.AddJob(BrainScriptBase.CreateSetBrainScriptStateCBJob(theBrain, new BrainScriptBase.State(this.GoToOlgaMatState)));
-      theBrain.AddJob(WaitJob.CreateSecs(2.5f));
+      theBrain.AddJob(WaitJob.CreateSecs(PingPongWaitSeconds));
     }
 
     private void GoToPingPongState(ActorBrain theBrain)
     {
-      if ((UnityEngine.Object) theBrain.Entity.ParentEntity == (UnityEngine.Object) this.theOlgaMatGuarded)
+      if (theBrain.Entity.ParentEntity == this.theOlgaMatGuarded)
       {
         ActionScript actionScript = new ActionScript(theBrain);
-        actionScript.AddAction((GameEntity) this.theOlgaMatGuarded, "wakeup");
-        actionScript.AddLeave((GameEntity) this.theOlgaMatGuarded);
-        actionScript.AddSwitchObject((GameEntity) this.theOlgaMatGuarded, (GameEntity) this.theOlgaMat);
-        actionScript.Execute((BrainScriptBase.State) null);
+        actionScript.AddAction(this.theOlgaMatGuarded, "wakeup");
+        actionScript.AddLeave(this.theOlgaMatGuarded);
+        actionScript.AddSwitchObject(this.theOlgaMatGuarded, this.theOlgaMat);
+        actionScript.Execute(null);
       }
       else
       {
         Item firstExistingEntity = BrainScriptBase.GetFirstExistingEntity(this.thePingPong, this.thePingPongEgg, this.thePingPongGuarded, this.thePingPongEggGuarded) as Item;
-        if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, (BrainScriptBase.EnterObjectCB) null))
+        if (BrainScriptBase.MovingToObject(theBrain, firstExistingEntity, null))
           return;
-        if ((UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.thePingPong)
+        if (firstExistingEntity == this.thePingPong)
         {
-          this.logic.RemoveEntityFromWorld((GameEntity) this.thePingPong);
-          this.logic.AddEntityToWorld((GameEntity) this.thePingPongGuarded);
-          firstExistingEntity = (Item) this.thePingPongGuarded;
+          this.logic.RemoveEntityFromWorld(this.thePingPong);
+          this.logic.AddEntityToWorld(this.thePingPongGuarded);
+          firstExistingEntity = this.thePingPongGuarded;
         }
-        else if ((UnityEngine.Object) firstExistingEntity == (UnityEngine.Object) this.thePingPongEgg)
+        else if (firstExistingEntity == this.thePingPongEgg)
         {
-          this.logic.RemoveEntityFromWorld((GameEntity) this.thePingPongEgg);
-          this.logic.AddEntityToWorld((GameEntity) this.thePingPongEggGuarded);
-          firstExistingEntity = (Item) this.thePingPongEggGuarded;
+          this.logic.RemoveEntityFromWorld(this.thePingPongEgg);
+          this.logic.AddEntityToWorld(this.thePingPongEggGuarded);
+          firstExistingEntity = this.thePingPongEggGuarded;
         }
-        BrainScriptBase.EnteringObject(theBrain, (GameEntity) firstExistingEntity);
+        BrainScriptBase.EnteringObject(theBrain, firstExistingEntity);
       }
     }
 
     private void HurtNeighborState(ActorBrain theBrain)
     {
-      if ((UnityEngine.Object) theBrain.Entity.ParentEntity != (UnityEngine.Object) null)
+      if (theBrain.Entity.ParentEntity != null)
       {
         GameEntity parentEntity = theBrain.Entity.ParentEntity;
         ActionScript actionScript = new ActionScript(theBrain);
         actionScript.AddLeave(parentEntity);
-        actionScript.AddSwitchObject(parentEntity, (UnityEngine.Object) parentEntity == (UnityEngine.Object) this.theOlgaMatGuarded ? (GameEntity) this.theOlgaMat : (GameEntity) this.thePingPong);
-        actionScript.Execute((BrainScriptBase.State) null);
+        actionScript.AddSwitchObject(parentEntity, parentEntity == this.theOlgaMatGuarded ? this.theOlgaMat : this.thePingPong);
+        actionScript.Execute(null);
       }
       else
       {
         theBrain.SetMoveType(MoveType.Run);
         theBrain.Entity.SpriteOrderLayer = this.theNeighbor.SpriteOrderLayer + 1;
-        this.FightActor(theBrain, (Actor) this.theNeighbor, new BrainScriptBase.State(this.GoToOlgaMatState));
+        this.FightActor(theBrain, this.theNeighbor, new BrainScriptBase.State(this.GoToOlgaMatState));
       }
     }
 
     private void AssignCachedItems()
     {
-      if ((UnityEngine.Object) this.theOlgaMat == (UnityEngine.Object) null)
+      if (this.theOlgaMat == null)
         this.theOlgaMat = this.logic.GetItemByName("beachright/mat");
-      if ((UnityEngine.Object) this.theOlgaMatGuarded == (UnityEngine.Object) null)
+      if (this.theOlgaMatGuarded == null)
         this.theOlgaMatGuarded = this.logic.GetItemByName("beachright/mat_guarded");
-      if ((UnityEngine.Object) this.thePingPongGuarded == (UnityEngine.Object) null)
+      if (this.thePingPongGuarded == null)
         this.thePingPongGuarded = this.logic.GetItemByName("beachright/pingpong_guarded");
-      if ((UnityEngine.Object) this.thePingPongEggGuarded == (UnityEngine.Object) null)
+      if (this.thePingPongEggGuarded == null)
         this.thePingPongEggGuarded = this.logic.GetItemByName("beachright/pingpong_egg_guarded");
-      if ((UnityEngine.Object) this.thePingPong == (UnityEngine.Object) null)
+      if (this.thePingPong == null)
         this.thePingPong = this.logic.GetItemByName("beachright/pingpong");
-      if ((UnityEngine.Object) this.thePingPongEgg == (UnityEngine.Object) null)
+      if (this.thePingPongEgg == null)
         this.thePingPongEgg = this.logic.GetItemByName("beachright/pingpong_egg");
-      if ((UnityEngine.Object) this.theKid == (UnityEngine.Object) null)
+      if (this.theKid == null)
         this.theKid = this.logic.GetActorByName("kid");
-      if (!((UnityEngine.Object) this.theNeighbor == (UnityEngine.Object) null))
+      if (!(this.theNeighbor == null))
         return;
       this.theNeighbor = this.logic.GetActorByName("neighbor");
     }
