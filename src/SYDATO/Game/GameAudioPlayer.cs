@@ -446,7 +446,7 @@ namespace SYDATO.Game
             if (jingleAudioSource.isPlaying)
             {
                 float oldVol = jingleAudioSource.volume;
-                jingleAudioSource.DOFade(0f, 0.3f).SetId(DOTweenID)
+                jingleAudioSource.DOFade(0f, DefaultFadeDuration).SetId(DOTweenID)
                     .OnComplete(() =>
                     {
                         jingleAudioSource.Stop();
@@ -466,7 +466,7 @@ namespace SYDATO.Game
                 float prePauseVol = musicAudioSource.volume;
                 if (FadeOnPause)
                 {
-                    musicAudioSource.DOFade(0f, 0.3f).SetId(DOTweenID).OnComplete(() =>
+                    musicAudioSource.DOFade(0f, DefaultFadeDuration).SetId(DOTweenID).OnComplete(() =>
                     {
                         musicAudioSource.Pause();
                         musicAudioSource.volume = prePauseVol;
@@ -530,7 +530,7 @@ namespace SYDATO.Game
         /// <summary>
         /// Play one shot of music
         /// </summary>
-        public void PlayMusicOnce(AudioClip clip, float fadeDuration = 0.3f)
+        public void PlayMusicOnce(AudioClip clip, float fadeDuration = DefaultFadeDuration)
         {
             PlayMusic(clip, fadeDuration, false);
         }
@@ -541,7 +541,7 @@ namespace SYDATO.Game
         /// <param name="musicType"></param>
         /// <param name="fadeDuration"></param>
         /// <param name="loop"></param>
-        public void PlayMusic(MusicType musicType, float fadeDuration = 0.3f, bool loop = true)
+        public void PlayMusic(MusicType musicType, float fadeDuration = DefaultFadeDuration, bool loop = true)
         {
             // no op
             if (musicAudioSource == null)
@@ -591,7 +591,7 @@ namespace SYDATO.Game
         /// <param name="clip"></param>
         /// <param name="fadeDuration"></param>
         /// <param name="loop"></param>
-        public void PlayMusic(AudioClip clip, float fadeDuration = 0.3f, bool loop = true)
+        public void PlayMusic(AudioClip clip, float fadeDuration = DefaultFadeDuration, bool loop = true)
         {
             // music singleton finally...
             if (IsMusicLocked)

@@ -100,7 +100,7 @@ namespace SYDATO.Game.LevelEnlightenment
 			if (theMotherActor.CurrentRoom == theBrain.CurrentRoom)
 			{
 				ActionScript actionScript = new ActionScript(theBrain);
-				actionScript.AddJob(WaitJob.CreateSecs(5f, false));
+				actionScript.AddJob(WaitJob.CreateSecs(WaitForNeighborGettingHitSeconds, false));
 				actionScript.Execute(new State(GoBackToNeighborState), true);
 			}
 		}
