@@ -9,8 +9,8 @@ using static Game.Tests.Level.LevelBuilder;
 
 namespace Game.Tests.Flow
 {
-    // J2 (options and save loaded or created at start), J22 (level end score saved, locks refreshed),
-    // J23's rule side (UserDataController decides which achievements a finished level earns).
+    // Options and save loaded or created at start, the level end score saved and the locks refreshed,
+    // and the achievements' rule side (UserDataController decides which ones a finished level earns).
     public class SaveFlowTests : IDisposable
     {
         readonly SaveFolder folder = new SaveFolder();

@@ -7,7 +7,7 @@ using Game.Tests.Level;
 
 namespace Game.Tests.Game
 {
-    // J30: music, jingles, applause and volumes through GameAudioPlayer and a level's LevelAudioSet;
+    // Music, jingles, applause and volumes through GameAudioPlayer and a level's LevelAudioSet;
     // a sprite anim's sound event and anim chain.
     public class AudioJobTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Game
 {
-    // J15: combining two inventory items through the level's CombinationHandler (Combination/Ingredient assets).
+    // Combining two inventory items through the level's CombinationHandler (Combination/Ingredient assets).
     public class CombineJobTests
     {
         readonly LevelBuilder level;

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests.Game
 {
-    // J29: switching the input device reconfigures the UI input and tells its listeners; the zoom cam.
+    // Switching the input device reconfigures the UI input and tells its listeners; the zoom cam.
     public class InputDeviceJobTests
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // J17: noise wakes a sleeping neighbour (NoiseManager → "run" trigger → RunToRoomCommand → HunterJob),
+    // Noise wakes a sleeping neighbour (NoiseManager → "run" trigger → RunToRoomCommand → HunterJob),
     // a caught woody loses a life (fight trigger → FightJob → "die" → DieJob → DecreaseLifesCounter), which his head shows.
     [Collection("Host")]
     public class ChaseTests

@@ -10,14 +10,14 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // In-level jobs driven through the pad as a player would, with the shipped control states: J9's
-    // door, the mapped buttons, J20 pause.
+    // In-level jobs driven through the pad as a player would, with the shipped control states: the
+    // door, the mapped buttons, the pause.
     [Collection("Host")]
     public class HudJobTests
     {
         static Player Pad => ReInput.players.GetPlayer(0);
 
-        // J9: pushing the stick at a door makes it hot (AtDoorRight), the next push uses it → ChangeRoomJob.
+        // Pushing the stick at a door makes it hot (AtDoorRight), the next push uses it → ChangeRoomJob.
         [Fact]
         public void StickAtADoorTakesWoodyIntoTheNextRoom()
         {
@@ -35,9 +35,9 @@ namespace Game.Tests.Level
         }
 
         // The pad's buttons at an object, through the shipped control states: standing at it makes it
-        // hot (J11), west looks at the world, north at the selected item, south uses the object, which
-        // woody looks at in a text bubble (J12), the triggers cycle the items (J14), east turns the
-        // trick cam on and off (J29).
+        // hot, west looks at the world, north at the selected item, south uses the object, which
+        // woody looks at in a text bubble, the triggers cycle the items, east turns the
+        // trick cam on and off.
         [Fact]
         public void PadButtonsAtAnObjectDoTheirJobs()
         {
@@ -97,7 +97,7 @@ namespace Game.Tests.Level
 
         static string[] Texts(TextBubble bubble) => new[] { "caption", "textField" }.Select(field => LevelBuilder.Get<TMPro.TextMeshProUGUI>(bubble, field).text).ToArray();
 
-        // J12's hideout branch on the pad: south at a hideout hides woody in it (HideJob), south again leaves it.
+        // The hideout on the pad: south at a hideout hides woody in it (HideJob), south again leaves it.
         [Fact]
         public void SouthHidesWoodyInAHideoutAndLeavesIt()
         {
@@ -159,7 +159,7 @@ namespace Game.Tests.Level
             Assert.False(level.UI.IsNeighborHeadVisible);
         }
 
-        // J20: the pause button shows the pause screen and stops time; its resume button goes back.
+        // The pause button shows the pause screen and stops time; its resume button goes back.
         // The pad moves through its buttons (Finish is there, as the test level asks for no coins);
         // Quit asks (Yes / No) and its OK goes back to the menu, on the pad by submit and with the
         // pointer by clicks.

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests.Level
 {
-    // J9: the stick moves woody (Rewired axis → InputController → LogicController → WoodyMovement → body).
+    // The stick moves woody (Rewired axis → InputController → LogicController → WoodyMovement → body).
     [Collection("Host")]
     public class PlayerMoveTests
     {
@@ -25,7 +25,7 @@ namespace Game.Tests.Level
             Assert.True(woody.Entity.Position.x > x + 1f, "woody at " + woody.Entity.Position);
         }
 
-        // J10: a click on the floor of another room becomes a GotoPositionCommand (as
+        // A click on the floor of another room becomes a GotoPositionCommand (as
         // LogicController.HandleMouseClick makes it) → MoveJob → Dijkstra/ChangeRoomJob → MoveInRoomJob.
         [Fact]
         public void ClickInTheNextRoomWalksWoodyThroughTheDoor()
@@ -45,7 +45,7 @@ namespace Game.Tests.Level
             Assert.True(woody.Entity.IsAtPosition(target), "woody at " + woody.Entity.Position);
         }
 
-        // J12 + J13: using a container walks woody there (UseObjectCommand → PlayerActionJob →
+        // Using a container walks woody there (UseObjectCommand → PlayerActionJob →
         // CommandJob.UseItem → ShowContainerJob → TakeJob) and moves its item into his inventory.
         [Fact]
         public void UsingAContainerPutsItsItemInWoodysInventory()

@@ -11,9 +11,9 @@ using static Game.Tests.Level.LevelBuilder;
 
 namespace Game.Tests.Start
 {
-    // J6, J7 and J19's end screen through the start's launch and master scenes, with level scenes
-    // registered as the build holds them: the level is chosen on the level select screen, loaded,
-    // started, and ended.
+    // Choosing, loading and starting a level, and its end screen, through the start's launch and
+    // master scenes, with level scenes registered as the build holds them: the level is chosen on
+    // the level select screen, loaded, started, and ended.
     [Collection("Host")]
     public class LevelFlowTests : StartSession
     {
@@ -111,7 +111,7 @@ namespace Game.Tests.Start
             Assert.Equal("level_overboard", Get<LevelRoot>(SceneController.Instance, "loadedLevelRoot").LevelName);
         }
 
-        // J19's end screen: a click on Restart plays the level again from its scene (as cancel does),
+        // The end screen: a click on Restart plays the level again from its scene (as cancel does),
         // a click on Continue opens the level select screen (as submit does).
         [Fact]
         public void J19_EndScreenClicksRestartTheLevelAndContinueToLevelSelect()

@@ -10,8 +10,9 @@ using Xunit;
 
 namespace Game.Tests.Start
 {
-    // J4, J5, J24, J25, J26 through the start's launch and master scenes, by typed presses as the
-    // start feeds them (the menu opens with "start game" selected; moves go down the list).
+    // The main menu, entering the master scene, the platform, credits and the intro through the
+    // start's launch and master scenes, by typed presses as the start feeds them (the menu opens
+    // with "start game" selected; moves go down the list).
     [Collection("Host")]
     public class MenuFlowTests : StartSession
     {
@@ -89,7 +90,7 @@ namespace Game.Tests.Start
             Assert.True(Host.QuitRequested);
         }
 
-        // J24's user switch: the launch screen comes back while the user's data loads again, and leads to the menu.
+        // The user switch: the launch screen comes back while the user's data loads again, and leads to the menu.
         [Fact]
         public void J24_AUserSwitchShowsTheLaunchScreenAndReloadsTheUsersData()
         {
@@ -106,7 +107,7 @@ namespace Game.Tests.Start
             Assert.True(LaunchUI.Instance.IsMenuScreenVisible);
         }
 
-        // J24's notifications: the platform raises two errors; the first shows at once in the launch
+        // The platform's notifications: the platform raises two errors; the first shows at once in the launch
         // scene, the second waits in the queue until Ok closes the first, then the next Update shows it.
         [Fact]
         public void J24_PlatformNotificationsQueueAndOkConfirmsEachInTurn()
@@ -130,7 +131,7 @@ namespace Game.Tests.Start
             Assert.False(PlatformController.Instance.IsPlatformNotificationVisible());
         }
 
-        // J5 and J26's first start: the first level's scene is found by name, loaded beside the master
+        // The first start: the first level's scene is found by name, loaded beside the master
         // scene and its root moved there; starting it first plays the intro for its clip's length,
         // then the level starts; the intro is saved as watched.
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Start
 {
-    // J21, J28 and J29 on the start's menu, by typed presses: setup holds the language, game setup,
+    // Options, language and input device on the start's menu, by typed presses: setup holds the language, game setup,
     // audio setup, controller help and reset; extras end with reset save games.
     [Collection("Host")]
     public class OptionsMenuTests : StartSession

@@ -12,7 +12,7 @@ using static Game.Tests.Level.LevelBuilder;
 
 namespace Game.Tests.Tricks
 {
-    // J18: taking from a container with a search mini game (TakeJob → LogicController.CreateMiniGame →
+    // Taking from a container with a search mini game (TakeJob → LogicController.CreateMiniGame →
     // SearchMiniGame run per tick with the stick → succeeded → item taken → DestroyMiniGame) and the trick mini game.
     public class MiniGameJobTests
     {
@@ -106,7 +106,7 @@ namespace Game.Tests.Tricks
             Set(game, "overlayTransform", overlay.transform);
         }).GetComponent<TrickMiniGame>();
 
-        // J15 + J18 trick: glue on the table (CombineObjectsCommand → CombineJob → TrickMiniGame fed the stick per tick,
+        // The trick: glue on the table (CombineObjectsCommand → CombineJob → TrickMiniGame fed the stick per tick,
         // ActionJob.WaitProgress reads its zone). Steering the overlay back places the trick; letting it drift fails.
         [Theory]
         [InlineData(true)]
@@ -158,7 +158,7 @@ namespace Game.Tests.Tricks
             Assert.Equal(steer ? 0 : 1, bag.GetCount(glue));
         }
 
-        // J15 + J18 with the auto trick and the dummy mini game: glue on the table runs the table's mini game
+        // The auto trick and the dummy mini game: glue on the table runs the table's mini game
         // (a prefab with its background sprite, label and overlay) per tick to success, from the tick that creates it
         // with no exception, and the table is glued.
         [Theory]
@@ -223,7 +223,7 @@ namespace Game.Tests.Tricks
             Set(game, "boardSprites", new[] { Icon("board") });
         }).GetComponent<HideMiniGame>();
 
-        // J17 hide: the player hides in a hideout with a hide mini game (HideJob → CreateMiniGame, run per tick);
+        // Hiding: the player hides in a hideout with a hide mini game (HideJob → CreateMiniGame, run per tick);
         // when the ball falls off the board the game fails, is destroyed and woody comes out, seen again.
         [Fact]
         public void DroppingTheBallInTheHideMiniGameLetsWoodyOut()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Tricks
 {
-    // J16 (the neighbour walks into a trick) and J19 (score → HUD, won/lost → level end screen).
+    // The neighbour walks into a trick; score → HUD, won/lost → level end screen.
     public class TrickJobTests
     {
         readonly LevelBuilder level;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests.Tricks
 {
-    // J27: LogicController.TriggerTutorial → UserDataController's tutorial level (off/once/always) →
+    // LogicController.TriggerTutorial → UserDataController's tutorial level (off/once/always) →
     // GameUI.ShowTutorialScreen → game paused → the screen's button closes it → game unpaused.
     public class TutorialJobTests
     {
