@@ -62,26 +62,15 @@ namespace Game.Tests.Level
 
             Assert.Equal(1, woody.Entity.Inventory.GetTotalCount());
             Assert.Equal(0, fridge.Inventory.GetTotalCount());
-        }
 
-        // Taking an item woody already holds is declined without an error, and he goes on.
-        [Fact]
-        public void TakingAnItemWoodyHoldsIsDeclined()
-        {
-            var level = new LevelBuilder(InputDevice.MouseKeyboard);
-            var hall = level.Room("hall");
-            var beer = level.Thing("beer");
-            var fridge = level.Item(hall, "fridge", 12f, beer);
-            var woody = level.Woody(hall, 5f);
-            level.Start(30);
-            woody.Entity.Inventory.Add(beer);
-
+            // Taking it again while woody holds it is declined without an error, and he goes on.
+            LevelBuilder.Step(120);
+            fridge.Inventory.Add(beer);
             string log = Flow.FlowWorld.Log(() =>
             {
                 Assert.True(woody.HandleTriggerCommand(UseObjectCommand.Create(fridge, null, false)));
                 LevelBuilder.Step(600);
             });
-
             Assert.DoesNotContain("Exception", log);
             Assert.Equal(1, woody.Entity.Inventory.GetTotalCount());
             Assert.Equal(1, fridge.Inventory.GetTotalCount());
