@@ -131,37 +131,27 @@ namespace SYDATO.Game.Logic
             float h = GetDistance(destination, pos);
             AStarNode n = GetNode(pos);
 
-            if (n == null)
-            {
-                // this is a new node
-                n = new AStarNode
-                {
-                    Parent = node,
-                    Heuristic = h,
-                    Position = pos,
-                    Length = g
-                };
-                openQueue.Enqueue(n);
-                nodes.Add(n);
-            }
-            else
+            if (n != null)
             {
                 // it does already exist, lets see if we find a better way to get here
-                if (g + h < n.Length + n.Heuristic)
+                if (g + h >= n.Length + n.Heuristic)
                 {
-                    // queue a fresh entry so the heap order stays valid; the old entry keeps its cost
-                    nodes.Remove(n);
-                    n = new AStarNode
-                    {
-                        Parent = node,
-                        Heuristic = h,
-                        Position = pos,
-                        Length = g
-                    };
-                    openQueue.Enqueue(n);
-                    nodes.Add(n);
+                    return;
                 }
+
+                // queue a fresh entry so the heap order stays valid; the old entry keeps its cost
+                nodes.Remove(n);
             }
+
+            n = new AStarNode
+            {
+                Parent = node,
+                Heuristic = h,
+                Position = pos,
+                Length = g
+            };
+            openQueue.Enqueue(n);
+            nodes.Add(n);
         }
 
         /// <summary>
