@@ -453,10 +453,6 @@ namespace SYDATO.Game.Logic {
 				return;
 			}
 
-			if (actionPairs == null) {
-				actionPairs = new List<ActionPair>();
-			}
-
 			ActionPair actionPair = new ActionPair();
 
 			actionPair.Target = destEntity;
