@@ -225,13 +225,11 @@ namespace SYDATO.Game.UI
                     foreach (LevelSelectButton lockBtn in levelBtnDict.Values)
                         lockBtn.SetInteractable(lvSetSequence.IsLevelUnlocked(lockBtn.GetLevelName()));
 
-                    // Refresh the Lock and solved states for all buttons that have stats entries
+                    // Refresh the solved states for all buttons that have stats entries
                     foreach (PlayedLevelStats stats in UserDataController.Instance.CurrentSaveGameData.GetLevelStats())
                     {
                         if (levelBtnDict.TryGetValue(stats.LevelName, out LevelSelectButton btn))
                         {
-                            btn.SetInteractable(lvSetSequence.IsLevelUnlocked(stats.LevelName));
-
                             btn.UpdateScoreCaption(stats.MaxCoinsAchieved, stats.TimesPerfect > 0);
                         }
                     }
