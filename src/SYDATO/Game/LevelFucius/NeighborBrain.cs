@@ -280,7 +280,7 @@ namespace SYDATO.Game.LevelFucius
         this.theChef = this.logic.GetActorByName("shop/chef");
       if (this.theChefBlind == null)
         this.theChefBlind = this.logic.GetActorByName("shop/chef_blind");
-      if (!(this.theKid == null))
+      if (this.theKid != null)
         return;
       this.theKid = this.logic.GetActorByName("kid");
     }

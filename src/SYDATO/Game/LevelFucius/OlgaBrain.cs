@@ -157,7 +157,7 @@ namespace SYDATO.Game.LevelFucius
         this.thePingPongEgg = this.logic.GetItemByName("beachright/pingpong_egg");
       if (this.theKid == null)
         this.theKid = this.logic.GetActorByName("kid");
-      if (!(this.theNeighbor == null))
+      if (this.theNeighbor != null)
         return;
       this.theNeighbor = this.logic.GetActorByName("neighbor");
     }
