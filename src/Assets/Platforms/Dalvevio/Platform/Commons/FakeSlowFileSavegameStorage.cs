@@ -55,20 +55,7 @@ namespace Assets.Platforms.Dalvevio.Platform.Commons
         public override IPromise<IEnumerable<string>> GetAvailableSavegames()
         {
             var promise = new Promise<IEnumerable<string>>();
-            Delay(() =>
-            {
-                IPromise<IEnumerable<string>> listed;
-                try
-                {
-                    listed = base.GetAvailableSavegames();
-                }
-                catch (Exception e)
-                {
-                    promise.Set(e);
-                    return;
-                }
-                listed.ForwardTo(promise);
-            });
+            Delay(() => Forward(() => base.GetAvailableSavegames(), promise));
 
             return promise;
         }
@@ -146,21 +133,27 @@ namespace Assets.Platforms.Dalvevio.Platform.Commons
         public override IPromise<Nothing> Delete(string path, string customExtension = null)
         {
             var promise = new Promise<Nothing>();
-            Delay(() =>
-            {
-                IPromise<Nothing> deleted;
-                try
-                {
-                    deleted = base.Delete(path, customExtension);
-                }
-                catch (Exception e)
-                {
-                    promise.Set(e);
-                    return;
-                }
-                deleted.ForwardTo(promise);
-            }, 3);
+            Delay(() => Forward(() => base.Delete(path, customExtension), promise), 3);
             return promise;
+        }
+
+        /// <summary>
+        /// The base operations throw rather than fail their promise, so a throw fails the
+        /// caller's promise instead of escaping the coroutine.
+        /// </summary>
+        private static void Forward<T>(Func<IPromise<T>> operation, Promise<T> promise)
+        {
+            IPromise<T> started;
+            try
+            {
+                started = operation();
+            }
+            catch (Exception e)
+            {
+                promise.Set(e);
+                return;
+            }
+            started.ForwardTo(promise);
         }
 
         /// <summary>
