@@ -60,6 +60,7 @@ namespace Game.Tests.Flow
             udc.CurrentOptions.MusicVolume = 0.25f;
             udc.SaveGameOptions();
             udc.CurrentSaveGameData.HasWatchedIntro = true;
+            udc.CurrentSaveGameData.CheckTutorialCompleted(TutorialID.Collect, true);
             udc.SaveSaveGameData();
             Host.Step();
 
@@ -68,6 +69,31 @@ namespace Game.Tests.Flow
             Assert.True(udc.IsLoadingFinished);
             Assert.Equal(0.25f, udc.CurrentOptions.MusicVolume);
             Assert.True(udc.CurrentSaveGameData.HasWatchedIntro);
+            Assert.True(udc.CurrentSaveGameData.CheckTutorialCompleted(TutorialID.Collect, false));
+        }
+
+        [Serializable]
+        class NotASaveGame
+        {
+            [NonSerialized] public static bool WasMade;
+            [System.Runtime.Serialization.OnDeserialized]
+            void Made(System.Runtime.Serialization.StreamingContext context) => WasMade = true;
+        }
+
+        // A save file holding another type makes none of it, and a new save is started.
+        [Fact]
+        public void ASaveFileOfAnotherTypeIsNotLoaded()
+        {
+            Directory.CreateDirectory(SaveDir);
+            using (var file = File.Create(Path.Combine(SaveDir, "savegame.sav")))
+#pragma warning disable SYSLIB0011
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(file, new NotASaveGame());
+#pragma warning restore SYSLIB0011
+            NotASaveGame.WasMade = false;
+            var udc = Launch(TwoSeasons());
+            Assert.True(udc.IsLoadingFinished);
+            Assert.False(NotASaveGame.WasMade);
+            Assert.Equal(3, udc.CurrentSaveGameData.LevelStatsCount);
         }
 
         [Fact]

@@ -655,6 +655,7 @@ namespace SYDATO.Game
 		public static bool IsValidSaveGameData(byte[] data)
 		{
 			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			formatter.Binder = new SaveGameBinder();
 
 			MemoryStream stream = new MemoryStream(data);
 			stream.Seek(0, System.IO.SeekOrigin.Begin);
@@ -911,6 +912,7 @@ namespace SYDATO.Game
 			}
 
 			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			formatter.Binder = new SaveGameBinder();
 
 			MemoryStream stream = new MemoryStream(data);
 			stream.Seek(0, System.IO.SeekOrigin.Begin);
@@ -928,6 +930,22 @@ namespace SYDATO.Game
 			finally
 			{
 				stream.Close();
+			}
+		}
+
+		// A save file holds only these types; a file that names any other type fails to load.
+		private sealed class SaveGameBinder : System.Runtime.Serialization.SerializationBinder
+		{
+			private static readonly Type[] SaveGameTypes = { typeof(SaveGameData), typeof(PlayedLevelStats), typeof(List<PlayedLevelStats>), typeof(List<string>) };
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				if (Array.IndexOf(SaveGameTypes, type) < 0)
+				{
+					throw new System.Runtime.Serialization.SerializationException("type not allowed in a save game: " + typeName);
+				}
+				return type;
 			}
 		}
 
