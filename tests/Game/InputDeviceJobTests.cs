@@ -42,6 +42,17 @@ namespace Game.Tests.Game
             Assert.Same(mouse, image.sprite);
         }
 
+        // A level begun on the pad has no mouse panel; switched to the mouse, its HUD takes the pointer.
+        [Fact]
+        public void APadLevelSwitchedToTheMouseTakesThePointer()
+        {
+            var level = new LevelBuilder(InputDevice.GamePad);
+            level.Woody(level.Room("hall"), 5f);
+            level.Start();
+            Assert.True(InputController.SetCurrentInputDevice(InputDevice.MouseKeyboard));
+            Assert.True(level.UI.HUDReceivesPointerInput);
+        }
+
         // The pad's zoom button zooms the game camera out and back (the trick cam is in the pad test of tests/Level).
         [Fact]
         public void ZoomButtonTogglesTheZoomCam()

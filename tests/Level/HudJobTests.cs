@@ -145,18 +145,22 @@ namespace Game.Tests.Level
             Assert.Equal("Resume", InputController.CurrentEventSystem.currentSelectedGameObject.name);
         }
 
-        // A heads panel without a mother head still sets up the HUD: a level with no neighbour hides his head.
+        // A heads panel without a mother head, and a HUD without a game time label, still set up the
+        // HUD and follow the score: a level with no neighbour hides his head.
         [Fact]
-        public void HudSetsUpWithoutAMotherHead()
+        public void HudSetsUpWithoutAMotherHeadOrAGameTimeLabel()
         {
             var level = new LevelBuilder(InputDevice.GamePad);
             level.Woody(level.Room("hall"), 5f);
             SceneManager.sceneLoaded += (scene, mode) =>
             {
-                if (GameUI.HasInstance) LevelBuilder.Set(GameUI.Instance.GetComponentInChildren<EnemyHeadsPanel>(true), "_motherHeadPanel", null);
+                if (!GameUI.HasInstance) return;
+                LevelBuilder.Set(GameUI.Instance.GetComponentInChildren<EnemyHeadsPanel>(true), "_motherHeadPanel", null);
+                LevelBuilder.Set(GameUI.Instance, "gameTimeLabel", null);
             };
             Assert.DoesNotContain("Exception", Flow.FlowWorld.Log(() => level.Start()));
             Assert.False(level.UI.IsNeighborHeadVisible);
+            Assert.True(level.Logic.IsCurrentLevelInitialized);
         }
 
         // The pause button shows the pause screen and stops time; its resume button goes back.

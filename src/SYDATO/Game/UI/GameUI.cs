@@ -273,9 +273,8 @@ namespace SYDATO.Game.UI
         {
             base.Awake();
 
-            // The first Awake stores the instance through the lazy getter and may keep it alive
-            // across scene loads. A later copy that is not the stored one destroys its own GameUI
-            // component and logs a warning.
+            // The first Awake stores the instance and may keep it alive across scene loads. A
+            // later copy that is not the stored one destroys its own HUD object and logs a warning.
             if (_instance == null)
             {
                 _instance = this;
@@ -289,7 +288,7 @@ namespace SYDATO.Game.UI
                 if (this != _instance)
                 {
                     Debug.LogWarning("GameUI: multiple instances found, destroying this instance...");
-                    GameObject.Destroy(this);
+                    GameObject.Destroy(this.gameObject);
                 }
             }
 
@@ -524,8 +523,8 @@ namespace SYDATO.Game.UI
         public HeadPanel MotherHeadPanel { get { return (enemyHeadsPanel ? enemyHeadsPanel.MotherHeadPanel : null); } }
 
         /// <summary>
-        /// Reads true only when all three canvas groups accept input. The setter uses a chained
-        /// assignment to give all three the same value.
+        /// Reads true only when all the canvas groups accept input; the mouse panel counts only
+        /// while it exists (gamepad play destroys it). The setter gives them all the same value.
         /// </summary>
         public bool HUDReceivesPointerInput
         {
@@ -533,13 +532,16 @@ namespace SYDATO.Game.UI
             {
                 return trickCamHintPanel.PanelCanvasGroup.interactable &&
                        mainPanel.PanelCanvasGroup.interactable &&
-                       _mouseControlPanel.PanelCanvasGroup.interactable;
+                       (_mouseControlPanel == null || _mouseControlPanel.PanelCanvasGroup.interactable);
             }
             set
             {
                 trickCamHintPanel.PanelCanvasGroup.interactable =
-                    mainPanel.PanelCanvasGroup.interactable =
+                    mainPanel.PanelCanvasGroup.interactable = value;
+                if (_mouseControlPanel != null)
+                {
                     _mouseControlPanel.PanelCanvasGroup.interactable = value;
+                }
             }
         }
 
@@ -1367,7 +1369,7 @@ namespace SYDATO.Game.UI
             rageBonusPanel.SetBonusCount(score.BonusCount);
             SetNeighborRageMeterValue(score.RageLevelNormalized);
 
-            gameTimeLabel.enabled = (score.GameTimeTicks > 0);
+            if (gameTimeLabel != null) { gameTimeLabel.enabled = (score.GameTimeTicks > 0); }
         }
 
         private IEnumerator GameTimeDisplayRefresh(float delay)
