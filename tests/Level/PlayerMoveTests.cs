@@ -23,6 +23,17 @@ namespace Game.Tests.Level
             LevelBuilder.Step(30);
 
             Assert.True(woody.Entity.Position.x > x + 1f, "woody at " + woody.Entity.Position);
+            Assert.Equal(MoveDir.Right, level.Logic.CalculateMoveDir());
+
+            // Up on the stick is up, alone as in a diagonal.
+            ReInput.players.GetPlayer(0).SetAxis(RewiredConsts.Action.MoveWoodyX, 0f);
+            ReInput.players.GetPlayer(0).SetAxis(RewiredConsts.Action.MoveWoodyY, 1f);
+            LevelBuilder.Step(2);
+            Assert.Equal(MoveDir.Up, level.Logic.CalculateMoveDir());
+            ReInput.players.GetPlayer(0).SetAxis(RewiredConsts.Action.MoveWoodyX, 1f);
+            LevelBuilder.Step(2);
+            Assert.Equal(MoveDir.UpRight, level.Logic.CalculateMoveDir());
+            ReInput.players.GetPlayer(0).SetAxis(RewiredConsts.Action.MoveWoodyY, 0f);
         }
 
         // A click on the floor of another room becomes a GotoPositionCommand (as
@@ -43,6 +54,26 @@ namespace Game.Tests.Level
 
             Assert.Same(kitchen, woody.CurrentRoom);
             Assert.True(woody.Entity.IsAtPosition(target), "woody at " + woody.Entity.Position);
+        }
+
+        // An open level exit whose door leads to a named room keeps the door's far end in that room.
+        [Fact]
+        public void AnOpenLevelExitKeepsItsDoorInItsTargetRoom()
+        {
+            var level = new LevelBuilder(InputDevice.MouseKeyboard);
+            var hall = level.Room("hall");
+            var kitchen = level.Room("kitchen", 30f);
+            var door = level.Door(hall, 18f, kitchen, 2f);
+            var exit = LevelBuilder.Put<LevelExit>(hall, "exit", new Vector3(16f, 0f));
+            LevelBuilder.HotRegion(exit);
+            LevelBuilder.Set(exit, "visualEntities", new System.Collections.Generic.List<GameEntity>());
+            LevelBuilder.Set(exit, "targetRoomName", "kitchen");
+            exit.ExitPortal = door;
+            level.Woody(hall, 5f);
+            level.Start(30);
+
+            Assert.Same(kitchen, exit.TargetRoom);
+            Assert.Same(kitchen, door.TargetPortal.CurrentRoom);
         }
 
         // Using a container walks woody there (UseObjectCommand → PlayerActionJob →

@@ -43,7 +43,6 @@ namespace SYDATO.Game
             audioSource = GetComponentInChildren<AudioSource>();
 
             hotRegion = GetHotRegion(true);
-            RefreshLockStates();
 
             // hookup room lookup if needed
             if(!string.IsNullOrEmpty(targetRoomName))
@@ -54,6 +53,8 @@ namespace SYDATO.Game
                     _targetRoom = level.GetRoomByName(targetRoomName);
                 }
             }
+
+            RefreshLockStates();
         }
 
         public LevelRoom TargetRoom

@@ -2322,7 +2322,7 @@ namespace SYDATO.Game.Logic
             // Maps the stored axis signs to a MoveDir; signs of (0, 0) stay Undefined.
             var result = MoveDir.Undefined;
 
-            if ( moveDirY < 0 && moveDirX == 0 )
+            if ( moveDirY > 0 && moveDirX == 0 )
             {
                 result = MoveDir.Up;
             }
@@ -2330,7 +2330,7 @@ namespace SYDATO.Game.Logic
             {
                 result = MoveDir.Right;
             }
-            else if ( moveDirY > 0 && moveDirX == 0 )
+            else if ( moveDirY < 0 && moveDirX == 0 )
             {
                 result = MoveDir.Down;
             }

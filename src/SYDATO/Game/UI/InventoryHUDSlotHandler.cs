@@ -171,7 +171,7 @@ namespace SYDATO.Game.UI
             if(toggleImage != null)
             {
                 toggleImage.sprite = itemImage.sprite;
-                toggleImage.material.color = highlightColor;
+                toggleImage.color = highlightColor;
             }
         }
 
